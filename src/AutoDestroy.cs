@@ -1,0 +1,14 @@
+using UnityEngine;
+using Solravio.UGUI;
+
+public class AutoDestroy : MonoBehaviour
+{
+    public float delayTime;
+
+    // Use this for initialization
+    void Start()
+    {
+        Destroy(gameObject, delayTime);
+    }
+
+}
