@@ -52,7 +52,8 @@ public class AppearTitles : MonoBehaviour {
         CameraController.Instance.target = transTarget;
         CameraController.Instance.ChangeState("Appear", false);
 
-        TerrainCurved.Instance.SetOffset(new Vector4(3.5f, -5, 0, 0));
+        // Mended: SetOffset takes an array of targets, and was passed the one Vector4.
+        TerrainCurved.Instance.SetOffset(new[] { new Vector4(3.5f, -5, 0, 0) });
     }
 
     // Use this for initialization

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Solravio.UGUI;
 
 public class AutoDestroy : MonoBehaviour
 {

@@ -46,6 +46,9 @@ public class Buff
 
 	public enum OverlapFlags
 	{
+		// Mended: Player.AddBuff tests for None, which was missing; it is kept apart from Alone
+		// so an Alone buff still replaces the one it finds.
+		None				= -1,
 		Alone				= 0,		// 独占
 		Replace				= 1,		// 替换
 		Overlap				= 2,		// 叠加

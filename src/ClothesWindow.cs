@@ -1,4 +1,3 @@
-using Solravio.UGUI;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LuaInterface;
 /// <summary>
 /// 关于表
 /// </summary>

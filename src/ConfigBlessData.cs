@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using LuaInterface;
 /// <summary>
 /// 祝福表
 /// </summary>

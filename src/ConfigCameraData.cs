@@ -1,12 +1,20 @@
 using System;
 using UnityEngine;
-using LuaInterface;
 using System.Collections.Generic;
 /// <summary>
 /// 相机数据
 /// </summary>
 public class ConfigCameraData:ConfigBase
 {
+    /// <summary>
+    /// Bits of motion: pos or lookat holds four Bezier points.
+    /// </summary>
+    public static class Motion
+    {
+        public const int Position = 1;
+        public const int Lookat = 2;
+    }
+
     //字段定义
     public int id;
     public string name;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LuaInterface;
 /// <summary>
 /// 常量表
 /// </summary>

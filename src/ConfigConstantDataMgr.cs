@@ -7,6 +7,23 @@ using System.Collections.Generic;
 /// </summary>
 public class ConfigConstantDataMgr
 {
+    /// <summary>
+    /// Item ids of currencies: Ticket is the wheel coupon.
+    /// </summary>
+    public enum CurrencyType
+    {
+        Ticket = 4,
+    }
+
+    /// <summary>
+    /// globalData.tili_infinite values.
+    /// </summary>
+    public enum PurchaseBuy
+    {
+        No = 0,
+        Yes = 1,
+    }
+
     private static Dictionary<string, ConfigConstantData> _constantDataDict;
 
     public ConfigConstantDataMgr()

@@ -7,6 +7,11 @@ using CodeTitans.JSon;
 /// </summary>
 public static class ConfigDungeonDataMgr
 {
+    public enum OpenClass
+    {
+        Normal = 1,
+    }
+
     private static Dictionary<int, ConfigDungeonData> _dungeonDataDict;
 
     public static void Add(ConfigDungeonData data)

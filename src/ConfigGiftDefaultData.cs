@@ -24,6 +24,16 @@ public class ConfigGiftDefaultData : ConfigBase
 /// </summary>
 public class ConfigGiftDefaultDataMgr
 {
+    /// <summary>
+    /// sdk_logic values.
+    /// </summary>
+    public enum SdkChannel
+    {
+        Normal = 0,
+        AiBei = 1,
+        HuaWei = 2,
+    }
+
     private static Dictionary<int, ConfigGiftDefaultData> _giftDefaultData = null;
     
     public static List<GiftBagWindow.GiftDefaultData> CityWindowDefaultGiftDatas = new List<GiftBagWindow.GiftDefaultData>();

@@ -12,6 +12,17 @@ public class ConfigMultilingualData : ConfigBase {
 /// </summary>
 public static class ConfigMultilingualDataMgr {
 
+	/// <summary>
+	/// Text ids named by their use.
+	/// </summary>
+	public enum MULTILINGUAL_TYPE {
+		purchase_init_price = 25,
+		buttonpurchase_price = 38,
+		purchase_doublecoins = 48,
+		purchase_refuse = 57,
+		purchase_tili_full = 58,
+	}
+
 	private static Dictionary<int,ConfigMultilingualData> _multilingualDataDict;
 
 	public static void Add (ConfigMultilingualData data) {

@@ -110,6 +110,15 @@ public class ConfigPlayerData : ConfigBase {
 
 public static class ConfigPlayerDataMgr {
 
+	/// <summary>
+	/// get_way values by the currency in cost.
+	/// </summary>
+	public enum GetWayType {
+		Coin = 1,
+		Diamond = 2,
+		Fragment = 3,
+	}
+
 	private static Dictionary<int,ConfigPlayerData> _playerDataDict;
 	private static List<ConfigPlayerData> _players;
 	/// <summary>

@@ -15,6 +15,11 @@ public class ConfigTipsData : ConfigBase
 /// </summary>
 public static class ConfigTipsDataMgr
 {
+    public enum eTipType
+    {
+        TIP_PURCHASE_BIND = 10029,
+    }
+
     static Dictionary<int, ConfigTipsData> _tipsDataDict;
     /// <summary>
     /// Per-type cache of tip texts, filled on first request and never cleared.

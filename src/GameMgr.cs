@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using EventType = EventSystem.EventType;
 
 public class GameMgr : SingletonMonoBehaviour<GameMgr>
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CodeTitans.DLCSystem;
 using CodeTitans.JSon;
 using DG.Tweening;
 using UnityEngine;
@@ -43,6 +42,13 @@ public class HUDWindow : SingletonWindow<HUDWindow>
     public override string Bundle
     {
         get { return "HUDWindow"; }
+    }
+
+    public bool Done { get { return Wnd != null; } }
+
+    public void Active(bool active)
+    {
+        Wnd.SetActive(active);
     }
 
     public Vector3 comboPosition
@@ -1437,7 +1443,7 @@ public class HUDWindow : SingletonWindow<HUDWindow>
                     m_ani.Play();
                     // The effect is checked again after 0.15 seconds, so it does not show if the
                     // skill became unusable while the animation started.
-                    Scheduler.RegisterEvent(0.15f, delegate()
+                    Scheduler.RegisterEvent(150f, delegate()
                     {
                         Utils.PlayEffect(m_effect, CanPlayAni());
                     })
@@ -2493,6 +2499,7 @@ public class HUDWindow : SingletonWindow<HUDWindow>
     #region QTE
     private class QTEDialog : DialogBase
     {
+        private GameObject m_panel { get { return panel; } }
         private UISprite m_sprBar;
         private UITable m_tblArrow;
         private List<Arrow> m_arrows = new List<Arrow>();

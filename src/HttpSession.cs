@@ -71,7 +71,7 @@ public class HttpSession : Singleton<HttpSession>
         }
 
         last_packet_ = ready_packets_.Dequeue();
-        HttpLoader.Create(url_ + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);       
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);       
 
         return true;
     }
@@ -79,7 +79,7 @@ public class HttpSession : Singleton<HttpSession>
     public void Send(HttpPacketBase packet)
     {
         last_packet_ = packet;
-        HttpLoader.Create(url_ + last_packet_.GetAction() + last_packet_.GetRequire(),this.HttpCallback);       
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(),this.HttpCallback);       
     }
 
     /// <summary>
@@ -87,7 +87,16 @@ public class HttpSession : Singleton<HttpSession>
     /// </summary>
     public void Resend()
     {
-        HttpLoader.Create(url_ + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);
+    }
+
+    /// <summary>
+    /// The constants row server_url, read once config is loaded, replaces the fixed address.
+    /// </summary>
+    private string Url()
+    {
+        ConfigConstantData server_url = ConfigConstantDataMgr.Get("server_url");
+        return server_url != null ? server_url.value : url_;
     }
 
     public void SendReady(HttpPacketBase packet)

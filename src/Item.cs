@@ -16,6 +16,13 @@ public class Item : MonoBehaviour
 	#region
 	public delegate void Handle(Item item);
 
+	// Mended: KupaoModeInfinite names the start props Item.Types.Props, which did not exist; it is
+	// ItemDef.Types.InitProp.
+	public enum Types
+	{
+		Props = (int)ItemDef.Types.InitProp,
+	}
+
 	enum HitTypes
 	{
 		None,
@@ -135,7 +142,8 @@ public class Item : MonoBehaviour
 
 	public bool isFriendship
 	{
-		get { return type == ItemDef.Types.SceneProp && (int)subType >= (int)ItemDef.SubTypes.Role2 && (int)subType <= (int)ItemDef.SubTypes.Role8; }
+		// Mended: the upper bound was Role8, past the last role (RoleTypeToId maps Role1..7 only).
+		get { return type == ItemDef.Types.SceneProp && (int)subType >= (int)ItemDef.SubTypes.Role2 && (int)subType <= (int)ItemDef.SubTypes.Role7; }
 	}
 
 	public GameObject colliderGameObject

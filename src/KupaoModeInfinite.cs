@@ -456,7 +456,8 @@ public class KupaoModeInfinite : IKupaoMode
             }
             else
             {
-                Pause();
+                // Mended: the override has no defaults, so the base's (true, true) are given.
+                Pause(true, true);
                 SingletonWindow<HUDWindow>.Instance.OpenReviveDialog(true, false);
             }
         }));

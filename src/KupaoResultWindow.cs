@@ -644,7 +644,8 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
                 _list.Add(ConfigGiftDefaultDataMgr.LevelResultDefaultGiftDatas[i]);
             }
 
-            int typeIndex = ConfigGiftDefaultDataMgr.RandomSortList(_list);
+            // Mended: RandomSortList returns the shuffled list, which GetData takes (was assigned to an int).
+            List<GiftBagWindow.GiftDefaultData> typeIndex = ConfigGiftDefaultDataMgr.RandomSortList(_list);
             GiftBagWindow.GiftDefaultData data = ConfigGiftDefaultDataMgr.GetData(typeIndex);
 
             if (SingletonWindow<GiftBagWindow>.Instance.CheckOpen(data))

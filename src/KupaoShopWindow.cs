@@ -1,4 +1,3 @@
-using Kupao.config;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Fail-result panel showing coins earned, the gold bonus and the distance still to go.

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Wraps the pass-result panel found by child path. Every lookup runs once in the constructor, so

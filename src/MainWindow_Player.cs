@@ -738,16 +738,23 @@ public class MainWindow_Player : DialogBase
 		mask.SetActive (active);
 	}
 
+    void SetSubBtn(bool show)
+    {
+        Find("down").SetActive(show);
+    }
+
 	public IEnumerator ShowSubWindow(bool show,System.Action cbs, System.Action cb)
 	{
 		if( show )
 		{
 			SetSubBtn( show );
 		}
+		if( cbs != null )
+			cbs();
 		Vector3 startPos = new Vector3( -100, 0, 0 );
         Vector3 endPos = new Vector3( -275, 0, 0 );
-        // The loop eases toward the target each frame until it is within 0.01. The callback runs
-        // only after arrival, and the hide direction still runs this loop.
+        // The loop eases toward the target each frame until it is within 0.01. cbs runs before the
+        // slide and cb only after arrival, and the hide direction still runs this loop.
         while (Math.V3Distance(info.transform.localPosition , (show ? endPos : startPos))>0.01f)
 		{
 			// The Lerp factor is deltaTime * 5, so about 8% of the remaining gap is covered per
@@ -755,8 +762,8 @@ public class MainWindow_Player : DialogBase
 			info.transform.localPosition = Vector3.Lerp( info.transform.localPosition , (show ? endPos : startPos) , Time.deltaTime * 5 );
 			yield return null ;
 		}
-		if( cbs != null )
-			cbs();
+		if( cb != null )
+			cb();
 	}
 
     public CityPlayer GetCurCityPlayer()

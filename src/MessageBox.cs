@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Utils;
+using static Utils;
 
 /// <summary>
 /// Single shared window on the popup layer. Every Open overload writes into the same instance, so
@@ -15,6 +15,7 @@ public class MessageBox : SingletonWindow<MessageBox>
         OkCancel,
         OkCancelMiddle,
         OkMultilingual,
+        OkCancelMultilingual,
     }
     public enum Click
     {
@@ -60,7 +61,7 @@ public class MessageBox : SingletonWindow<MessageBox>
     UILabel m_lb_cancel;
     UILabel m_lb_ok;
     public MessageBox()
-        : base(WindowDef.LayerType.Popup)
+        : base(WindowDef.LayerType.Message1)
     {
     }
 
@@ -165,10 +166,10 @@ public class MessageBox : SingletonWindow<MessageBox>
 
     void Refresh()
     {
-        // Mode to buttons: Ok shows the middle button plus close, OkCancel shows confirm and
-        // cancel, OkCancelMiddle shows only the middle button, and OkMultilingual shows confirm,
-        // cancel and close.
-        if (m_mode == Mode.OkCancel)
+        // Mode to buttons: Ok shows the middle button plus close, OkCancel and OkCancelMultilingual
+        // show confirm and cancel, OkCancelMiddle shows only the middle button, and OkMultilingual
+        // shows confirm, cancel and close.
+        if (m_mode == Mode.OkCancel || m_mode == Mode.OkCancelMultilingual)
         {
             m_go_cancel.SetActive(true);
             m_go_ok.SetActive(true);
@@ -277,6 +278,11 @@ public class MessageBox : SingletonWindow<MessageBox>
         SingletonWindow<MessageBox>.Instance.handleCancel = handleCancel;
         SingletonWindow<MessageBox>.Instance.handleClose = handleCancel;
         SingletonWindow<MessageBox>.Instance.Open();
+    }
+
+    public static void Open(string title, string message)
+    {
+        Open(title, message, Mode.OkCancel);
     }
 
     public static void Open(string title, string message,

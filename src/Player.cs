@@ -73,7 +73,8 @@ public class Player : MonoBehaviour {
   // jump pad
   private bool m_isJumpPad = false;
   private BezierAnimator m_jumpPadPather = new BezierAnimator();
-  private Item.JumpPadParms m_jumpPadParms = null;
+  // Mended: a struct cannot be null; it now starts at its default.
+  private Item.JumpPadParms m_jumpPadParms;
 
   // rotate
   private Quaternion _curRot = Quaternion.identity;
@@ -816,7 +817,8 @@ public class Player : MonoBehaviour {
 		}
 		// Health drains each frame by delta time times cost times the buff ratio. The cost is
 		// lower while below max speed.
-		if (infinite.type == IKupaoMode.Types.Noraml) {
+		// Mended: was the nonexistent Types.Noraml; the endless mode is Infinite.
+		if (infinite.type == IKupaoMode.Types.Infinite) {
 		  _playerInfo.AddHp(-Time.deltaTime * cost * Singleton<KupaoData>.Instance.buffParms.hpRatio);
 		} else if (infinite.type == IKupaoMode.Types.Task) {
 		  _playerInfo.AddHp(-Time.deltaTime * cost * Singleton<KupaoData>.Instance.buffParms.hpRatio);

@@ -45,6 +45,8 @@ public class PropStrengthenData
 /// </summary>
 public class DungeonSubData
 {
+    public enum Dung_State { NotPassed, Passed }
+
     public int dung_id;
     public int dung_st1;
     public int dung_st2;

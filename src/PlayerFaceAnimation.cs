@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Kopio.JSON;
 using UnityEngine;
 
 /// <summary>

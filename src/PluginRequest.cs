@@ -39,7 +39,7 @@ public class PluginRequest : MonoBehaviour
     /// </summary>
     /// <param name="m_cpd"></param>
     /// <param name="orderId"></param>
-    public void Purchase(ConfigPurchaseData m_cpd, string orderId)
+    public void Purchase(ConfigPurchaseData m_cpd, string orderId = "")
     {
         Debug.Log("GameDef.isRelease === " + GameDef.isRelease);
         if (!GameDef.isRelease)

@@ -1,7 +1,5 @@
 using System;
-using USpeedUI;
 using UnityEngine;
-using Vectrosity;
 
 /// <summary>
 /// 更改类名称

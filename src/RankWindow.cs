@@ -185,6 +185,11 @@ public class RankWindow : SingletonWindow<RankWindow>
         SetUILabel("AnchorCenter/LastRank", rank);
     }
 
+    void SetUILabel(string path, string text)
+    {
+        Find<UILabel>(path).text = text;
+    }
+
 	public void ShowModifyNameBtn(bool show)
 	{
 

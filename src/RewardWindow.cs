@@ -3,6 +3,9 @@ using UnityEngine;
 
 public class RewardWindow : SingletonWindow<RewardWindow>
 {
+	public enum Type { MonthToken = 7 }
+	public static class DungeonTypes { public const int StarReward = 5; }
+
 	private GameObject itemTemplate;
 	private List<GameObject> itemList = new List<GameObject>();
 	private List<pbRewardItem> pbriServerData = new List<pbRewardItem>();
@@ -57,7 +60,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 	/// <param name="type">0.关卡的常规奖励.1.怪物掉落。2.每日登录奖励，3 充值奖励， 4 购买道具奖励 5 关卡累计获得星星数量奖励</param>
 	/// <param name="rewardList">Reward list.奖励物品列表（包含星星奖励可以当做物品看待）</param>
 	/// <param name="tip">Tip.显示提示</param>
-	public void Open(int type, pbRewardItemList rewardList, string tip = "")
+	public void Open(int type, pbRewardItemList rewardList = null, string tip = "")
 	{
 		if (IsOpened)
 		{

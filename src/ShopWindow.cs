@@ -8,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public class ShopWindow : SingletonWindow<ShopWindow>
 {
+    // Item ids of the permanent gifts: 11 unlimited stamina, 12 double gold.
+    public class TheGiftList { public enum GiftItem { UnlimitPower = 11, DoubleGold = 12 } }
+
     /// <summary> 滚动区 </summary>
     private UIScrollView m_scroll_view;
     private UIPanel m_scroll_panel;

@@ -6,6 +6,8 @@ using UnityEngine;
 /// </summary>
 public class SignData : DataClassBase.Data
 {
+    public enum Buy_Player_State { CanGet = 1 }
+
     private int m_login_reward_timestamp = 0;
     private int m_login_reward_day = 0;
     private int m_login_interrupt = 0;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using pb = global::Proto;
 
 /// <summary>
 /// A seven-day sign-in window. Index 0 to 6 in the item list is reward day 1 to 7.

@@ -6,6 +6,8 @@ using CodeTitans.JSon;
 /// </summary>
 public class TaskItemData
 {
+    public enum Get_Task_State { HaveGot = 1 }
+
     public int id;
     public int num;
     public int max;

@@ -1,0 +1,73 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Owns the per-frame tick of the game's managers and a hidden object that runs coroutines for
+/// code that is not a component (windows, game modes).
+/// </summary>
+public class Framework
+{
+    public static Framework Instance;
+
+    private class CoroutineRunner : MonoBehaviour
+    {
+    }
+
+    private CoroutineRunner m_runner;
+
+    /// <summary>
+    /// Starts the managers afresh, also when the game boots again in the same process.
+    /// </summary>
+    public void Initialize()
+    {
+        Instance = this;
+        Scheduler.Clear();
+        Singleton<WindowManager>.Instance.ReleaseAll();
+        Singleton<WindowManager>.Reset();
+        Singleton<GameStateMgr>.Reset();
+        Singleton<SceneMgr>.Reset();
+        Singleton<AssetMgr>.Reset();
+        Singleton<Clock>.Reset();
+        Singleton<CachePools>.Reset();
+        Singleton<InputMgr>.Reset();
+        Singleton<HttpSession>.Reset();
+
+        GameObject go = new GameObject("Framework");
+        go.hideFlags = HideFlags.HideInHierarchy;
+        Object.DontDestroyOnLoad(go);
+        m_runner = go.AddComponent<CoroutineRunner>();
+        Logger.Debug("Framework initialized");
+    }
+
+    public void Update()
+    {
+        Singleton<SceneMgr>.Instance.Update();
+        Singleton<InputMgr>.Instance.Update();
+        Singleton<HttpSession>.Instance.Update();
+        Scheduler.Update();
+        Singleton<GameStateMgr>.Instance.Update();
+        Singleton<WindowManager>.Instance.Update();
+    }
+
+    public void Dispose()
+    {
+        if (m_runner != null)
+        {
+            Object.Destroy(m_runner.gameObject);
+        }
+        m_runner = null;
+    }
+
+    public void StartCoroutine(IEnumerator routine)
+    {
+        m_runner.StartCoroutine(routine);
+    }
+
+    /// <summary>
+    /// True until the player's first sign-in round is marked (SignData.Login_First_Flag).
+    /// </summary>
+    public bool FirstLogin()
+    {
+        return GameData.signData.Login_First_Flag == 0;
+    }
+}

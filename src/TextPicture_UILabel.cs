@@ -1,0 +1,30 @@
+/// <summary>
+/// Label whose source text may carry item pictures, written into it by ReplaceItemId as
+/// "[pic=icon]". Nothing is drawn here, so the label shows the source text, markup included.
+/// </summary>
+public class TextPicture_UILabel : UILabel
+{
+    private string m_srcText = string.Empty;
+
+    public string srcText
+    {
+        get { return m_srcText; }
+        set
+        {
+            m_srcText = value;
+            text = value;
+        }
+    }
+
+    /// <summary>
+    /// Sets text to the picture of the item's icon; an unknown item leaves text as it was.
+    /// </summary>
+    public static void ReplaceItemId(int itemId, ref string text)
+    {
+        ConfigItemData item = ConfigItemDataMgr.Get(itemId);
+        if (item != null)
+        {
+            text = "[pic=" + item.icon + "]";
+        }
+    }
+}

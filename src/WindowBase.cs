@@ -1,0 +1,129 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// A window: its prefab instance under the GUI root, its layer, and the calls it gets. The first
+/// Open loads the prefab named by Bundle and runs OnStart once; every Open then runs
+/// OnActive(true), every Close OnActive(false). OnUpdate runs each frame while open; OnDestroy
+/// when WindowManager releases the window, after which a new instance takes its place.
+/// </summary>
+public abstract class WindowBase
+{
+    protected internal GameObject m_wnd;
+    private WindowDef.LayerType m_layer;
+
+    protected WindowBase(WindowDef.LayerType layer)
+    {
+        m_layer = layer;
+        Singleton<WindowManager>.Instance.Add(this);
+    }
+
+    public abstract string Bundle { get; }
+
+    public bool IsOpened { get; protected set; }
+
+    public GameObject Wnd
+    {
+        get { return m_wnd; }
+    }
+
+    public virtual void Open()
+    {
+        if (m_wnd == null)
+        {
+            Load();
+        }
+        m_wnd.SetActive(true);
+        IsOpened = true;
+        Singleton<WindowManager>.Instance.SetOpened(this, true);
+        OnActive(true);
+    }
+
+    public virtual void Close()
+    {
+        if (!IsOpened)
+        {
+            return;
+        }
+        IsOpened = false;
+        Singleton<WindowManager>.Instance.SetOpened(this, false);
+        OnActive(false);
+        if (m_wnd != null)
+        {
+            m_wnd.SetActive(false);
+        }
+    }
+
+    protected virtual void OnStart()
+    {
+    }
+
+    protected virtual void OnActive(bool active)
+    {
+    }
+
+    protected virtual void OnUpdate()
+    {
+    }
+
+    protected virtual void OnDestroy()
+    {
+    }
+
+    public GameObject Find(string path)
+    {
+        return Utils.Find(m_wnd, path);
+    }
+
+    public TC Find<TC>(string path) where TC : Component
+    {
+        return Utils.Find<TC>(m_wnd, path);
+    }
+
+    public UIEventListener Register(string path)
+    {
+        return UIEventListener.Get(Find(path));
+    }
+
+    public UIEventListener Register(GameObject go)
+    {
+        return UIEventListener.Get(go);
+    }
+
+    public void StartCoroutine(IEnumerator routine)
+    {
+        Framework.Instance.StartCoroutine(routine);
+    }
+
+    /// <summary>
+    /// Layer n puts the window's panels at depth n * DepthOffset and its root at z n * LayerOffset.
+    /// </summary>
+    private void Load()
+    {
+        GameObject prefab = Resources.Load<GameObject>(Bundle);
+        m_wnd = Utils.Instantiate(prefab, Utils.Find(WindowDef.AnchorCenter).transform);
+        Vector3 position = m_wnd.transform.localPosition;
+        m_wnd.transform.localPosition = new Vector3(position.x, position.y, (int)m_layer * WindowDef.LayerOffset);
+        Utils.SetNGUIPanelDepth(m_wnd, (int)m_layer);
+        OnStart();
+    }
+
+    internal void Tick()
+    {
+        OnUpdate();
+    }
+
+    internal void Release()
+    {
+        IsOpened = false;
+        OnDestroy();
+        if (m_wnd != null)
+        {
+            Object.Destroy(m_wnd);
+        }
+        m_wnd = null;
+        ClearInstance();
+    }
+
+    protected abstract void ClearInstance();
+}

@@ -1,0 +1,83 @@
+// Stand-in for CodeTitans.JSon's JSonReader and IJSonObject (the real library is not available):
+// parses with System.Text.Json and reads values by key, by index, as int or as text.
+using System.Globalization;
+using System.Text.Json;
+
+namespace CodeTitans.JSon
+{
+    public interface IJSonObject
+    {
+        IJSonObject this[string name] { get; }
+        IJSonObject this[int index] { get; }
+        int Count { get; }
+        int Int32Value { get; }
+        string StringValue { get; }
+        bool Contains(string name);
+    }
+
+    public sealed class JSonReader
+    {
+        public IJSonObject ReadAsJSonObject(string input)
+        {
+            using (JsonDocument document = JsonDocument.Parse(input))
+            {
+                return new JSonValue(document.RootElement.Clone());
+            }
+        }
+    }
+
+    internal sealed class JSonValue : IJSonObject
+    {
+        private readonly JsonElement _element;
+
+        public JSonValue(JsonElement element)
+        {
+            _element = element;
+        }
+
+        // A missing key or index throws, as an unguarded read of a bad reply should.
+        public IJSonObject this[string name] => new JSonValue(_element.GetProperty(name));
+
+        public IJSonObject this[int index] => new JSonValue(_element[index]);
+
+        public int Count
+        {
+            get
+            {
+                if (_element.ValueKind == JsonValueKind.Array)
+                {
+                    return _element.GetArrayLength();
+                }
+                int count = 0;
+                foreach (JsonProperty property in _element.EnumerateObject())
+                {
+                    count++;
+                }
+                return count;
+            }
+        }
+
+        public int Int32Value
+        {
+            get
+            {
+                if (_element.ValueKind == JsonValueKind.String)
+                {
+                    return int.Parse(_element.GetString(), CultureInfo.InvariantCulture);
+                }
+                int value;
+                return _element.TryGetInt32(out value) ? value : (int)_element.GetDouble();
+            }
+        }
+
+        // Numbers and booleans give their JSON text, e.g. 1.5 gives "1.5".
+        public string StringValue =>
+            _element.ValueKind == JsonValueKind.String ? _element.GetString() : _element.GetRawText();
+
+        public bool Contains(string name)
+        {
+            JsonElement value;
+            return _element.ValueKind == JsonValueKind.Object && _element.TryGetProperty(name, out value);
+        }
+    }
+}

@@ -1,0 +1,783 @@
+// Stand-in for Unity's Resources and scene loading: prefabs/scenes built from assets/prefabs|scenes/<name>.txt layouts; blank placeholders.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.PortableExecutable;
+
+namespace UnityEngine
+{
+    public class Resources
+    {
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        // A loaded prefab stays outside the scene (no Awake, no Update) until Instantiate copies it.
+        internal static Object Load(string path, Type type)
+        {
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = Layouts.LoadPrefab(path);
+                return type == typeof(Object) || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+            }
+            return Layouts.LoadAsset(path, type);
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            AsyncOperation op = new AsyncOperation();
+            op.Complete();
+            return op;
+        }
+    }
+
+    internal static class Layouts
+    {
+        private static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
+        private static readonly Dictionary<(Type, string), Object> s_assets = new Dictionary<(Type, string), Object>();
+        private static readonly HashSet<string> s_loading = new HashSet<string>();
+        private static Dictionary<string, List<Type>> s_componentTypes;
+        private static int s_indexedAssemblies;
+        private static bool s_loadedBaseDir;
+
+        internal static void Reset()
+        {
+            foreach (GameObject prefab in s_prefabs.Values)
+            {
+                MarkDestroyed(prefab);
+            }
+            foreach (Object asset in s_assets.Values)
+            {
+                asset.m_destroyed = true;
+            }
+            s_prefabs.Clear();
+            s_assets.Clear();
+            s_loading.Clear();
+        }
+
+        private static void MarkDestroyed(GameObject go)
+        {
+            foreach (Component c in go.m_components)
+            {
+                c.m_destroyed = true;
+            }
+            go.m_destroyed = true;
+            foreach (Transform child in go.m_transform.m_children)
+            {
+                MarkDestroyed(child.m_gameObject);
+            }
+        }
+
+        private static string LastSegment(string path)
+        {
+            int slash = path.LastIndexOf('/');
+            return slash < 0 ? path : path.Substring(slash + 1);
+        }
+
+        internal static Object LoadAsset(string path, Type type)
+        {
+            Type kind = typeof(AudioClip).IsAssignableFrom(type) ? typeof(AudioClip)
+                : typeof(Texture).IsAssignableFrom(type) ? typeof(Texture2D)
+                : typeof(Material).IsAssignableFrom(type) ? typeof(Material)
+                : null;
+            if (kind == null)
+            {
+                return null;
+            }
+            if (!s_assets.TryGetValue((kind, path), out Object asset))
+            {
+                asset = kind == typeof(AudioClip) ? new AudioClip()
+                    : kind == typeof(Texture2D) ? new Texture2D(0, 0)
+                    : (Object)new Material();
+                asset.name = LastSegment(path);
+                s_assets[(kind, path)] = asset;
+            }
+            return type.IsInstanceOfType(asset) ? asset : null;
+        }
+
+        internal static GameObject LoadPrefab(string path)
+        {
+            if (s_prefabs.TryGetValue(path, out GameObject cached) && !cached.m_destroyed)
+            {
+                return cached;
+            }
+            string dir = Path.Combine(Engine.AssetsPath, "prefabs");
+            string file = Path.Combine(dir, path + ".txt");
+            if (!File.Exists(file))
+            {
+                file = Path.Combine(dir, LastSegment(path) + ".txt");
+            }
+            Engine.s_buildDepth++;
+            try
+            {
+                GameObject root = new GameObject(LastSegment(path), false);
+                if (!File.Exists(file))
+                {
+                    Console.Error.WriteLine("[engine] no layout for prefab '" + path + "': blank placeholder");
+                }
+                else if (!s_loading.Add(file))
+                {
+                    Console.Error.WriteLine("[engine] prefab '" + path + "' places itself: left empty inside");
+                }
+                else
+                {
+                    try
+                    {
+                        new LayoutFile(file, root).Build();
+                    }
+                    finally
+                    {
+                        s_loading.Remove(file);
+                    }
+                }
+                s_prefabs[path] = root;
+                return root;
+            }
+            finally
+            {
+                Engine.s_buildDepth--;
+            }
+        }
+
+        internal static void BuildScene(string name)
+        {
+            string file = Path.Combine(Engine.AssetsPath, "scenes", name + ".txt");
+            if (!File.Exists(file))
+            {
+                Debug.LogError("Scene '" + name + "' has no layout file " + file);
+                return;
+            }
+            LayoutFile layout = new LayoutFile(file, null);
+            Engine.s_buildDepth++;
+            try
+            {
+                layout.Build();
+            }
+            finally
+            {
+                Engine.s_buildDepth--;
+            }
+            foreach (GameObject root in layout.m_sceneRoots)
+            {
+                Lifecycle.MarkInScene(root);
+                Engine.s_roots.Add(root);
+            }
+            foreach (GameObject root in layout.m_sceneRoots)
+            {
+                Lifecycle.Activate(root);
+            }
+        }
+
+        // Component types by simple name, across every loaded assembly (the game's and the stand-ins').
+        internal static Type FindComponentType(string name)
+        {
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (s_componentTypes == null || (!s_componentTypes.ContainsKey(name) && assemblies.Length != s_indexedAssemblies))
+            {
+                if (!s_loadedBaseDir)
+                {
+                    s_loadedBaseDir = true;
+                    LoadAssembliesUsingEngine();
+                    assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                }
+                Dictionary<string, List<Type>> index = new Dictionary<string, List<Type>>();
+                foreach (Assembly asm in assemblies)
+                {
+                    Type[] types;
+                    try
+                    {
+                        types = asm.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        types = e.Types.Where(t => t != null).ToArray();
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
+                    foreach (Type t in types)
+                    {
+                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                        {
+                            if (!index.TryGetValue(t.Name, out List<Type> list))
+                            {
+                                index[t.Name] = list = new List<Type>();
+                            }
+                            if (t.IsNested)
+                            {
+                                list.Add(t);
+                            }
+                            else
+                            {
+                                list.Insert(0, t);
+                            }
+                        }
+                    }
+                }
+                s_componentTypes = index;
+                s_indexedAssemblies = assemblies.Length;
+            }
+            return s_componentTypes.TryGetValue(name, out List<Type> found) ? found[0] : null;
+        }
+
+        // The game's assembly may not be loaded yet when the first scene is built: load every assembly
+        // beside the program that references this one.
+        private static void LoadAssembliesUsingEngine()
+        {
+            string self = typeof(Object).Assembly.GetName().Name;
+            HashSet<string> loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+            string[] files;
+            try
+            {
+                files = Directory.GetFiles(AppContext.BaseDirectory, "*.dll");
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            foreach (string file in files)
+            {
+                try
+                {
+                    bool uses = false;
+                    string asmName = null;
+                    using (FileStream fs = File.OpenRead(file))
+                    using (PEReader pe = new PEReader(fs))
+                    {
+                        if (!pe.HasMetadata)
+                        {
+                            continue;
+                        }
+                        MetadataReader md = pe.GetMetadataReader();
+                        if (!md.IsAssembly)
+                        {
+                            continue;
+                        }
+                        asmName = md.GetString(md.GetAssemblyDefinition().Name);
+                        foreach (AssemblyReferenceHandle h in md.AssemblyReferences)
+                        {
+                            if (md.GetString(md.GetAssemblyReference(h).Name) == self)
+                            {
+                                uses = true;
+                                break;
+                            }
+                        }
+                    }
+                    if (uses && !loaded.Contains(asmName))
+                    {
+                        Assembly.Load(AssemblyName.GetAssemblyName(file));
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+    }
+
+    // One layout file: `PATH: Comp1 Comp2 [-inactive]`, `PATH < PrefabName`, `PATH[.Comp].field = value`, `#` comments.
+    internal sealed class LayoutFile
+    {
+        private readonly string m_file;
+        private readonly GameObject m_prefabRoot;
+        internal readonly List<GameObject> m_sceneRoots = new List<GameObject>();
+        private readonly List<(string left, string value, int line)> m_sets = new List<(string, string, int)>();
+
+        internal LayoutFile(string file, GameObject prefabRoot)
+        {
+            m_file = file;
+            m_prefabRoot = prefabRoot;
+        }
+
+        private void Report(int line, string message)
+        {
+            Console.Error.WriteLine("[engine] " + Path.GetFileName(m_file) + ":" + line + ": " + message);
+        }
+
+        internal void Build()
+        {
+            string[] lines = File.ReadAllLines(m_file);
+            for (int i = 0; i < lines.Length; i++)
+            {
+                string line = lines[i].Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                int cut = line.IndexOfAny(new[] { '=', '<', ':' });
+                if (cut < 0)
+                {
+                    Resolve(line, true);
+                    continue;
+                }
+                string left = line.Substring(0, cut).Trim();
+                string right = line.Substring(cut + 1).Trim();
+                switch (line[cut])
+                {
+                    case '=':
+                        m_sets.Add((left, right, i + 1));
+                        break;
+                    case '<':
+                        Place(left, right, i + 1);
+                        break;
+                    default:
+                        Declare(left, right, i + 1);
+                        break;
+                }
+            }
+            foreach ((string left, string value, int line) in m_sets)
+            {
+                try
+                {
+                    SetField(left, value, line);
+                }
+                catch (Exception e)
+                {
+                    Report(line, "cannot set " + left + " = " + value + ": " + e.Message);
+                }
+            }
+        }
+
+        private void Declare(string path, string spec, int line)
+        {
+            GameObject go = Resolve(path, true);
+            foreach (string token in spec.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
+            {
+                if (token == "-inactive")
+                {
+                    go.m_activeSelf = false;
+                    continue;
+                }
+                Type type = Layouts.FindComponentType(token);
+                if (type == null)
+                {
+                    Report(line, "unknown component type " + token + ": skipped");
+                    continue;
+                }
+                AddOnce(go, type);
+            }
+        }
+
+        private static void AddOnce(GameObject go, Type type)
+        {
+            if (type == typeof(Transform) || (go.GetComponent(type) != null && go.GetComponent(type).GetType() == type))
+            {
+                return;
+            }
+            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
+            {
+                if (req.m_type != null && go.GetComponent(req.m_type) == null)
+                {
+                    AddOnce(go, req.m_type);
+                }
+            }
+            Lifecycle.Create(type, go);
+        }
+
+        private void Place(string path, string prefabName, int line)
+        {
+            GameObject template = Layouts.LoadPrefab(prefabName);
+            string norm = Normalize(path);
+            int slash = norm.LastIndexOf('/');
+            string parentPath = slash < 0 ? null : norm.Substring(0, slash);
+            string instName = StripIndex(slash < 0 ? norm : norm.Substring(slash + 1));
+            GameObject instance = Cloner.CloneTree(template, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+            instance.name = instName;
+            if (parentPath == null && m_prefabRoot == null)
+            {
+                m_sceneRoots.Add(instance);
+                return;
+            }
+            GameObject parent = parentPath == null ? m_prefabRoot : Resolve(parentPath, true);
+            instance.m_transform.SetParent(parent.m_transform, false);
+        }
+
+        private static string Normalize(string path)
+        {
+            path = path.Trim();
+            while (path.StartsWith("./"))
+            {
+                path = path.Substring(2);
+            }
+            return path == "." ? "" : path.Trim('/');
+        }
+
+        private static string StripIndex(string segment)
+        {
+            ParseSegment(segment, out string name, out int _);
+            return name;
+        }
+
+        private static void ParseSegment(string segment, out string name, out int index)
+        {
+            name = segment;
+            index = 1;
+            int hash = segment.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(segment.Substring(hash + 1), out int n) && n > 0)
+            {
+                name = segment.Substring(0, hash);
+                index = n;
+            }
+        }
+
+        // PATH inside this file (`name#2` = second sibling of that name); null when missing and not created.
+        internal GameObject Resolve(string path, bool create)
+        {
+            string norm = Normalize(path);
+            string[] segments = norm.Length == 0 ? new string[0] : norm.Split('/');
+            GameObject current = m_prefabRoot;
+            int start = 0;
+            if (m_prefabRoot == null)
+            {
+                if (segments.Length == 0)
+                {
+                    return null;
+                }
+                ParseSegment(segments[0], out string rootName, out int rootIndex);
+                current = Nth(m_sceneRoots.Select(g => g.m_transform), rootName, rootIndex);
+                if (current == null)
+                {
+                    if (!create)
+                    {
+                        return null;
+                    }
+                    while (current == null)
+                    {
+                        GameObject created = new GameObject(rootName, false);
+                        m_sceneRoots.Add(created);
+                        current = Nth(m_sceneRoots.Select(g => g.m_transform), rootName, rootIndex);
+                    }
+                }
+                start = 1;
+            }
+            for (int i = start; i < segments.Length; i++)
+            {
+                ParseSegment(segments[i], out string name, out int index);
+                GameObject next = Nth(current.m_transform.m_children, name, index);
+                if (next == null)
+                {
+                    if (!create)
+                    {
+                        return null;
+                    }
+                    while (next == null)
+                    {
+                        GameObject created = new GameObject(name, false);
+                        created.m_transform.SetParent(current.m_transform, false);
+                        next = Nth(current.m_transform.m_children, name, index);
+                    }
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        private static GameObject Nth(IEnumerable<Transform> candidates, string name, int index)
+        {
+            foreach (Transform t in candidates)
+            {
+                if (t.name == name && --index == 0)
+                {
+                    return t.m_gameObject;
+                }
+            }
+            return null;
+        }
+
+        // `PATH.field`, `PATH.Comp.field`, `.field` (prefab root), `..field`.
+        private void SetField(string left, string value, int line)
+        {
+            int dot = left.LastIndexOf('.');
+            if (dot < 0)
+            {
+                Report(line, "no field in '" + left + "'");
+                return;
+            }
+            string field = left.Substring(dot + 1).Trim();
+            string rest = left.Substring(0, dot);
+            string compName = null;
+            string path = rest;
+            int dot2 = rest.LastIndexOf('.');
+            if (dot2 >= 0)
+            {
+                string candidate = rest.Substring(dot2 + 1);
+                if (candidate.Length > 0 && Layouts.FindComponentType(candidate) != null && Resolve(rest.Substring(0, dot2), false) != null)
+                {
+                    compName = candidate;
+                    path = rest.Substring(0, dot2);
+                }
+            }
+            GameObject go = Resolve(path, true);
+            if (go == null)
+            {
+                Report(line, "no object at '" + path + "'");
+                return;
+            }
+            foreach (Component c in go.m_components)
+            {
+                if (compName != null && !IsNamed(c.GetType(), compName))
+                {
+                    continue;
+                }
+                FieldInfo f = FindField(c.GetType(), field);
+                if (f != null)
+                {
+                    f.SetValue(c, Convert(value, f.FieldType, line));
+                    return;
+                }
+            }
+            foreach (Component c in go.m_components)
+            {
+                if (compName != null && !IsNamed(c.GetType(), compName))
+                {
+                    continue;
+                }
+                PropertyInfo p = c.GetType().GetProperty(field, BindingFlags.Instance | BindingFlags.Public);
+                if (p != null && p.CanWrite && p.GetIndexParameters().Length == 0)
+                {
+                    p.SetValue(c, Convert(value, p.PropertyType, line));
+                    return;
+                }
+            }
+            if (compName == null)
+            {
+                switch (field)
+                {
+                    case "layer":
+                        go.m_layer = int.TryParse(value, out int layer) ? layer : LayerMask.NameToLayer(value);
+                        return;
+                    case "tag":
+                        go.m_tag = Unquote(value);
+                        return;
+                    case "active":
+                        go.m_activeSelf = bool.Parse(value);
+                        return;
+                }
+            }
+            Report(line, "no field '" + field + "' on " + (compName ?? "any component of") + " '" + path + "'");
+        }
+
+        private static bool IsNamed(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                if (t.Name == name)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static FieldInfo FindField(Type type, string name)
+        {
+            for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                {
+                    return f;
+                }
+            }
+            return null;
+        }
+
+        private static string Unquote(string v)
+        {
+            v = v.Trim();
+            if (v.Length >= 2 && v[0] == '"' && v[v.Length - 1] == '"')
+            {
+                return v.Substring(1, v.Length - 2);
+            }
+            return v;
+        }
+
+        private static float ParseFloat(string s)
+        {
+            s = s.Trim();
+            if (s.EndsWith("f") || s.EndsWith("F"))
+            {
+                s = s.Substring(0, s.Length - 1);
+            }
+            return float.Parse(s, CultureInfo.InvariantCulture);
+        }
+
+        private static float[] ParseTuple(string v)
+        {
+            v = v.Trim();
+            if (v.StartsWith("(") && v.EndsWith(")"))
+            {
+                v = v.Substring(1, v.Length - 2);
+            }
+            return v.Split(',').Select(ParseFloat).ToArray();
+        }
+
+        // Splits `a, b, (1,2,3)` at the commas outside parentheses.
+        private static List<string> SplitList(string v)
+        {
+            List<string> items = new List<string>();
+            int depth = 0;
+            int start = 0;
+            for (int i = 0; i < v.Length; i++)
+            {
+                if (v[i] == '(')
+                {
+                    depth++;
+                }
+                else if (v[i] == ')')
+                {
+                    depth--;
+                }
+                else if (v[i] == ',' && depth == 0)
+                {
+                    items.Add(v.Substring(start, i - start).Trim());
+                    start = i + 1;
+                }
+            }
+            string last = v.Substring(start).Trim();
+            if (last.Length > 0 || items.Count > 0)
+            {
+                items.Add(last);
+            }
+            return items;
+        }
+
+        private object Convert(string value, Type t, int line)
+        {
+            string v = value.Trim();
+            if (t == typeof(string))
+            {
+                return Unquote(v);
+            }
+            if (v == "null" && !t.IsValueType)
+            {
+                return null;
+            }
+            if (t.IsEnum)
+            {
+                return Enum.Parse(t, v, true);
+            }
+            if (t == typeof(bool))
+            {
+                return bool.Parse(v);
+            }
+            if (t == typeof(float))
+            {
+                return ParseFloat(v);
+            }
+            if (t == typeof(double))
+            {
+                return (double)ParseFloat(v);
+            }
+            if (t.IsPrimitive)
+            {
+                return System.Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
+            }
+            if (t == typeof(Vector2))
+            {
+                float[] a = ParseTuple(v);
+                return new Vector2(a[0], a[1]);
+            }
+            if (t == typeof(Vector3))
+            {
+                float[] a = ParseTuple(v);
+                return new Vector3(a[0], a[1], a.Length > 2 ? a[2] : 0f);
+            }
+            if (t == typeof(Vector4))
+            {
+                float[] a = ParseTuple(v);
+                return new Vector4(a[0], a[1], a.Length > 2 ? a[2] : 0f, a.Length > 3 ? a[3] : 0f);
+            }
+            if (t == typeof(Quaternion))
+            {
+                float[] a = ParseTuple(v);
+                return a.Length == 4 ? new Quaternion(a[0], a[1], a[2], a[3]) : Quaternion.Euler(a[0], a[1], a[2]);
+            }
+            if (t == typeof(Color))
+            {
+                float[] a = ParseTuple(v);
+                return new Color(a[0], a[1], a[2], a.Length > 3 ? a[3] : 1f);
+            }
+            if (t.IsArray)
+            {
+                Type e = t.GetElementType();
+                List<string> items = SplitList(v);
+                Array array = Array.CreateInstance(e, items.Count);
+                for (int i = 0; i < items.Count; i++)
+                {
+                    array.SetValue(Convert(items[i], e, line), i);
+                }
+                return array;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                Type e = t.GetGenericArguments()[0];
+                IList list = (IList)Activator.CreateInstance(t);
+                foreach (string item in SplitList(v))
+                {
+                    list.Add(Convert(item, e, line));
+                }
+                return list;
+            }
+            if (t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                return Reference(Unquote(v), t, line);
+            }
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                return Layouts.LoadAsset(Unquote(v), t);
+            }
+            throw new NotSupportedException("values of type " + t.Name + " are not supported");
+        }
+
+        // A path inside this file, else a prefab name.
+        private Object Reference(string v, Type t, int line)
+        {
+            GameObject go = Resolve(v, false);
+            bool isPrefab = false;
+            if (go == null)
+            {
+                go = Layouts.LoadPrefab(v);
+                isPrefab = true;
+            }
+            if (t == typeof(Object) || t == typeof(GameObject))
+            {
+                return go;
+            }
+            Component c = go.GetComponent(t);
+            if (c == null)
+            {
+                if (isPrefab && go.m_components.Count == 1 && go.m_transform.m_children.Count == 0 && !t.IsAbstract)
+                {
+                    // A blank placeholder prefab: give it the component the field needs.
+                    Engine.s_buildDepth++;
+                    try
+                    {
+                        c = Lifecycle.Create(t, go);
+                    }
+                    finally
+                    {
+                        Engine.s_buildDepth--;
+                    }
+                }
+                else
+                {
+                    Report(line, "'" + v + "' has no " + t.Name);
+                }
+            }
+            return c;
+        }
+    }
+}
