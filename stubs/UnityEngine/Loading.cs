@@ -353,6 +353,7 @@ namespace UnityEngine
         private void Declare(string path, string spec, int line)
         {
             GameObject go = Resolve(path, true);
+            var listed = new Dictionary<Type, int>();
             foreach (string token in spec.Split((char[])null, StringSplitOptions.RemoveEmptyEntries))
             {
                 if (token == "-inactive")
@@ -366,7 +367,15 @@ namespace UnityEngine
                     Report(line, "unknown component type " + token + ": skipped");
                     continue;
                 }
-                AddOnce(go, type);
+                listed[type] = listed.TryGetValue(type, out int n) ? n + 1 : 1;
+                if (listed[type] > 1 && go.m_components.Count(c => c.GetType() == type && !c.m_destroyed) < listed[type])
+                {
+                    Lifecycle.Create(type, go);
+                }
+                else
+                {
+                    AddOnce(go, type);
+                }
             }
         }
 
