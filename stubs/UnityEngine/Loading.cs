@@ -8,6 +8,7 @@ using System.Linq;
 using System.Reflection;
 using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
+using System.Runtime.Loader;
 
 namespace UnityEngine
 {
@@ -179,17 +180,23 @@ namespace UnityEngine
             }
         }
 
+        // The assemblies loaded beside the stand-in (a test may load the game several times, each in a context of its own).
+        private static Assembly[] Loaded()
+        {
+            return AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).Assemblies.ToArray();
+        }
+
         // Component types by simple name, across every loaded assembly (the game's and the stand-ins').
         internal static Type FindComponentType(string name)
         {
-            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            Assembly[] assemblies = Loaded();
             if (s_componentTypes == null || (!s_componentTypes.ContainsKey(name) && assemblies.Length != s_indexedAssemblies))
             {
                 if (!s_loadedBaseDir)
                 {
                     s_loadedBaseDir = true;
                     LoadAssembliesUsingEngine();
-                    assemblies = AppDomain.CurrentDomain.GetAssemblies();
+                    assemblies = Loaded();
                 }
                 Dictionary<string, List<Type>> index = new Dictionary<string, List<Type>>();
                 foreach (Assembly asm in assemblies)
@@ -237,7 +244,7 @@ namespace UnityEngine
         private static void LoadAssembliesUsingEngine()
         {
             string self = typeof(Object).Assembly.GetName().Name;
-            HashSet<string> loaded = new HashSet<string>(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetName().Name));
+            HashSet<string> loaded = new HashSet<string>(Loaded().Select(a => a.GetName().Name));
             string[] files;
             try
             {
@@ -277,7 +284,7 @@ namespace UnityEngine
                     }
                     if (uses && !loaded.Contains(asmName))
                     {
-                        Assembly.Load(AssemblyName.GetAssemblyName(file));
+                        AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).LoadFromAssemblyName(AssemblyName.GetAssemblyName(file));
                     }
                 }
                 catch (Exception)

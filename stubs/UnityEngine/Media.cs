@@ -89,11 +89,13 @@ namespace UnityEngine
     }
 
     // Animator: the current state name and its normalized time, advanced by deltaTime * speed each frame
-    // (every clip is taken to last 1 s). Layouts may set m_defaultState and m_loopStates.
+    // (every clip is taken to last 1 s). Layouts may set m_defaultState, m_loopStates and m_events: the
+    // clips' animation events, "State@time=Method", sent to the object when the state's time passes time.
     public class Animator : Behaviour, ITicking
     {
         [SerializeField] internal string m_defaultState = "";
         [SerializeField] internal string[] m_loopStates = new string[0];
+        [SerializeField] internal string[] m_events = new string[0];
         [SerializeField] internal float m_speed = 1f;
         internal string m_state;
         internal float m_normalizedTime;
@@ -139,7 +141,19 @@ namespace UnityEngine
 
         public void Update(float deltaTime)
         {
+            float before = m_normalizedTime;
             m_normalizedTime += deltaTime * m_speed;
+            string state = m_state ?? m_defaultState;
+            foreach (string e in m_events)
+            {
+                int at = e.IndexOf('@');
+                int eq = e.IndexOf('=');
+                float time = float.Parse(e.Substring(at + 1, eq - at - 1), System.Globalization.CultureInfo.InvariantCulture);
+                if (e.Substring(0, at) == state && before < time && m_normalizedTime >= time)
+                {
+                    gameObject.SendMessage(e.Substring(eq + 1), null, SendMessageOptions.DontRequireReceiver);
+                }
+            }
         }
 
         void ITicking.Tick(float deltaTime)

@@ -1,0 +1,248 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Daily rewards and gifts: sign-in, lucky wheel, month card, gift bags, daily tasks.
+public class DailyTests
+{
+    const string TL = "GUI/AnchorCenter/MainWindow/AnchorTL/btns/";
+    const string Sign = "GUI/AnchorCenter/SignGiftWindow/AnchorCenter/ItemList/";
+    const string Reward = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/";
+
+    // Noon of a fixed local day, plus whole days: what the server's time answer would set.
+    static int Day(int days)
+    {
+        return (int)new DateTimeOffset(new DateTime(2026, 6, 1, 12, 0, 0, DateTimeKind.Local)).ToUnixTimeSeconds() + days * 86400;
+    }
+
+    // A returning player past the newbie trial, with the server's time.
+    static void Start(int day)
+    {
+        Play.LaunchReturning();
+        GameData.SetDungeonStar(1001000, 1, 1, 1);
+        Singleton<Clock>.Instance.SetGameTime(Day(day));
+    }
+
+    static bool Clickable(string path)
+    {
+        return Engine.FindPath(path).GetComponent<BoxCollider>().enabled;
+    }
+
+    static bool Shown(string path)
+    {
+        GameObject go = Engine.FindPath(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    [Fact]
+    public void SignInGrantsTodaysRewardOnceAndMovesTheStreak()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            Play.Click(TL + "BTN-SignGift");
+            Assert.True(Clickable(Sign + "RewardList0/Icon/IconBg"));
+            Assert.False(Clickable(Sign + "RewardList1/Icon/IconBg"));
+            int gold = GameData.GetItemNum(2);
+            Play.Click(Sign + "RewardList0/Icon/IconBg");
+            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(1, GameData.signData.Login_Reward_Day);
+            Assert.Contains("Item0/num: text=\"1000\"", Play.Show(Reward));
+            Play.Click(Reward + "BtnOk");
+
+            Play.Click(TL + "BTN-SignGift");
+            Assert.False(Clickable(Sign + "RewardList0/Icon/IconBg"));
+            Play.Click(Sign + "RewardList0/Icon/IconBg");
+            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Play.Click("GUI/AnchorCenter/SignGiftWindow/AnchorCenter/Bg/Btn_close");
+
+            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            int diamonds = GameData.GetItemNum(1);
+            Play.Click(TL + "BTN-SignGift");
+            Assert.True(Clickable(Sign + "RewardList1/Icon/IconBg"));
+            Play.Click(Sign + "RewardList1/Icon/IconBg");
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Assert.Equal(2, GameData.signData.Login_Reward_Day);
+        });
+    }
+    const string Wheel = "GUI/AnchorCenter/LuckyWheelWindow/AnchorCenter/";
+
+    // Items on the wheel's slots, counted before and after a spin.
+    static int[] Held()
+    {
+        int[] ids = { 1, 2, 3, 4, 20002 };
+        return Array.ConvertAll(ids, GameData.GetItemNum);
+    }
+
+    [Fact]
+    public void WheelSpinsFreeOncePerPeriodThenForACouponAndGrantsTheDrawnSlot()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            Play.Click(TL + "BTN-LuckWheel");
+            Assert.Contains("FreeLabel", Play.Show(Wheel + "MainUI_Big/GoButton"));
+            int[] before = Held();
+            Play.Click(Wheel + "MainUI_Big/GoButton");
+            Assert.Equal(Day(0), GameData.wheelData.Last_Wheel_TimeStamp);
+            Play.Click(Wheel + "CloseButton");
+            Assert.Contains("LuckyWheelWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Equal(before, Held());
+            Play.Wait(12);
+            Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
+            int[] after = Held();
+            int changed = 0;
+            for (int slot = 1; slot <= 8; slot++)
+            {
+                ConfigLuckyWheelData data = ConfigLuckyWheelDataMgr.Get(slot);
+                int i = Array.IndexOf(new[] { 1, 2, 3, 4, 20002 }, data.item_id);
+                if (after[i] - before[i] == data.item_num)
+                {
+                    changed++;
+                    Assert.Contains("Item0/num: text=\"" + data.item_num + "\"", Play.Show(Reward));
+                }
+            }
+            Assert.Equal(1, changed);
+            Play.Click(Reward + "BtnOk");
+
+            // Within the period and without a coupon: the refusal, nothing spent or drawn.
+            GameData.SetItemNum(4, 0);
+            Play.Click(Wheel + "MainUI_Big/GoButton");
+            Assert.Contains("lab_text: text=\"转盘券不足\"", Play.Show("GUI/AnchorCenter/MessageBox"));
+            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Assert.False(LuckyWheelWindow.RotateState);
+
+            GameData.SetItemNum(4, 2);
+            Play.Click(Wheel + "MainUI_Big/GoButton");
+            Assert.True(LuckyWheelWindow.RotateState);
+            Assert.Equal(1, GameData.GetItemNum(4));
+            Assert.Equal(Day(0), GameData.wheelData.Last_Wheel_TimeStamp);
+            Play.Wait(12);
+            Assert.False(LuckyWheelWindow.RotateState);
+            Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
+        });
+    }
+    const string Card = "GUI/AnchorCenter/MonthcardWindow/AnchorCenter/Panel/";
+
+    [Fact]
+    public void MonthCardGivesItsDailyRewardOnceADayAndIsNotSoldUnpaid()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            Play.Click(TL + "BTN-MonthCard");
+            Play.Click(Card + "btn_buy");
+            Assert.Equal(0, GameData.globalData.monthcard_flag);
+            Assert.False(Shown(Card + "btn_get"));
+            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Play.Click(Card + "btn_close");
+
+            GameData.globalData.monthcard_flag = 1;
+            int diamonds = GameData.GetItemNum(1);
+            Play.Click(TL + "BTN-MonthCard");
+            Play.Click(Card + "btn_get");
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Assert.Contains("Item0/num: text=\"10\"", Play.Show(Reward));
+            Play.Click(Reward + "BtnOk");
+
+            Play.Click(TL + "BTN-MonthCard");
+            Assert.False(Shown(Card + "btn_get"));
+            Assert.True(Shown(Card + "btn_hasget"));
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Play.Click(Card + "btn_close");
+
+            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            Play.Click(TL + "BTN-MonthCard");
+            Play.Click(Card + "btn_get");
+            Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
+        });
+    }
+    const string Tasks = "GUI/AnchorCenter/TaskWindow/AnchorCenter/ItemList/";
+
+    // What a finished run reports to the daily tasks (LevelResultWindow/KupaoResultWindow.SaveTaskInfo),
+    // enough for every quest of the table.
+    static void BigRun()
+    {
+        GameData.RefleshInfiniteScore(100000);
+        GameData.RefleshTaskScore(100000);
+        GameData.RefleshPerfectstartTimes(10);
+        GameData.RefleshOvertakeTimes(10);
+        GameData.RefleshQteTimes(10);
+        GameData.RefleshRunXHasNotKnock(0, 10000);
+        GameData.PickUpItem(new System.Collections.Generic.List<ItemData> { new ItemData(21013, 100), new ItemData(21001, 100) });
+    }
+
+    [Fact]
+    public void DailyTasksAreDrawnCountedClaimedOnceAndLeadToTheirScreen()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            Play.Click(TL + "BTN-Task");
+            Assert.Equal(3, GameData.GetTaskNum());
+            var types = new System.Collections.Generic.HashSet<int>();
+            for (int i = 0; i < 3; i++)
+            {
+                ConfigDailyQuestData quest = ConfigDailyQuestDataMgr.Get(GameData.GetTask(i).id);
+                Assert.Equal(1, quest.open);
+                Assert.True(types.Add(quest.type));
+                Assert.Contains("GiftItem" + (i + 1) + "/Slider/num: text=\"0/" + quest.GetMax() + "\"", Play.Show(Tasks));
+            }
+            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+
+            GameData.RefleshOvertakeTimes(3);
+            BigRun();
+            Play.Click(TL + "BTN-Task");
+            TaskItemData first = GameData.GetTask(0);
+            ConfigDailyQuestData done = ConfigDailyQuestDataMgr.Get(first.id);
+            Assert.Equal(first.max, first.num);
+            Assert.Contains("GiftItem1/btn/desc: text=\"" + ConfigMultilingualDataMgr.Get(31).value + "\"", Play.Show(Tasks));
+            int held = GameData.GetItemNum(done.reward_baseid);
+            Play.Click(Tasks + "GiftItem1/btn");
+            Assert.Equal(held + done.reward_num, GameData.GetItemNum(done.reward_baseid));
+            Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Contains("GiftItem1/btn/desc: text=\"" + ConfigMultilingualDataMgr.Get(33).value + "\"", Play.Show(Tasks));
+            Play.Click(Reward + "BtnOk");
+            Assert.False(Clickable(Tasks + "GiftItem1/btn"));
+            Play.Click(Tasks + "GiftItem1/btn");
+            Assert.Equal(held + done.reward_num, GameData.GetItemNum(done.reward_baseid));
+            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+
+            // The next day past the refresh hour: three new open quests; an unfinished one's button
+            // goes to the screen that advances it.
+            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            Play.Click(TL + "BTN-Task");
+            Assert.Equal(0, GameData.GetTask(0).num);
+            int ui = ConfigDailyQuestDataMgr.Get(GameData.GetTask(0).id).which_ui;
+            Play.Click(Tasks + "GiftItem1/btn");
+            Assert.DoesNotContain("TaskWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Contains(new[] { "", "MapWindow", "KupaoShopWindow", "LevelupWindow" }[ui], WindowManager.Instance.OpenedWindows());
+        });
+    }
+
+    [Fact]
+    public void DailyTasksRenewOnlyOncePastTheRefreshHour()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            Play.Click(TL + "BTN-Task");
+            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+            GameData.RefleshOvertakeTimes(1);
+            int stamp = GameData.taskData.Reflesh_Task_TimeStamp;
+            // 23:00 the same day, then 04:00 the next day (the hour is 5): the same quests.
+            foreach (int later in new[] { 11 * 3600, 16 * 3600 })
+            {
+                Singleton<Clock>.Instance.SetGameTime(Day(0) + later);
+                Play.Click(TL + "BTN-Task");
+                Assert.Equal(stamp, GameData.taskData.Reflesh_Task_TimeStamp);
+                Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+            }
+            Singleton<Clock>.Instance.SetGameTime(Day(0) + 17 * 3600 + 60);
+            Play.Click(TL + "BTN-Task");
+            Assert.Equal(Day(0) + 17 * 3600 + 60, GameData.taskData.Reflesh_Task_TimeStamp);
+            Assert.Equal(3, GameData.GetTaskNum());
+        });
+    }
+}

@@ -1,0 +1,59 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ExtrasTests
+{
+    [Fact]
+    public void TestWindowTurnsItsSpritesRoundTheEllipse()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            SingletonWindow<TestWindow>.Instance.Open();
+            string root = "GUI/AnchorCenter/TestWindow/AnchorCenter/";
+            Vector3[] start = Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition).ToArray();
+            Play.Click(root + "btn_left");
+            Vector3[] turned = Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition).ToArray();
+            Assert.Equal(start.OrderBy(p => p.x).ThenBy(p => p.y), turned.OrderBy(p => p.x).ThenBy(p => p.y));
+            Assert.All(Enumerable.Range(0, 4), i => Assert.NotEqual(start[i], turned[i]));
+            Play.Click(root + "btn_right");
+            Assert.Equal(start, Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition));
+        });
+    }
+
+    [Fact]
+    public void SplashFadesItsLogoInAndOutThenLoadsTheStart()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            Engine.LoadScene("splash");
+            UITexture logo = Engine.FindPath("Splash/Logo").GetComponent<UITexture>();
+            Engine.Run(0.25f);
+            Assert.InRange(logo.color.a, 0.1f, 0.9f);
+            Engine.Run(1f);
+            Assert.Equal(1f, logo.color.a);
+            Assert.Null(Engine.FindPath("GameMgr"));
+            Engine.Run(1f);
+            Assert.NotNull(Engine.FindPath("GameMgr"));
+            Assert.Null(Engine.FindPath("Splash"));
+        });
+    }
+
+    [Fact]
+    public void FpsWritesFrameTimeAndRateOnceASecond()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            GameObject go = new GameObject("FPS");
+            FPS fps = go.AddComponent<FPS>();
+            fps.InfoLabel = go.AddComponent<UILabel>();
+            Engine.Run(0.5f);
+            Assert.Equal("", fps.InfoLabel.text ?? "");
+            Engine.Run(0.6f);
+            Assert.Matches(@"^\d+\.\dms 4\d\.\d\dFPS$", fps.InfoLabel.text);
+        });
+    }
+}

@@ -1,0 +1,319 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The start (issue 6), the player data (issue 5) and the config rules the jobs rest on (issue 4).
+public class StartTests
+{
+    const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
+    const string Box = "GUI/AnchorCenter/MessageBox/";
+
+    static int s_tiliSeen;
+
+    static string Text(string path)
+    {
+        return Engine.FindPath(path).GetComponent<UILabel>().text;
+    }
+
+    static bool Shown(string path)
+    {
+        GameObject go = Engine.FindPath(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    static int Unix(int year, int month, int day, int hour, int minute)
+    {
+        return (int)new DateTimeOffset(new DateTime(year, month, day, hour, minute, 0, DateTimeKind.Local)).ToUnixTimeSeconds();
+    }
+
+    // Issue 6: start.
+    [Fact]
+    public void ReturningPlayerGoesThroughTheLoadingScreenToTheMainMenu()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            PlayerPrefs.SetString("Player_GuideDataFlag", "{\"m_guide_id\":" + Play.GuideDone + "}");
+            PlayerPrefs.Save();
+            GameHost.Boot();
+            Engine.Frame();
+            Assert.True(Shown("GUI/LoadingWindow"));
+            Assert.DoesNotContain("MainWindow", WindowManager.Instance.OpenedWindows());
+
+            Play.Wait(2);
+            Play.NoErrors();
+            Assert.False(Shown("GUI/LoadingWindow"));
+            Assert.Equal("main", Singleton<SceneMgr>.Instance.CurrentSceneName);
+            Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Equal("1000", Text(Top + "gold/num"));
+            Assert.Equal("10", Text(Top + "stone/num"));
+            Assert.Equal("30", Text(Top + "tili/num"));
+            Assert.Equal(ConfigMultilingualDataMgr.Get(1).value, Text(Top + "Name"));
+            Assert.Equal(ConfigPlayerDataMgr.Get(10001).name, Text("GUI/AnchorCenter/MainWindow/AnchorR/info/name"));
+            Assert.Equal("Lv1", Text("GUI/AnchorCenter/MainWindow/AnchorR/info/name/LV"));
+            Assert.True(MainWindow.Instance.player.GetCurCityPlayer().gameObject.activeInHierarchy);
+            Assert.True(MainWindow.Instance.player.LoadDone);
+        });
+    }
+
+    // Issue 6: game-state switching and the login state.
+    [Fact]
+    public void ChangeStateReleasesTheOldWindowsAndLoginEntersTheMainState()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            GameObject menu = SingletonWindow<MainWindow>.Instance.Wnd;
+            Singleton<GameStateMgr>.Instance.ChangeState("GameState_Login");
+            Play.Wait(1);
+            Play.NoErrors();
+            Assert.True(menu == null);
+            Assert.Equal("login", Singleton<SceneMgr>.Instance.CurrentSceneName);
+            Assert.DoesNotContain(Engine.Roots, r => r.name == "roles");
+            Assert.Equal(new List<string> { "LoginWindow" }, WindowManager.Instance.OpenedWindows());
+
+            Play.Click("GUI/AnchorCenter/LoginWindow/AnchorBottom/BTN-Login");
+            Play.Wait(2);
+            Play.NoErrors();
+            Assert.Equal("main", Singleton<SceneMgr>.Instance.CurrentSceneName);
+            Assert.Contains(Engine.Roots, r => r.name == "roles");
+            Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
+            Assert.DoesNotContain("LoginWindow", WindowManager.Instance.OpenedWindows());
+        });
+    }
+
+    // Issue 6: the top bar's stamina regeneration.
+    [Fact]
+    public void TopBarRegainsStaminaPerPeriodUpToTheMaxWithTheCountdownAtZero()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            GameData.globalData.tili = 0;
+            Play.Wait(1.1f);
+            Assert.False(Shown(Top + "tili/num"));
+            Assert.True(Shown(Top + "tili/Countdown"));
+            Assert.Matches("^0[45]:[0-5][0-9]$", Text(Top + "tili/Countdown"));
+
+            Singleton<Clock>.Instance.SetGameTime((int)Singleton<Clock>.Instance.seconds + 2 * 300 + 1);
+            Play.Wait(1.1f);
+            Assert.Equal(2, GameData.globalData.tili);
+            Assert.Equal("2", Text(Top + "tili/num"));
+            Assert.False(Shown(Top + "tili/Countdown"));
+
+            Singleton<Clock>.Instance.SetGameTime((int)Singleton<Clock>.Instance.seconds + 100 * 300);
+            Play.Wait(1.1f);
+            Assert.Equal(30, GameData.globalData.tili);
+            Play.NoErrors();
+        });
+    }
+
+    // Issue 6: the message box runs the handler of the button clicked.
+    [Fact]
+    public void MessageBoxButtonsRunTheirHandlers()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            int gold = GameData.gold;
+            int diamond = GameData.diamond;
+
+            MessageBox.Open("title", "text", MessageBox.Mode.Ok, args => GameData.AddItem(2, 1));
+            Play.Wait(0.1f);
+            Assert.False(Shown(Box + "btn_cancel"));
+            Play.Click(Box + "btn_sure2");
+            Assert.Equal(gold + 1, GameData.gold);
+            Assert.False(SingletonWindow<MessageBox>.Instance.IsOpened);
+
+            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(2, 1), null, () => GameData.AddItem(1, 1));
+            Play.Wait(0.1f);
+            Assert.Equal(ConfigMultilingualDataMgr.Get(20).value, Text(Box + "btn_cancel/Label"));
+            Play.Click(Box + "btn_cancel");
+            Assert.Equal(gold + 1, GameData.gold);
+            Assert.Equal(diamond + 1, GameData.diamond);
+
+            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(2, 1), null, () => GameData.AddItem(1, 1));
+            Play.Wait(0.1f);
+            Assert.Equal(ConfigMultilingualDataMgr.Get(19).value, Text(Box + "btn_sure/Label"));
+            Play.Click(Box + "btn_sure");
+            Assert.Equal(gold + 2, GameData.gold);
+            Assert.Equal(diamond + 1, GameData.diamond);
+        });
+    }
+
+    // Issue 6: the reward window grants what it shows.
+    [Fact]
+    public void RewardWindowGrantsTheItemsItShows()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            int gold = GameData.gold;
+            ConfigPurchaseDataMgr.CurPurchaseData = ConfigPurchaseDataMgr.Get(40060105);
+            SingletonWindow<RewardWindow>.Instance.Open(3, null, string.Empty);
+            Play.Wait(0.1f);
+            Assert.Equal(gold + 10000, GameData.gold);
+            Assert.Equal("10000", Text("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/Item0/num"));
+            Assert.Equal((gold + 10000).ToString(), Text(Top + "gold/num"));
+            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Assert.False(SingletonWindow<RewardWindow>.Instance.IsOpened);
+            Assert.Equal(gold + 10000, GameData.gold);
+        });
+    }
+
+    // Issue 6: quit saves the data, then the framework goes.
+    [Fact]
+    public void QuitSavesTheDataBeforeTheFrameworkGoes()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            GameData.gold = 4321;
+            typeof(GameMgr).GetMethod("OnApplicationQuit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(GameMgr.Instance, null);
+            string saved = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
+            Assert.Contains("{\\\"id\\\":2,\\\"num\\\":4321}", saved);
+            Engine.Frame();
+            Assert.DoesNotContain(Engine.Roots, r => r.name == "Framework");
+        });
+    }
+
+    // Issue 5: the first launch's starter pack, kept by a second launch with what was saved since.
+    [Fact]
+    public void FirstLaunchGrantsTheStarterPackAndASecondLaunchKeepsTheSave()
+    {
+        string folder = Fresh.NewDataFolder();
+        Fresh.Run(() =>
+        {
+            Play.Launch();
+            Play.Wait(1);
+            Assert.Equal(1000, GameData.gold);
+            Assert.Equal(10, GameData.diamond);
+            Assert.Equal(30, GameData.globalData.tili);
+            Assert.Equal(10001, GameData.globalData.curPlayerId);
+            Assert.Equal(1, GameData.GetPlayerLevel(10001));
+            Assert.Equal(1, GameData.GetPlayerClothes(10001));
+            Assert.Equal(ConfigMultilingualDataMgr.Get(1).value, GameData.globalData.name);
+
+            GameData.AddItem(2, 234);
+            GameData.SetPlayerLevel(10002, 3);
+            GameData.SetDungeonStar(1001001, 1, 0, 1);
+            GameData.signData.Login_Reward_Day = 3;
+            GameData.signData.SetDayRewardFlag(2, 1);
+            GameData.AddTask(5, 0, 50, 0);
+            GameData.SetTaskNum(5, 20);
+            GameHost.Quit();
+            Play.NoErrors();
+        }, folder);
+        Fresh.Run(() =>
+        {
+            Play.Launch();
+            Play.Wait(1);
+            Play.NoErrors();
+            Assert.Equal(1234, GameData.gold);
+            Assert.Equal(10, GameData.diamond);
+            Assert.Equal(1, GameData.GetPlayerLevel(10001));
+            Assert.Equal(3, GameData.GetPlayerLevel(10002));
+            DungeonSubData stars = GameData.GetDungeonData(1001001);
+            Assert.Equal((1, 0, 1), (stars.dung_st1, stars.dung_st2, stars.dung_st3));
+            Assert.Equal(3, GameData.signData.Login_Reward_Day);
+            Assert.Equal(1, GameData.signData.GetDayRewardFlag(2));
+            Assert.Equal((5, 20, 50), (GameData.GetTask(0).id, GameData.GetTask(0).num, GameData.GetTask(0).max));
+        }, folder);
+    }
+
+    // Issue 5: AddItem refuses an overdraw; stamina clamps at 0 and tells its listeners.
+    [Fact]
+    public void AddItemRefusesAnOverdrawAndStaminaClampsAtZero()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            GameData.AddItem(2, -1001);
+            Assert.Equal(1000, GameData.gold);
+            GameData.AddItem(2, -1000);
+            Assert.Equal(0, GameData.gold);
+
+            GameData.globalData.tili = 2;
+            s_tiliSeen = -1;
+            GameAction.tiliChangeAction += (tili, infinite) => s_tiliSeen = tili;
+            GameData.globalData.tili -= 5;
+            Assert.Equal(0, GameData.globalData.tili);
+            Assert.Equal(0, s_tiliSeen);
+            Play.NoErrors();
+        });
+    }
+
+    // Issue 5: DiffDay counts calendar days by the game clock.
+    [Fact]
+    public void DiffDayCountsCalendarDays()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            Singleton<Clock>.Instance.SetGameTime(Unix(2026, 3, 10, 0, 1));
+            Assert.Equal(1, GameMgr.DiffDay(Unix(2026, 3, 9, 23, 59)));
+            Assert.Equal(0, GameMgr.DiffDay(Unix(2026, 3, 10, 0, 0)));
+            Assert.Equal(-1, GameMgr.DiffDay(Unix(2026, 3, 11, 0, 0)));
+            Assert.Equal(31, GameMgr.DiffDay(Unix(2026, 2, 7, 12, 0)));
+        });
+    }
+
+    // Issue 4: quest goals by trigger and the constants' rules, from the shipped files.
+    [Fact]
+    public void QuestGoalsAndConstantRulesFromTheShippedConfig()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            ConfigControl.Load(null);
+            Assert.Equal(1000, ConfigDailyQuestDataMgr.Get(1).GetMax());
+            Assert.Equal(50, ConfigDailyQuestDataMgr.Get(5).GetMax());
+            Assert.Equal(100, ConfigDailyQuestDataMgr.Get(7).GetMax());
+            Assert.Equal(1, ConfigDailyQuestDataMgr.Get(8).GetMax());
+            Assert.Equal(new List<int> { 10001, 1, 1 }, ConfigConstantDataMgr.GetInts("newbieplayermsg"));
+
+            // 2026-03-11 is a Wednesday (day 3).
+            ConfigConstantDataMgr.Add(new ConfigConstantData { key = "purchase_day_3", value = "10,22" });
+            Assert.False(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 9, 59)));
+            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 10, 0)));
+            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 22, 59)));
+            Assert.False(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 23, 0)));
+            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 12, 23, 0)));
+        });
+    }
+
+    // Issue 4: the shop lists by tab and shop, the wheel's weights, the skill a level has.
+    [Fact]
+    public void PurchaseListsWheelWeightsAndSkillsByLevel()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            ConfigControl.Load(null);
+            Assert.Equal(new[] { 40060105, 40060106, 40060107 }, ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Purchase).Select(p => p.id));
+            Assert.Equal(new[] { 40060103, 40060104 }, ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Shop).Select(p => p.id));
+
+            UnityEngine.Random.seed = 7;
+            int[] drawn = new int[9];
+            for (int i = 0; i < 10000; i++)
+            {
+                drawn[ConfigLuckyWheelDataMgr.GetRandomItem(ConfigLuckyWheelDataMgr.Flag.Quan_Dozen)]++;
+            }
+            int[] weights = { 0, 0, 5, 10, 15, 15, 20, 15, 20 };
+            for (int slot = 1; slot <= 8; slot++)
+            {
+                Assert.InRange(drawn[slot], weights[slot] * 100 - 150, weights[slot] * 100 + 150);
+            }
+            Assert.Equal(0, drawn[1]);
+
+            Assert.Null(ConfigSkillDataMgr.GetByJob_Lv(10001, 0));
+            Assert.Equal(1101, ConfigSkillDataMgr.GetByJob_Lv(10001, 2).id);
+            Assert.Equal(1102, ConfigSkillDataMgr.GetByJob_Lv(10001, 3).id);
+            Assert.Equal(1202, ConfigSkillDataMgr.GetByJob_Lv(10002, 30).id);
+        });
+    }
+}
