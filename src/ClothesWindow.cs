@@ -148,6 +148,7 @@ public class ClothesWindow : SingletonWindow<ClothesWindow>
         {
             //==============已拥有，设置==============
             GameData.SetPlayerClothes(playerId, indexClothes);
+            m_cancelCb = null;
         }
         else
         {

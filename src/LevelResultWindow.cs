@@ -272,7 +272,7 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
                 SaveTaskInfo();
 
                 var rewardDatas = Module<KupaoModeMgr>.Instance.To<KupaoModeTask>().dungeonData.GetReward(ConfigDungeonData.RewardType.FirstSuccess);
-                Logger.Debug("rewardDatas.id == " + rewardDatas [0].item_id + " rewardDatas.num = " + rewardDatas[0].count);
+                if (rewardDatas.Count != 0) Logger.Debug("rewardDatas.id == " + rewardDatas [0].item_id + " rewardDatas.num = " + rewardDatas[0].count);
                 // The first-pass panel appears only when the level has no stored stars yet, this
                 // run earned at least one star, and the level defines a first-success reward.
                 // Otherwise the normal result panel starts at once.

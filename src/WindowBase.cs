@@ -11,6 +11,7 @@ public abstract class WindowBase
 {
     protected internal GameObject m_wnd;
     private WindowDef.LayerType m_layer;
+    private bool m_activating;
 
     protected WindowBase(WindowDef.LayerType layer)
     {
@@ -27,6 +28,8 @@ public abstract class WindowBase
         get { return m_wnd; }
     }
 
+    // An Open made from inside this window's own OnActive(true) (GiftBagWindow does so) does not
+    // run OnActive again.
     public virtual void Open()
     {
         if (m_wnd == null)
@@ -36,7 +39,19 @@ public abstract class WindowBase
         m_wnd.SetActive(true);
         IsOpened = true;
         Singleton<WindowManager>.Instance.SetOpened(this, true);
-        OnActive(true);
+        if (m_activating)
+        {
+            return;
+        }
+        m_activating = true;
+        try
+        {
+            OnActive(true);
+        }
+        finally
+        {
+            m_activating = false;
+        }
     }
 
     public virtual void Close()

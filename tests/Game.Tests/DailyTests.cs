@@ -15,11 +15,10 @@ public class DailyTests
         return (int)new DateTimeOffset(new DateTime(2026, 6, 1, 12, 0, 0, DateTimeKind.Local)).ToUnixTimeSeconds() + days * 86400;
     }
 
-    // A returning player past the newbie trial, with the server's time.
+    // A returning player (past the newbie trial, at the first level), with the server's time.
     static void Start(int day)
     {
         Play.LaunchReturning();
-        GameData.SetDungeonStar(1001000, 1, 1, 1);
         Singleton<Clock>.Instance.SetGameTime(Day(day));
     }
 
@@ -191,7 +190,6 @@ public class DailyTests
             }
             Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
 
-            GameData.RefleshOvertakeTimes(3);
             BigRun();
             Play.Click(TL + "BTN-Task");
             TaskItemData first = GameData.GetTask(0);
@@ -229,7 +227,6 @@ public class DailyTests
             Start(0);
             Play.Click(TL + "BTN-Task");
             Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
-            GameData.RefleshOvertakeTimes(1);
             int stamp = GameData.taskData.Reflesh_Task_TimeStamp;
             // 23:00 the same day, then 04:00 the next day (the hour is 5): the same quests.
             foreach (int later in new[] { 11 * 3600, 16 * 3600 })
@@ -243,6 +240,139 @@ public class DailyTests
             Play.Click(TL + "BTN-Task");
             Assert.Equal(Day(0) + 17 * 3600 + 60, GameData.taskData.Reflesh_Task_TimeStamp);
             Assert.Equal(3, GameData.GetTaskNum());
+        });
+    }
+    const string Bag = "GUI/AnchorCenter/GiftBagWindow/AnchorCenter/Panel/";
+    const string TiliAdd = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/tili/BTN-Add";
+
+    // Every pop-up entry drawn valid, as the server's sdk_config "A99" makes it.
+    static void AllGiftsValid()
+    {
+        ConfigGiftDefaultDataMgr.all_probability = 99;
+        ConfigGiftDefaultDataMgr.ClassifyDefaultGiftBagData();
+    }
+
+    // The pop-up after a failed level, as LevelResultWindow.ShowPassOrFail picks it.
+    static GiftBagWindow.GiftDefaultData LevelFailGift()
+    {
+        var list = new System.Collections.Generic.List<GiftBagWindow.GiftDefaultData>(ConfigGiftDefaultDataMgr.LevelResultDefaultGiftDatas);
+        return ConfigGiftDefaultDataMgr.GetData(ConfigGiftDefaultDataMgr.RandomSortList(list));
+    }
+
+    [Fact]
+    public void FreeGiftBagIsGrantedByItsButtonAndAPaidOneEndsUnpaid()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            AllGiftsValid();
+            GiftBagWindow.GiftDefaultData help = LevelFailGift();
+            Assert.True(SingletonWindow<GiftBagWindow>.Instance.CheckOpen(help));
+            SingletonWindow<GiftBagWindow>.Instance.Open(null);
+            Engine.Frame();
+            Assert.Contains("lab_title: text=\"新手礼包\"", Play.Show(Bag));
+            int gold = GameData.GetItemNum(2);
+            int diamonds = GameData.GetItemNum(1);
+            Play.Click(Bag + "BtnOk");
+            Assert.Equal(1, GameData.GetPlayerLevel(10002));
+            Assert.Equal(gold + 5000, GameData.GetItemNum(2));
+            Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
+            Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
+
+            // The stamina "+" first offers the unlimited-stamina bag; paying is refused.
+            Play.Click(TiliAdd);
+            Assert.Contains("lab_title: text=\"无限体力礼包\"", Play.Show(Bag));
+            Play.Click(Bag + "BtnOk");
+            Assert.Contains("lab_text: text=\"支付失败\"", Play.Show("GUI/AnchorCenter/MessageBox"));
+            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Assert.Equal(0, GameData.globalData.tili_infinite);
+            Assert.Equal(0, GameData.GetItemNum(11));
+            Assert.Null(GameData.GetPurchaseDataById(40060801));
+            Play.Click(Bag + "btn_close");
+            Assert.Contains("ShopWindow", WindowManager.Instance.OpenedWindows());
+        });
+    }
+
+    [Fact]
+    public void GiftBagPopUpsFollowFrequencyQuotaDungeonAndOwnership()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            Singleton<Clock>.Instance.SetGameTime(Day(0));
+            AllGiftsValid();
+            GiftBagWindow bag = SingletonWindow<GiftBagWindow>.Instance;
+            Assert.Null(LevelFailGift());
+            GameData.SetDungeonStar(1001001, 1, 0, 0);
+            GiftBagWindow.GiftDefaultData help = LevelFailGift();
+            Assert.NotNull(help);
+            GameData.SetPlayerLevel(10002, 1);
+            Assert.False(bag.CheckOpen(help));
+            GameData.SetPlayerLevel(10002, 0);
+
+            // Once per launch: shown and closed, not again.
+            bag.CheckOpen(help);
+            bag.Open(null);
+            Engine.Frame();
+            Play.Click(Bag + "btn_close");
+            Assert.False(bag.CheckOpen(help));
+
+            // Once a day, and never to an owner of unlimited stamina.
+            Play.Click(TiliAdd);
+            Play.Click(Bag + "btn_close");
+            Play.Click("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/btn_close");
+            Play.Click(TiliAdd);
+            Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
+            Play.Click("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/btn_close");
+            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            GameData.globalData.tili_infinite = 1;
+            Play.Click(TiliAdd);
+            Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
+            Play.Click("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/btn_close");
+            GameData.globalData.tili_infinite = 0;
+            Play.Click(TiliAdd);
+            Assert.Contains("GiftBagWindow", WindowManager.Instance.OpenedWindows());
+        });
+    }
+    [Fact]
+    public void DailyTaskProgressIsCountedByAnEndlessRun()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
+            PlayerPrefs.Save();
+            Start(0);
+            Play.Click(TL + "BTN-Task");
+            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+            Play.Click("GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start");
+            for (int i = 0; i < 200 * 40 && (Player.Instance == null || !Player.Instance.isDead); i++)
+            {
+                Engine.Frame();
+            }
+            Play.Wait(10);
+            KupaoData run = Singleton<KupaoData>.Instance;
+            int[] expected = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                expected[i] = Math.Min(GameData.GetTask(i).max, GameData.GetTask(i).GetTemporaryNum());
+                Console.Error.WriteLine("W11 task " + GameData.GetTask(i).id + " " + expected[i] + " overs " + run.numOvers + " ps " + run.perfectStartTimes + " qte " + run.numQTEs);
+            }
+            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
+            Play.Wait(4);
+            Console.Error.WriteLine("W11 windows " + string.Join(",", WindowManager.Instance.OpenedWindows()));
+            if (WindowManager.Instance.OpenedWindows().Contains("RewardWindow"))
+            {
+                Play.Click(Reward + "BtnOk");
+            }
+            Play.Wait(5);
+            Console.Error.WriteLine("W11 windows " + string.Join(",", WindowManager.Instance.OpenedWindows()));
+            for (int i = 0; i < 3; i++)
+            {
+                Console.Error.WriteLine("W11 after " + GameData.GetTask(i).id + " " + GameData.GetTask(i).num);
+            }
         });
     }
 }

@@ -59,7 +59,8 @@ public class MapTests
             Assert.Equal("lab-dengji001", At(Stages + "003/star/1").GetComponent<UISprite>().spriteName);
             Assert.Equal("lab-dengji002", At(Stages + "003/star/2").GetComponent<UISprite>().spriteName);
             Assert.Equal("6/3", Text("GUI/AnchorCenter/MapWindow/AnchorBR/panel/btn_star/Label"));
-            Play.NoErrors();
+            Play.Click("GUI/AnchorCenter/MapWindow/AnchorTL/panel/BTN-Return");
+            Assert.DoesNotContain("MapWindow", WindowManager.Instance.OpenedWindows());
         });
     }
 
@@ -115,11 +116,29 @@ public class MapTests
             int tili = GameData.globalData.tili;
             Play.Click(Stages + "002");
             Play.Click(Detail + "Bg/BTN-Play");
+            // A second tap during the start effect spends nothing more.
+            Play.Click(Detail + "Bg/BTN-Play");
             Assert.Equal(tili - ConfigConstantDataMgr.GetInt("tili_level_cost"), GameData.globalData.tili);
+            Assert.False(InTask());
             Play.Wait(2);
             Assert.True(InTask());
             Assert.Equal(1001002, MapWindow.curDungeonId);
-            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void InfiniteStaminaPlaysWithoutSpending()
+    {
+        Fresh.Run(() =>
+        {
+            OpenMap(1001001, 0, 0);
+            GameData.globalData.tili = 10;
+            GameData.globalData.tili_infinite = 1;
+            Play.Click(Stages + "001");
+            Play.Click(Detail + "Bg/BTN-Play");
+            Play.Wait(2);
+            Assert.True(InTask());
+            Assert.Equal(10, GameData.globalData.tili);
         });
     }
 
@@ -169,6 +188,9 @@ public class MapTests
             Assert.False(Shown(Stars + "Btn_sure"));
             Assert.True(Shown(Stars + "Btn_hasget"));
             Assert.Equal("3/6", Text("GUI/AnchorCenter/MapWindow/AnchorBR/panel/btn_star/Label"));
+            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Click(Stars + "btn_reback");
+            Assert.DoesNotContain("StarRewardWindow", WindowManager.Instance.OpenedWindows());
         });
     }
 

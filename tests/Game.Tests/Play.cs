@@ -39,6 +39,18 @@ public static class Play
         Engine.Run(seconds);
     }
 
+    // Frames until the condition holds, for what arrives from outside (a server's reply) in real time.
+    public static void Until(Func<bool> condition, double wallSeconds = 10)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(wallSeconds);
+        while (!condition())
+        {
+            Assert.True(DateTime.UtcNow < end, "timed out");
+            Engine.Frame();
+            System.Threading.Thread.Sleep(5);
+        }
+    }
+
     public static void Do(string command)
     {
         var output = new StringWriter();
@@ -61,6 +73,6 @@ public static class Play
 
     public static void NoErrors()
     {
-        Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));
+        Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
     }
 }

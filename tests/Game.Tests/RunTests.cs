@@ -1,35 +1,532 @@
-using System.IO;
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// The endless run: from the endless shop's start, through the run, to the result window.
 public class RunTests
 {
+    const string Shop = "GUI/AnchorCenter/KupaoShopWindow/";
+    const string Hud = "GUI/AnchorCenter/HUDWindow/";
+    const string Revive = "GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/";
+
+    // A returning player who has passed level 1 (endless mode is open), in the endless shop.
+    static void OpenEndlessShop()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
+        PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
+        PlayerPrefs.Save();
+        Play.LaunchReturning();
+        UnityEngine.Random.seed = 7;
+        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+        Play.Wait(1);
+    }
+
+    static KupaoModeInfinite Mode
+    {
+        get { return Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>(); }
+    }
+
+    static void Until(Func<bool> condition, float gameSeconds)
+    {
+        for (int i = 0; i < gameSeconds * 40 && !condition(); i++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(condition(), "not reached in " + gameSeconds + " s");
+    }
+
+    // Start from the shop, let the countdown run out, and wait for the run to start.
+    static void StartRun()
+    {
+        OpenEndlessShop();
+        Play.Click(Shop + "AnchorBR/btn_start");
+        Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+        Play.NoErrors();
+    }
+
+    static void RunUntilDead()
+    {
+        Until(() => Player.Instance.isDead, 120);
+    }
+
+    // Places an item of that config id in the player's lane, dz ahead.
+    static void Place(int itemId, float dz)
+    {
+        Vector3 pos = Player.Instance.cachedTr.position;
+        Assert.True(Item.Create(itemId, Singleton<SceneHelper>.Instance.scene.dynamicObjectsTransform,
+            new Vector3(pos.x, 0, pos.z + dz), Quaternion.identity, Vector3.one));
+    }
+
     [Fact]
-    public void Explore()
+    public void StartPaysStaminaCountsDownAndStartsWithGodBuffStartPropsAndBless()
     {
         Fresh.Run(() =>
         {
-            Engine.Reset();
-            PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
-            PlayerPrefs.Save();
-            Play.LaunchReturning();
-            var log = new StringWriter();
-            SingletonWindow<KupaoShopWindow>.Instance.Open();
-            Play.Wait(1);
-            log.WriteLine(Play.Show("GUI/AnchorCenter"));
-            GameHost.Execute("click GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start", log);
-            Play.Wait(4);
-            log.WriteLine("---- after start 4s");
-            log.WriteLine(Play.Show());
+            OpenEndlessShop();
+            // The start shield (800 gold) is bought and so ticked; the bless costs 10 diamonds.
+            Play.Click(Shop + "AnchorL/SCV_Items/Item/ShopItem#2/btn_buy");
+            Play.Click(Shop + "AnchorL/SCV_Items/Item/ShopItem#4/btn_buy");
+            Assert.Equal(1, GameData.GetItemNum(20002));
+            int bless = GameData.globalData.bless_infinite;
+            Assert.Contains(bless, new[] { 17001, 18001, 24001 });
+            int tili = GameData.globalData.tili;
+
+            Play.Click(Shop + "AnchorBR/btn_start");
+            Assert.Equal(tili - 1, GameData.globalData.tili);
+            Until(() => SingletonWindow<HUDPrepareWindow>.Instance.IsOpened, 10);
+            Assert.False(Player.Instance.enabled);
+            Assert.False(Mode.isStarted);
+            Assert.Equal(0f, Player.Instance.playerInfo.distance);
+
+            // The Go button lights up in the last half second: pressing it is a perfect start.
+            GameObject go = Engine.FindPath("GUI/AnchorCenter/HUDPrepareWindow/Panel_br/Btn");
+            Until(() => go.GetComponent<BoxCollider>().enabled, 5);
+            Play.Click("GUI/AnchorCenter/HUDPrepareWindow/Panel_br/Btn");
+            Assert.Equal(1, Singleton<KupaoData>.Instance.perfectStartTimes);
+            Assert.True(Player.Instance.HasBuff(14001));
+            Assert.True(Player.Instance.enabled);
+
+            Until(() => Mode.isStarted, 2);
+            Assert.True(Player.Instance.HasBuffs(Buff.Types.God));
+            Assert.True(SingletonWindow<HUDWindow>.Instance.IsOpened);
+            Assert.Equal(0, GameData.GetItemNum(20002));
+            Assert.True(Player.Instance.hasShield);
+            Assert.True(Player.Instance.HasBuff(bless));
+            Assert.Equal(0, GameData.globalData.bless_infinite);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void TimedOutCountdownIsNoPerfectStart()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Assert.Equal(0, Singleton<KupaoData>.Instance.perfectStartTimes);
+            Assert.False(Player.Instance.HasBuffs(Buff.Types.Accel));
+        });
+    }
+
+    [Fact]
+    public void RunGrowsDistanceAndScoreReachesMaxSpeedAndDrainsFuelOnTheHud()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            float distance = info.distance;
+            float hp = info.hp;
             Play.Wait(6);
-            log.WriteLine("---- after 10s");
-            log.WriteLine(Play.Show());
-            Play.Wait(10);
-            log.WriteLine("---- after 20s");
-            log.WriteLine(Play.Show("GUI"));
-            foreach (var e in Engine.Exceptions) log.WriteLine(e.ToString());
-            File.WriteAllText("/tmp/w12/explore.txt", log.ToString());
+            Assert.Equal(Player.Instance.lvData.max_speed, Player.Instance.speed);
+            Assert.True(info.distance > distance + 100);
+            Assert.Equal(Player.Instance.cachedTr.position.z, info.distance, 1);
+            Assert.True(info.hp < hp - 5);
+            Assert.True(Singleton<KupaoData>.Instance.gameSeconds > 5);
+
+            string[] shownHp = Engine.FindPath(Hud + "Panel_TopLeft/HpBar/lab_hp").GetComponent<UILabel>().text.Split('/');
+            Assert.InRange(int.Parse(shownHp[0]), (int)info.hp, (int)info.hp + 1);
+            Assert.Equal((int)info.hpMax, int.Parse(shownHp[1]));
+            Assert.Equal(info.hp / info.hpMax, Engine.FindPath(Hud + "Panel_TopLeft/HpBar/spr_bar").GetComponent<UISprite>().fillAmount, 2);
+            // The label follows the score (it is drawn before the player moves in a frame).
+            int shown = int.Parse(Engine.FindPath(Hud + "Panel_TopRight/lab_score").GetComponent<UILabel>().text);
+            Assert.InRange(shown, Singleton<KupaoData>.Instance.GetTotalScore() - 5, Singleton<KupaoData>.Instance.GetTotalScore());
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void DeathEndsInTheResultThatCreditsGoldKeepsHighScoreAndCountsDailyTasks()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            int gold = GameData.gold;
+            RunUntilDead();
+            Assert.False(Engine.FindPath(Revive.TrimEnd('/')).activeInHierarchy);
+            Play.Wait(2.1f);
+            Assert.True(Engine.FindPath(Revive + "btn_revive").activeInHierarchy);
+            Assert.Equal(0f, Time.timeScale);
+
+            // The revive countdown runs out; exit goes to the result.
+            Play.Wait(7);
+            KupaoData kd = Singleton<KupaoData>.Instance;
+            int score = kd.GetTotalScore() * 101 / 100;
+            int coins = kd.GetTotalCoins() * 101 / 100;
+            Play.Click(Revive + "btn_exit");
+            // This run picked up a magic lamp: its reward comes first, then the result.
+            Assert.NotNull(kd.FindItem(21006));
+            Play.Wait(4);
+            Assert.Equal("RewardWindow", string.Join(",", WindowManager.Instance.OpenedWindows()));
+            Assert.True(GameData.gold >= gold);
+            gold = GameData.gold;
+            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Wait(5);
+            Assert.Equal("KupaoResultWindow", string.Join(",", WindowManager.Instance.OpenedWindows()));
+            Assert.Equal(gold + coins, GameData.gold);
+            Assert.Equal(score, GameData.resultData.LastKuapoHighScore);
+            for (int i = 0; i < GameData.GetTaskNum(); i++)
+            {
+                TaskItemData task = GameData.GetTask(i);
+                if (ConfigDailyQuestDataMgr.Get(task.id).trigger == "infinite_score")
+                {
+                    Assert.Equal(Math.Min(score, task.max), task.num);
+                }
+            }
+
+            Play.Click("GUI/AnchorCenter/KupaoResultWindow/AnchorBottom/btn_back");
+            Play.Wait(4);
+            Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void ReviveBuffGivesOneAutomaticReviveAtTheSameSpot()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Player.Instance.AddBuff(23001);
+            Assert.Equal(1, Mode.reviveCount);
+            RunUntilDead();
+            Player dead = Player.Instance;
+            float z = dead.cachedTr.position.z;
+            Play.Wait(2.1f);
+            Assert.NotSame(dead, Player.Instance);
+            Assert.False(Player.Instance.isDead);
+            Assert.InRange(Player.Instance.playerInfo.hp, Player.Instance.playerInfo.hpMax - 1, Player.Instance.playerInfo.hpMax);
+            Assert.True(Player.Instance.HasBuffs(Buff.Types.God));
+            Assert.Equal(0, Mode.reviveCount);
+            Assert.InRange(Player.Instance.cachedTr.position.z, z, z + 5);
+            Assert.False(Engine.FindPath(Revive.TrimEnd('/')).activeInHierarchy);
+
+            // The second death has no revive left: the paid revive dialog opens.
+            RunUntilDead();
+            Play.Wait(2.1f);
+            Assert.True(Engine.FindPath(Revive + "btn_revive").activeInHierarchy);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PaidReviveCostsTwentyDiamondsMoreEachTimeUpToHundred()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            GameData.diamond = 400;
+            int[] costs = { 20, 40, 60, 80, 100, 100 };
+            for (int i = 0; i < costs.Length; i++)
+            {
+                RunUntilDead();
+                Play.Wait(2.1f);
+                Assert.Equal(i + ":" + costs[i], i + ":" + Engine.FindPath(Revive + "btn_revive/lab_cost").GetComponent<UILabel>().text);
+                int diamonds = GameData.diamond;
+                Play.Click(Revive + "btn_revive");
+                Play.Wait(0.5f);
+                Assert.Equal(diamonds - costs[i], GameData.diamond);
+                Assert.Equal(i + 1, Singleton<KupaoData>.Instance.numRevives);
+                Assert.False(Player.Instance.isDead);
+                Assert.Equal(1f, Time.timeScale);
+            }
+
+            // Out of diamonds: the revive asks to buy some and the run stays over.
+            RunUntilDead();
+            Play.Wait(2.1f);
+            Play.Click(Revive + "btn_revive");
+            Assert.Equal(0, GameData.diamond);
+            Assert.Contains("MessageBox", WindowManager.Instance.OpenedWindows());
+            Assert.True(Player.Instance.isDead);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void HudButtonsAndKeysSteerOneLaneAtATimeWithinTheTrack()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Assert.Equal(3, Singleton<SceneHelper>.Instance.trackNum);
+            Play.Do("press " + Hud + "Panel_BottomLeft/btn_left");
+            Assert.Equal(-1, Player.Instance.targetTrack);
+            Play.Wait(1);
+            Assert.Equal(-1, Player.Instance.curTrack);
+            Assert.Equal(-4f, Player.Instance.cachedTr.position.x, 1);
+            Play.Do("release " + Hud + "Panel_BottomLeft/btn_left");
+
+            Play.Do("keydown D");
+            Play.Wait(1);
+            Play.Do("keyup D");
+            Assert.Equal(1, Player.Instance.curTrack);
+            Assert.Equal(4f, Player.Instance.cachedTr.position.x, 1);
+            Play.Do("keydown A");
+            Play.Do("keyup A");
+            Play.Wait(1);
+            Assert.Equal(0, Player.Instance.curTrack);
+            Assert.Equal(0f, Player.Instance.cachedTr.position.x, 1);
+            Assert.Equal(2, Singleton<KupaoData>.Instance.numLeftPress);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numRightPress);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void JumpingOverAnObstacleIsAnOvertakeWithScoreAndPropeller()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Play.Wait(2);
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            Place(23001, 14);
+            Play.Wait(0.15f);
+            float score = info.score;
+            float hp = info.hp;
+            Play.Click(Hud + "Panel_BottomRight/btn_jump");
+            Assert.True(Player.Instance.isJump);
+            Play.Wait(0.4f);
+            Assert.True(Player.Instance.cachedTr.position.y > 1);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numOvers);
+            Assert.True(Player.Instance.HasBuff(10001));
+            Play.Wait(1);
+            Assert.False(Player.Instance.isJump);
+            Assert.Equal(0f, Player.Instance.cachedTr.position.y, 2);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numJumps);
+            Assert.True(info.score >= score + 10);
+            Assert.True(info.hp > hp - 5);
+            Assert.Equal(0, Singleton<KupaoData>.Instance.numKnocks);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PickupsAddScoreGoldEnergyAndHpAsConfiguredAndStartTheirBuffs()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            KupaoData kd = Singleton<KupaoData>.Instance;
+            float score = info.score;
+            float coins = info.coins;
+            Place(21002, 3);
+            Play.Wait(0.2f);
+            Assert.Equal(1, kd.FindItem(21002).num);
+            Assert.Equal(score + 50 * (1 + kd.totalScoreRatio), info.score, 3);
+            Assert.Equal(coins + 10 * (1 + kd.totalCoinsRatio), info.coins, 3);
+
+            float energy = info.energy;
+            Place(21014, 3);
+            Play.Wait(0.2f);
+            Assert.Equal(energy + 10, info.energy);
+
+            float hp = info.hp;
+            Place(21008, 3);
+            Play.Wait(0.2f);
+            Assert.InRange(info.hp, hp + 19, hp + 20);
+
+            Place(21003, 3);
+            Play.Wait(0.2f);
+            Assert.True(Player.Instance.HasBuff(11001));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void ObstacleKnocksAndCostsHpUnlessImmuneAndAShieldAbsorbsOneHit()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Play.Wait(2.5f);
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            KupaoData kd = Singleton<KupaoData>.Instance;
+            Assert.False(Player.Instance.HasBuffs(Buff.Types.God));
+            float hp = info.hp;
+            Place(23002, 4);
+            Play.Wait(0.2f);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 31, hp - 30);
+            Assert.True(Player.Instance.speed < 0);
+            Assert.True(Player.Instance.HasBuffs(Buff.Types.God));
+
+            // Under the God buff the next obstacle is knocked away.
+            hp = info.hp;
+            Place(23001, 2);
+            Play.Wait(0.2f);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 1, hp);
+
+            // A propeller (key W) makes the player immune too.
+            Play.Wait(2.5f);
+            Play.Do("keydown W");
+            Play.Do("keyup W");
+            Assert.True(Player.Instance.HasBuffs(Buff.Types.Propeller));
+            hp = info.hp;
+            Place(23001, 6);
+            Play.Wait(0.2f);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 1, hp);
+            Player.Instance.RemoveBuff(Buff.Types.Propeller);
+
+            // A picked-up shield takes one hit and is gone.
+            Place(21007, 3);
+            Play.Wait(0.2f);
+            Assert.True(Player.Instance.hasShield);
+            hp = info.hp;
+            Place(23001, 4);
+            Play.Wait(0.2f);
+            Assert.False(Player.Instance.hasShield);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 1, hp);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void SkillCastsAtFullEnergyOnly()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            Play.Do("press " + Hud + "Panel_BottomLeft/btn_skill");
+            Play.Do("release " + Hud + "Panel_BottomLeft/btn_skill");
+            Assert.False(Player.Instance.HasBuff(10003));
+            for (int i = 0; i < 10; i++)
+            {
+                Place(21014, 3);
+                Play.Wait(0.15f);
+            }
+            Assert.Equal(100f, info.energy);
+            Play.Do("press " + Hud + "Panel_BottomLeft/btn_skill");
+            Play.Do("release " + Hud + "Panel_BottomLeft/btn_skill");
+            Assert.Equal(0f, info.energy);
+            Assert.True(Player.Instance.HasBuff(10003));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void RainbowAndBossPortalsEnterTheirStagesWhichLeadBackToTheTrack()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            SceneHelper scene = Singleton<SceneHelper>.Instance;
+            Place(24003, 3);
+            Play.Wait(0.2f);
+            Assert.Equal(IKupaoMode.TransmitTypes.Rainbow, Mode.transmit);
+            Play.Wait(2);
+            Assert.Equal(SceneController.Types.Rainbow, scene.type);
+            float distance = Player.Instance.playerInfo.distance;
+            float hp = Player.Instance.playerInfo.hp;
+            Assert.True(Player.Instance.cachedTr.position.z < 100);
+            Until(() => scene.type == SceneController.Types.Terrain, 30);
+            Assert.Equal(hp, Player.Instance.playerInfo.hp);
+            Assert.InRange(Player.Instance.cachedTr.position.z, distance, distance + 50);
+
+            // The boss stage ends when the boss has taken its three attacks.
+            Play.Wait(2);
+            Place(24002, 3);
+            Play.Wait(2);
+            Assert.Equal(SceneController.Types.Boss, scene.type);
+            Assert.True(Mode.invertTouch);
+            for (int i = 0; i < 3; i++)
+            {
+                Place(24004, 3);
+                Play.Wait(0.3f);
+            }
+            Play.Wait(2);
+            Assert.Equal(SceneController.Types.Terrain, scene.type);
+            Assert.False(Mode.invertTouch);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void QteRightPressesScoreAndAWrongPressCloses()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            HUDWindow hud = SingletonWindow<HUDWindow>.Instance;
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            Place(24006, 3);
+            Play.Wait(0.3f);
+            Assert.True(hud.startQTE);
+            Assert.Equal(0.3f, Time.timeScale);
+            float score = info.score;
+            int arrows = 0;
+            for (int i = 1; i <= 6; i++)
+            {
+                GameObject arrow = Engine.FindPath(Hud + "Panel_Center/QTEPanel/arrows/arrow" + i);
+                if (!arrow.activeSelf)
+                {
+                    break;
+                }
+                string button = arrow.GetComponent<UISprite>().spriteName == "btn-move001" ? "Panel_BottomLeft/btn_left" : "Panel_BottomRight/btn_right";
+                Play.Do("press " + Hud + button);
+                Play.Do("release " + Hud + button);
+                arrows++;
+            }
+            Play.Wait(0.1f);
+            Assert.False(hud.startQTE);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numQTEs);
+            Assert.True(info.score >= score + arrows * 50);
+            Assert.True(Player.Instance.HasBuff(10002));
+
+            // A wrong press ends the next one without a score.
+            Play.Wait(4);
+            Place(24006, 3);
+            Play.Wait(0.3f);
+            Assert.True(hud.startQTE);
+            string wrong = Engine.FindPath(Hud + "Panel_Center/QTEPanel/arrows/arrow1").GetComponent<UISprite>().spriteName == "btn-move001" ? "Panel_BottomRight/btn_right" : "Panel_BottomLeft/btn_left";
+            Play.Do("press " + Hud + wrong);
+            Play.Do("release " + Hud + wrong);
+            Play.Wait(1);
+            Assert.False(hud.startQTE);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numQTEs);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PauseResumesAfterTheCountdownAndQuitGoesToTheMainMenu()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Play.Click(Hud + "Panel_BottomLeft/btn_pause");
+            Assert.Equal(0f, Time.timeScale);
+            float z = Player.Instance.cachedTr.position.z;
+            Play.Wait(1);
+            Assert.Equal(z, Player.Instance.cachedTr.position.z);
+            Play.Click(Hud + "Panel_Center/PauseDialog/btn_resume");
+            Assert.Equal("3", Engine.FindPath(Hud + "Panel_Center/ReadyDialog/lab_num").GetComponent<UILabel>().text);
+            Assert.True(Engine.FindPath(Hud + "Panel_Center/ReadyDialog").activeInHierarchy);
+            Play.Wait(1);
+            Assert.Equal(0f, Time.timeScale);
+            Play.Wait(2);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(Player.Instance.cachedTr.position.z > z + 10);
+
+            Play.Do("keydown Space");
+            Play.Do("keyup Space");
+            Assert.Equal(0f, Time.timeScale);
+            Play.Click(Hud + "Panel_Center/PauseDialog/btn_quit");
+            Play.Click("GUI/AnchorCenter/MessageBox/btn_cancel");
+            Play.Wait(4);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Null(Player.Instance);
+            Play.NoErrors();
         });
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,15 @@ public class StartTests
     {
         GameObject go = Engine.FindPath(path);
         return go != null && go.activeInHierarchy;
+    }
+
+    // Ids of the shipped purchase rows of one tab and shop, in file order.
+    static int[] ShippedPurchases(int type, int shop)
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "assets", "config", "ConfigPurchaseData.json");
+        return JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateArray()
+            .Where(row => row.GetProperty("type").GetInt32() == type && row.GetProperty("shop_type").GetInt32() == shop)
+            .Select(row => row.GetProperty("id").GetInt32()).ToArray();
     }
 
     static int Unix(int year, int month, int day, int hour, int minute)
@@ -294,8 +304,9 @@ public class StartTests
         {
             Engine.Reset();
             ConfigControl.Load(null);
-            Assert.Equal(new[] { 40060105, 40060106, 40060107 }, ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Purchase).Select(p => p.id));
-            Assert.Equal(new[] { 40060103, 40060104 }, ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Shop).Select(p => p.id));
+            Assert.Equal(ShippedPurchases(2, 2), ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Purchase).Select(p => p.id));
+            Assert.Equal(ShippedPurchases(2, 1), ConfigPurchaseDataMgr.GetPurchaseDataByType(ConfigPurchaseDataMgr.PurchaseType.Gold, ConfigPurchaseDataMgr.ShopType.Shop).Select(p => p.id));
+            Assert.Contains(40060105, ShippedPurchases(2, 2));
 
             UnityEngine.Random.seed = 7;
             int[] drawn = new int[9];

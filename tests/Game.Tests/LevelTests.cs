@@ -1,0 +1,313 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 13, the run in level mode (notes/run.md 1.10, jobs 2, 22, 23): start a level, win, lose,
+// buy time, and the newbie level of a first launch.
+public class LevelTests
+{
+    const string Hud = "GUI/AnchorCenter/HUDWindow/";
+    const string Revive = Hud + "Panel_Center/ReviveDialog/";
+    const string Result = "GUI/AnchorCenter/LevelResultWindow/";
+    const string Stars = Result + "AnchorCenter/BG/left/bg/pass/Star_";
+    const string Map = "GUI/AnchorCenter/MapWindow/AnchorCenter/";
+    const string RewardOk = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk";
+    // A level of the shipped table whose goal 0 is timed (2000 m in 20 s) and that has no
+    // first-clear reward.
+    const int TimedLevel = 1002001;
+
+    static GameObject At(string path)
+    {
+        return Engine.FindPath(path);
+    }
+
+    static string Text(string path)
+    {
+        return At(path).GetComponent<UILabel>().text;
+    }
+
+    static bool Shown(string path)
+    {
+        return At(path) != null && At(path).activeInHierarchy;
+    }
+
+    static bool Open(string window)
+    {
+        return WindowManager.Instance.OpenedWindows().Contains(window);
+    }
+
+    static KupaoModeTask Mode
+    {
+        get { return Module<KupaoModeMgr>.Instance.To<KupaoModeTask>(); }
+    }
+
+    // A returning player starts stage `stage` of chapter 1001 from the map.
+    static void PlayFromMap(string stage)
+    {
+        Play.LaunchReturning();
+        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
+        Play.Wait(1);
+        Play.Click(Map + "MapScroll/Dungeon/1001/" + stage);
+        Play.Click(Map + "LevelDetail/Bg/BTN-Play");
+        Random.seed = 2;
+        Play.Wait(2);
+    }
+
+    // A level that is not on the map starts as MapWindow starts one.
+    static void PlayLevel(int id)
+    {
+        Play.LaunchReturning();
+        MapWindow.curDungeonId = id;
+        Random.seed = 2;
+        Singleton<GameStateMgr>.Instance.ChangeState("GameState_Task");
+        Play.Wait(2);
+    }
+
+    // Clicks `click` if given, then runs on until the result window shows its first-clear or result
+    // panel. A magic lamp picked up in the run first shows its reward window, closed here. Returns
+    // the gold held just before the step that opened the result.
+    static int RunToResult(string click = null)
+    {
+        int gold = GameData.gold;
+        if (click != null)
+        {
+            Play.Click(click);
+        }
+        for (int i = 0; i < 400 && !Shown(Result + "AnchorCenter/Fitst") && !Shown(Result + "AnchorCenter/BG"); i++)
+        {
+            gold = GameData.gold;
+            if (Shown(RewardOk))
+            {
+                Play.Click(RewardOk);
+            }
+            else
+            {
+                Play.Wait(0.25f);
+            }
+        }
+        Assert.True(Open("LevelResultWindow"));
+        return gold;
+    }
+
+    // Runs until the timed goal's clock runs out and the time purchase is offered.
+    static void RunOutOfTime()
+    {
+        for (int i = 0; i < 240 && !Shown(Revive + "btn_addtime"); i++)
+        {
+            Play.Wait(0.25f);
+        }
+        Assert.True(Shown(Revive + "btn_addtime"));
+    }
+
+    static bool Lit(int star)
+    {
+        return At(Stars + star).GetComponent<UISprite>().spriteName == "ico-star001";
+    }
+
+    [Fact]
+    public void StartingALevelShowsItsThreeGoalsAndUsesNoStartPropOrBless()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            GameData.AddItem(20002, 1);
+            ItemShopDataMgr.InfiniteStartUsingItemDict[20002] = true;
+            GameData.globalData.bless_infinite = 17001;
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
+            Play.Wait(1);
+            Play.Click(Map + "MapScroll/Dungeon/1001/001");
+            Play.Click(Map + "LevelDetail/Bg/BTN-Play");
+            Play.Wait(14);
+            Assert.True(Mode.isStarted);
+            Assert.Equal(1001001, Mode.dungeonData.id);
+            Assert.True(Shown(Hud + "Panel_Bottom/Quests/Quest1/spr_point"));
+            Assert.Matches(@"^\d+/1000$", Text(Hud + "Panel_Bottom/Quests/Quest2/lab_desc"));
+            Assert.Matches(@"^\d+/10$", Text(Hud + "Panel_Bottom/Quests/Quest3/lab_desc"));
+            Assert.Equal(1, GameData.FindItem(20002).num);
+            Assert.Equal(17001, GameData.globalData.bless_infinite);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void WinningPlaysTheWinThenGivesStarsGoldAndTheFirstClearRewardAndOpensTheNextStage()
+    {
+        Fresh.Run(() =>
+        {
+            PlayFromMap("001");
+            int diamonds = GameData.diamond;
+            for (int i = 0; i < 2400 && !Mode.isEnd; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.True(Mode.isVictory);
+            Assert.False(Player.Instance.enabled);
+            Assert.True(Player.Instance.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.win"));
+            float z = Player.Instance.cachedTr.position.z;
+            Play.Wait(1.5f);
+            Assert.InRange(Player.Instance.cachedTr.position.z, z + 28, z + 30.5f);
+            Assert.False(Open("LevelResultWindow"));
+
+            int gold = RunToResult();
+            Assert.True(Shown(Result + "AnchorCenter/Fitst"));
+            Assert.Equal("500", Text(Result + "AnchorCenter/Fitst/Ico/num"));
+            Assert.Equal(diamonds + 10, GameData.diamond);
+            Play.Click(Result + "AnchorCenter/Fitst/Black");
+            Play.Wait(6);
+            Assert.True(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
+            Assert.True(Lit(1));
+            int earned = int.Parse(Text(Result + "AnchorCenter/BG/left/PassPanel/sp_gold/lb_gold_num"));
+            int goals = (Lit(2) ? 200 : 0) + (Lit(3) ? 300 : 0);
+            Assert.Equal(gold + 500 + earned + goals, GameData.gold);
+            DungeonSubData record = GameData.GetDungeonData(1001001);
+            Assert.Equal(new[] { 1, Lit(2) ? 1 : 0, Lit(3) ? 1 : 0 }, new[] { record.dung_st1, record.dung_st2, record.dung_st3 });
+
+            Play.Click(Result + "AnchorBottom/btn_next");
+            Play.Wait(3);
+            Assert.True(Open("MapWindow"));
+            Assert.Equal(1001002, MapWindow.curDungeonId);
+            Assert.True(At(Map + "MapScroll/Dungeon/1001/002").GetComponent<BoxCollider>().enabled);
+            Assert.Equal("第2关", Text(Map + "LevelDetail/Bg/levelname"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void ReplayingAClearedLevelPaysNoRewardTwiceAndKeepsItsStars()
+    {
+        Fresh.Run(() =>
+        {
+            PlayFromMap("001");
+            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            GameData.SetDungeonRewardData(1001001, 1, 1);
+            GameData.SetDungeonRewardData(1001001, 2, 1);
+            int diamonds = GameData.diamond;
+            int gold = RunToResult();
+            Assert.False(Shown(Result + "AnchorCenter/Fitst"));
+            Play.Wait(5);
+            Assert.True(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
+            int earned = int.Parse(Text(Result + "AnchorCenter/BG/left/PassPanel/sp_gold/lb_gold_num"));
+            Assert.Equal(gold + earned, GameData.gold);
+            Assert.Equal(diamonds, GameData.diamond);
+            Assert.Equal(3, GameData.GetDungeonTotalStar(1001001));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void DeathThenExitShowsTheFailPanelCreditsGoldAndGivesNoStar()
+    {
+        Fresh.Run(() =>
+        {
+            PlayFromMap("001");
+            Play.Wait(14);
+            Player.Instance.playerInfo.AddCoins(100);
+            Player.Instance.playerInfo.AddHp(-1000);
+            Play.Wait(3);
+            Assert.True(Shown(Revive + "btn_revive"));
+            Play.Wait(7.5f);
+            int coins = Singleton<KupaoData>.Instance.GetTotalCoins(true);
+            int gold = RunToResult(Revive + "btn_exit");
+            Play.Wait(1);
+            Assert.True(Shown(Result + "AnchorCenter/BG/left/FailPanel"));
+            Assert.False(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
+            Assert.False(Shown(Result + "AnchorBottom/btn_next"));
+            Assert.True(Shown(Result + "AnchorBottom/btn_again"));
+            Assert.Matches(@"^距离终点还有\d+米$", Text(Result + "AnchorCenter/BG/left/FailPanel/lb_desc"));
+            Assert.InRange(GameData.gold - gold, coins, coins * 2);
+            int credited = GameData.gold;
+            Play.Wait(6);
+            Assert.Equal(0, GameData.GetDungeonTotalStar(1001001));
+            Assert.Equal(credited, GameData.gold);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void RefusingToBuyTimeFailsTheTimedLevel()
+    {
+        Fresh.Run(() =>
+        {
+            PlayLevel(TimedLevel);
+            RunOutOfTime();
+            Player.Instance.playerInfo.AddCoins(100);
+            int diamonds = GameData.diamond;
+            Play.Wait(7.5f);
+            Assert.False(Shown(Revive + "btn_addtime"));
+            int coins = Singleton<KupaoData>.Instance.GetTotalCoins(true);
+            int gold = RunToResult(Revive + "btn_exit");
+            Play.Wait(1);
+            Assert.False(Mode.isVictory);
+            Assert.True(Shown(Result + "AnchorCenter/BG/left/FailPanel"));
+            Assert.False(Shown(Result + "AnchorCenter/Fitst"));
+            Assert.InRange(GameData.gold - gold, coins, coins * 2);
+            Assert.Equal(diamonds, GameData.diamond);
+            Assert.Null(GameData.GetDungeonData(TimedLevel));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void BuyingTimeTakesDiamondsAndGivesBackSeconds()
+    {
+        Fresh.Run(() =>
+        {
+            PlayLevel(TimedLevel);
+            RunOutOfTime();
+            Assert.Equal("增加10秒时间", Text(Revive + "btn_addtime/dec"));
+            int diamonds = GameData.diamond;
+            float seconds = Singleton<KupaoData>.Instance.gameSeconds;
+            Play.Click(Revive + "btn_addtime");
+            Assert.Equal(diamonds - ConfigConstantDataMgr.GetInt("kupao_revive_cost"), GameData.diamond);
+            float after = Singleton<KupaoData>.Instance.gameSeconds;
+            Assert.InRange(after, seconds - ConfigConstantDataMgr.GetInt("kupao_revive_time") - 0.1f, seconds - ConfigConstantDataMgr.GetInt("kupao_revive_time") + 0.1f);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numRevives);
+            Assert.False(Shown(Revive + "btn_addtime"));
+            Play.Wait(2);
+            Assert.True(Singleton<KupaoData>.Instance.gameSeconds > after + 1);
+            Assert.False(Mode.isEnd);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void BuyingTimeWithTooFewDiamondsOffersTheShopAndTakesNothing()
+    {
+        Fresh.Run(() =>
+        {
+            PlayLevel(TimedLevel);
+            GameData.diamond = ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1;
+            RunOutOfTime();
+            float seconds = Singleton<KupaoData>.Instance.gameSeconds;
+            Play.Click(Revive + "btn_addtime");
+            Assert.True(Open("MessageBox"));
+            Assert.Equal(ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1, GameData.diamond);
+            Assert.Equal(seconds, Singleton<KupaoData>.Instance.gameSeconds);
+            Assert.Equal(0, Singleton<KupaoData>.Instance.numRevives);
+            Assert.True(Shown(Revive + "btn_addtime"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void FirstLaunchPlaysTheNewbieLevelThenReturnsToTheMainMenu()
+    {
+        Fresh.Run(() =>
+        {
+            Play.Launch();
+            Play.Wait(3);
+            Assert.True(Module<KupaoModeMgr>.Instance.taskMode);
+            Assert.Equal(1001000, Mode.dungeonData.id);
+            RunToResult();
+            Assert.True(Mode.isVictory);
+            Play.Click(Result + "AnchorCenter/Fitst/Black");
+            Play.Wait(6);
+            Play.Click("GUI/AnchorCenter/GuideWindow/Target");
+            Play.Wait(4);
+            Assert.True(Open("MainWindow"));
+            Assert.False(Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.taskMode);
+            Assert.Equal(ConfigConstantDataMgr.GetInt("main_default_player_id"), GameData.globalData.curPlayerId);
+            Play.NoErrors();
+        });
+    }
+}

@@ -1,0 +1,414 @@
+using UnityEngine;
+using Xunit;
+
+// Issue 10: ShopWindow, PurchaseWindow, KupaoShopWindow and the payment path (notes/shops.md 1, 2).
+public class ShopTests
+{
+    const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
+    const string Shop = "GUI/AnchorCenter/ShopWindow/AnchorCenter/";
+    const string Rows = Shop + "SCV_Items/Item/";
+    const string Box = "GUI/AnchorCenter/MessageBox/";
+    const string Reward = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/";
+    const string Pur = "GUI/AnchorCenter/PurchaseWindow/";
+    const string Offers = Pur + "AnchorCenter/SCV_Items/";
+    const string Kupao = "GUI/AnchorCenter/KupaoShopWindow/";
+    const string KRows = Kupao + "AnchorL/SCV_Items/Item/";
+
+    static GameObject At(string path)
+    {
+        return Engine.FindPath(path);
+    }
+
+    static string Text(string path)
+    {
+        return At(path).GetComponent<UILabel>().text;
+    }
+
+    static bool Shown(string path)
+    {
+        return At(path) != null && At(path).activeInHierarchy;
+    }
+
+    static bool IsOpen(string window)
+    {
+        return WindowManager.Instance.OpenedWindows().Contains(window);
+    }
+
+    static void LaunchWith(int diamonds, int gold)
+    {
+        Play.LaunchReturning();
+        GameData.SetItemNum(1, diamonds);
+        GameData.SetItemNum(2, gold);
+    }
+
+    // The endless run is open once the highest stage passes wujing_can_play_level.
+    static void OpenKupaoShop(int diamonds, int gold)
+    {
+        LaunchWith(diamonds, gold);
+        GameData.SetDungeonStar(1001001, 1, 0, 0);
+        GameData.SetDungeonStar(1001002, 1, 0, 0);
+        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+        Play.Wait(1);
+        Assert.True(IsOpen("KupaoShopWindow"));
+    }
+
+    static bool InEndlessRun()
+    {
+        return Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.KupaoMode is KupaoModeInfinite;
+    }
+
+    [Fact]
+    public void ShopDiamondRowTakesPriceOver100DiamondsAndGrantsThroughRewardWindow()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(100, 1000);
+            int tili = GameData.globalData.tili;
+            Play.Click(Top + "tili/BTN-Add");
+            Assert.Equal("体力商店", Text(Shop + "BG/title"));
+            Assert.Equal("10仙桃", Text(Rows + "ShopItem/name"));
+            Play.Click(Rows + "ShopItem/btn_buy");
+            Assert.Equal(90, GameData.diamond);
+            Assert.Equal(tili + 10, GameData.globalData.tili);
+            Assert.False(IsOpen("ShopWindow"));
+            Assert.Equal("10", Text(Reward + "Item0/num"));
+            Play.Click(Reward + "BtnOk");
+            Assert.True(IsOpen("ShopWindow"));
+            Assert.Equal("90", Text(Shop + "resurrection/num"));
+            Assert.Equal((tili + 10).ToString(), Text(Shop + "tili/num"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void ShopShortOfDiamondsTipsAndSwitchesToTheDiamondTab()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(0, 1000);
+            Play.Click(Top + "gold/BTN-Add");
+            Assert.Equal("金币商店", Text(Shop + "BG/title"));
+            Assert.Equal("600000金币", Text(Rows + "ShopItem#3/name"));
+            Play.Click(Rows + "ShopItem#3/btn_buy");
+            Assert.Equal("钻石不足", Text(Box + "lab_title"));
+            Play.Click(Box + "btn_sure");
+            Assert.Equal("钻石商店", Text(Shop + "BG/title"));
+            Assert.Equal("60钻石", Text(Rows + "ShopItem/name"));
+            Assert.Equal(0, GameData.diamond);
+            Assert.Equal(1000, GameData.gold);
+            Assert.False(IsOpen("RewardWindow"));
+        });
+    }
+
+    [Fact]
+    public void ShopRefusesStaminaWhenUnlimitedOrAtTheQuota()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(100, 1000);
+            GameData.globalData.tili_infinite = 1;
+            Play.Click(Top + "tili/BTN-Add");
+            Play.Click(Rows + "ShopItem/btn_buy");
+            Assert.Equal("已拥有无限体力，无需购买", Text(Box + "lab_text"));
+            Play.Click(Box + "btn_cancel");
+
+            GameData.globalData.tili_infinite = 0;
+            GameData.globalData.tili = ConfigConstantDataMgr.GetInt("tili_quota_num");
+            Play.Click(Rows + "ShopItem#2/btn_buy");
+            Assert.Equal("体力已满，无需购买", Text(Box + "lab_text"));
+            Assert.Equal(100, GameData.diamond);
+            Assert.Equal(ConfigConstantDataMgr.GetInt("tili_quota_num"), GameData.globalData.tili);
+            Assert.False(IsOpen("RewardWindow"));
+        });
+    }
+
+    [Fact]
+    public void PurchaseWindowTabsShowTheGoldAndPropOffers()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(100, 1000);
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorTL/btns/BTN-Shop");
+            Assert.Equal("商城", Text(Pur + "AnchorCenter/BG/title"));
+            Assert.Equal("10000金币", Text(Offers + "Item0/first/name"));
+            Assert.True(Shown(Pur + "AnchorBottom/btn_gold/BG"));
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+            Assert.Equal("磁铁礼包", Text(Offers + "Item0/first/name"));
+            Assert.Equal("水娃礼包", Text(Offers + "Item3/first/name"));
+            Assert.False(Shown(Pur + "AnchorBottom/btn_gold/BG"));
+            Assert.True(Shown(Pur + "AnchorBottom/btn_prop/BG"));
+            Play.Click(Pur + "AnchorBottom/btn_gold");
+            Assert.Equal("10000金币", Text(Offers + "Item0/first/name"));
+            Assert.False(Shown(Offers + "Item2"));
+            Play.Click(Pur + "AnchorCenter/BG/btn_back");
+            Assert.False(IsOpen("PurchaseWindow"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PurchaseWindowRecordsLimitedOffersAndShowsThemSoldOut()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(1000, 0);
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorTL/btns/BTN-Shop");
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+
+            // quota 0: bought, no record, still on sale
+            Play.Click(Offers + "Item0/first/btn_buy");
+            Assert.Equal(970, GameData.diamond);
+            Assert.Equal(3, GameData.GetItemNum(20003));
+            Assert.Null(GameData.GetPurchaseDataById(40060201));
+            Assert.True(Shown(Offers + "Item0/first/btn_buy"));
+            Play.Click(Reward + "BtnOk");
+
+            // quota 2: once a day
+            Play.Click(Offers + "Item2/first/btn_buy");
+            Assert.Equal(1, GameData.GetPurchaseDataById(40060205).buy_num);
+            Assert.True(Shown(Offers + "Item2/first/btn_sellout"));
+            Assert.False(Shown(Offers + "Item2/first/btn_buy"));
+            Play.Click(Reward + "BtnOk");
+
+            // quota 1: once for ever
+            Play.Click(Offers + "Item2/second/btn_buy");
+            Assert.Equal(1, GameData.GetPurchaseDataById(40060206).buy_num);
+            Assert.Equal(5, GameData.GetItemNum(20001));
+            Assert.Equal(5000, GameData.gold);
+            Assert.True(Shown(Offers + "Item2/second/btn_sellout"));
+            Assert.Equal(1000 - 30 - 10 - 30, GameData.diamond);
+            Play.Click(Reward + "BtnOk");
+
+            // The next day the daily offer is on sale again, the one-time offer is not.
+            Clock.Instance.SetGameTime((int)Clock.Instance.seconds + 86400);
+            Play.Click(Pur + "AnchorBottom/btn_gold");
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+            Assert.True(Shown(Offers + "Item2/first/btn_buy"));
+            Assert.True(Shown(Offers + "Item2/second/btn_sellout"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PurchaseWindowRefusesDoubleGoldOnceOwned()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(500, 0);
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorTL/btns/BTN-Shop");
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+            Assert.Equal("永久双倍金币", Text(Offers + "Item1/second/name"));
+            Play.Click(Offers + "Item1/second/btn_buy");
+            Assert.Equal(2, GameData.globalData.doublegold_infinite);
+            Assert.Equal(300, GameData.diamond);
+            Play.Click(Reward + "BtnOk");
+
+            Play.Click(Offers + "Item1/second/btn_buy");
+            Assert.Equal("已买过永久双倍金币", Text(Box + "lab_text"));
+            Assert.Equal(300, GameData.diamond);
+            Assert.False(IsOpen("RewardWindow"));
+        });
+    }
+
+    [Fact]
+    public void KupaoShopBuysWithGoldOrDiamondsAddsTheItemAndSwitchesItOn()
+    {
+        Fresh.Run(() =>
+        {
+            OpenKupaoShop(10, 1000);
+            Assert.False(ItemShopDataMgr.InfiniteStartUsingItemDict[20001]);
+            Play.Click(KRows + "ShopItem/btn_buy");
+            Assert.Equal(500, GameData.gold);
+            Assert.Equal(1, GameData.GetItemNum(20001));
+            Assert.True(ItemShopDataMgr.InfiniteStartUsingItemDict[20001]);
+            Assert.True(Shown(KRows + "ShopItem/BTN_Open/BG"));
+            Assert.Equal("1", Text(KRows + "ShopItem/count"));
+
+            Play.Click(KRows + "ShopItem#3/btn_buy");
+            Assert.Equal(5, GameData.diamond);
+            Assert.Equal(1, GameData.GetItemNum(20003));
+            Assert.True(ItemShopDataMgr.InfiniteStartUsingItemDict[20003]);
+
+            Play.Click(KRows + "ShopItem/BTN_Open");
+            Assert.False(ItemShopDataMgr.InfiniteStartUsingItemDict[20001]);
+            Assert.False(Shown(KRows + "ShopItem/BTN_Open/BG"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void KupaoShopStaysShutUntilTheEndlessRunIsUnlocked()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(10, 1000);
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+            Assert.Equal("通关第1关后开启无尽模式", Text(Box + "lab_text"));
+            Assert.False(IsOpen("KupaoShopWindow"));
+        });
+    }
+
+    [Fact]
+    public void KupaoShopBlessRowRollsABuff()
+    {
+        Fresh.Run(() =>
+        {
+            OpenKupaoShop(10, 0);
+            Assert.False(Shown(Kupao + "AnchorBR/lb_bless"));
+            Play.Click(KRows + "ShopItem#4/btn_buy");
+            int buff = GameData.globalData.bless_infinite;
+            Assert.Contains(buff, new[] { 17001, 18001, 24001 });
+            Assert.Equal(0, GameData.diamond);
+            Assert.Equal(ConfigBuffDataMgr.Get(buff).desc, Text(Kupao + "AnchorBR/lb_bless"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void KupaoShopShortOfGoldTipsAndOpensTheGoldShop()
+    {
+        Fresh.Run(() =>
+        {
+            OpenKupaoShop(10, 100);
+            Play.Click(KRows + "ShopItem#2/btn_buy");
+            Assert.Equal(ConfigTipsDataMgr.Get(10003).content, Text(Box + "lab_text"));
+            Play.Click(Box + "btn_sure");
+            Assert.Equal("金币商店", Text(Shop + "BG/title"));
+            Assert.Equal(100, GameData.gold);
+            Assert.Equal(0, GameData.GetItemNum(20002));
+            Assert.False(ItemShopDataMgr.InfiniteStartUsingItemDict[20002]);
+        });
+    }
+
+    [Fact]
+    public void KupaoShopStartChecksAndSpendsStaminaThenStartsTheEndlessRun()
+    {
+        Fresh.Run(() =>
+        {
+            OpenKupaoShop(10, 0);
+            GameData.globalData.tili = 0;
+            Play.Click(Kupao + "AnchorBR/btn_start");
+            Assert.Equal("体力不足", Text(Box + "lab_text"));
+            Play.Click(Box + "btn_sure2");
+            Assert.Equal("体力商店", Text(Shop + "BG/title"));
+            Play.Wait(2);
+            Assert.False(InEndlessRun());
+
+            Play.Click(Shop + "BG/btn_close");
+            GameData.globalData.tili = 5;
+            Play.Click(Kupao + "AnchorBR/btn_start");
+            Assert.Equal(5 - ConfigConstantDataMgr.GetInt("tili_wujing_cost"), GameData.globalData.tili);
+            Play.Wait(3);
+            Assert.True(InEndlessRun());
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void RealMoneyOfferEndsUnpaidAndGrantsNothing()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(0, 0);
+            Play.Click(Top + "tili/BTN-Add");
+            Assert.Equal("￥10元", Text(Rows + "ShopItem#3/btn_buy/Label"));
+            Play.Click(Rows + "ShopItem#3/btn_buy");
+            Play.Wait(1);
+            Assert.Equal(ConfigTipsDataMgr.Get(10037).content, Text(Box + "lab_text"));
+            Assert.False(Shown("GUI/BusyWindow"));
+            Assert.Equal(0, GameData.globalData.tili_infinite);
+            Assert.Null(GameData.GetPurchaseDataById(40060303));
+            Assert.False(IsOpen("RewardWindow"));
+            Play.Click(Box + "btn_sure2");
+            Assert.True(Shown(Rows + "ShopItem#3/btn_buy"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PaidShopOfferGrantsTheShopReward()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(0, 0);
+            SolravioSDKInterface.TestPaid = true;
+            Play.Click(Top + "tili/BTN-Add");
+            Play.Click(Rows + "ShopItem#3/btn_buy");
+            Play.Wait(1);
+            Assert.Equal(1, GameData.globalData.tili_infinite);
+            Assert.Equal(1, GameData.GetPurchaseDataById(40060303).buy_num);
+            Assert.True(IsOpen("RewardWindow"));
+            Play.Click(Reward + "BtnOk");
+            Assert.True(Shown(Rows + "ShopItem#3/btn_sellout"));
+            Assert.Equal(ConfigMultilingualDataMgr.Get(37).value, Text(Shop + "tili/num"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PaidTopUpInTheShopAddsThePackAndBuysTheRow()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(5, 0);
+            SolravioSDKInterface.TestPaid = true;
+            int tili = GameData.globalData.tili;
+            Play.Click(Top + "tili/BTN-Add");
+            Play.Click(Rows + "ShopItem#2/btn_buy");
+            Assert.Equal("购买120钻石，立即补足差额！", Text(Box + "lab_text"));
+            Play.Click(Box + "btn_sure2");
+            Play.Wait(1);
+            Assert.Equal(5 + 120 - 25, GameData.diamond);
+            Assert.Equal(tili + 30, GameData.globalData.tili);
+            Assert.False(IsOpen("MessageBox"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void PaidPurchaseWindowOfferGrantsItsGifts()
+    {
+        Fresh.Run(() =>
+        {
+            LaunchWith(0, 0);
+            SolravioSDKInterface.TestPaid = true;
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorTL/btns/BTN-Shop");
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+            Play.Click(Offers + "Item3/first/btn_buy");
+            Play.Wait(1);
+            Assert.Equal(1, GameData.GetPlayerLevel(10005));
+            Assert.Equal(50, GameData.diamond);
+            Assert.Equal(1, GameData.GetPurchaseDataById(40060305).buy_num);
+            Play.Click(Reward + "BtnOk");
+            Assert.True(IsOpen("PurchaseWindow"));
+            Play.Click(Pur + "AnchorBottom/btn_prop");
+            Assert.True(Shown(Offers + "Item3/first/btn_sellout"));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void KupaoShopTopUpGoesToTheSdkAndOnlyAPaidAnswerBuysTheItem()
+    {
+        Fresh.Run(() =>
+        {
+            OpenKupaoShop(0, 0);
+            Play.Click(KRows + "ShopItem#3/btn_buy");
+            Play.Click(Box + "btn_sure2");
+            Play.Wait(1);
+            Assert.Equal(ConfigTipsDataMgr.Get(10037).content, Text(Box + "lab_text"));
+            Assert.Equal(0, GameData.diamond);
+            Assert.Equal(0, GameData.GetItemNum(20003));
+            Play.Click(Box + "btn_sure2");
+
+            SolravioSDKInterface.TestPaid = true;
+            Play.Click(KRows + "ShopItem#3/btn_buy");
+            Play.Click(Box + "btn_sure2");
+            Play.Wait(1);
+            Assert.Equal(120 - 5, GameData.diamond);
+            Assert.Equal(1, GameData.GetItemNum(20003));
+            Assert.True(ItemShopDataMgr.InfiniteStartUsingItemDict[20003]);
+            Play.NoErrors();
+        });
+    }
+}
