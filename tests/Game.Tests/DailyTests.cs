@@ -64,6 +64,26 @@ public class DailyTests
             Assert.Equal(2, GameData.signData.Login_Reward_Day);
         });
     }
+
+    [Fact]
+    public void SignInStreakRestartsAtDayOneAfterAMissedDay()
+    {
+        Fresh.Run(() =>
+        {
+            Start(0);
+            Play.Click(TL + "BTN-SignGift");
+            Play.Click(Sign + "RewardList0/Icon/IconBg");
+            Play.Click(Reward + "BtnOk");
+            Singleton<Clock>.Instance.SetGameTime(Day(2));
+            int gold = GameData.GetItemNum(2);
+            Play.Click(TL + "BTN-SignGift");
+            Assert.False(Clickable(Sign + "RewardList1/Icon/IconBg"));
+            Play.Click(Sign + "RewardList0/Icon/IconBg");
+            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(1, GameData.signData.Login_Reward_Day);
+        });
+    }
+
     const string Wheel = "GUI/AnchorCenter/LuckyWheelWindow/AnchorCenter/";
 
     // Items on the wheel's slots, counted before and after a spin.
@@ -121,6 +141,7 @@ public class DailyTests
             Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
         });
     }
+
     const string Card = "GUI/AnchorCenter/MonthcardWindow/AnchorCenter/Panel/";
 
     [Fact]
@@ -156,6 +177,7 @@ public class DailyTests
             Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
         });
     }
+
     const string Tasks = "GUI/AnchorCenter/TaskWindow/AnchorCenter/ItemList/";
 
     // What a finished run reports to the daily tasks (LevelResultWindow/KupaoResultWindow.SaveTaskInfo),
@@ -242,6 +264,50 @@ public class DailyTests
             Assert.Equal(3, GameData.GetTaskNum());
         });
     }
+
+    [Fact]
+    public void DailyTaskProgressIsCountedByAnEndlessRun()
+    {
+        Fresh.Run(() =>
+        {
+            Engine.Reset();
+            PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
+            PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
+            PlayerPrefs.Save();
+            Start(0);
+            Play.Click(TL + "BTN-Task");
+            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+            Play.Wait(1);
+            Play.Click("GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start");
+            for (int i = 0; i < 200 * 40 && (Player.Instance == null || !Player.Instance.isDead); i++)
+            {
+                Engine.Frame();
+            }
+            Play.Wait(10);
+            // What the HUD counts for each quest while the run lasts.
+            int[] counted = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                counted[i] = System.Math.Min(GameData.GetTask(i).max, GameData.GetTask(i).GetTemporaryNum());
+            }
+            Assert.NotEqual(new int[3], counted);
+            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
+            Play.Wait(4);
+            // A magic lamp picked up in the run gives its reward first.
+            if (SingletonWindow<RewardWindow>.Instance.IsOpened)
+            {
+                Play.Click(Reward + "BtnOk");
+            }
+            Play.Wait(5);
+            Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(counted[i], GameData.GetTask(i).num);
+            }
+        });
+    }
+
     const string Bag = "GUI/AnchorCenter/GiftBagWindow/AnchorCenter/Panel/";
     const string TiliAdd = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/tili/BTN-Add";
 
@@ -333,46 +399,6 @@ public class DailyTests
             GameData.globalData.tili_infinite = 0;
             Play.Click(TiliAdd);
             Assert.Contains("GiftBagWindow", WindowManager.Instance.OpenedWindows());
-        });
-    }
-    [Fact]
-    public void DailyTaskProgressIsCountedByAnEndlessRun()
-    {
-        Fresh.Run(() =>
-        {
-            Engine.Reset();
-            PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
-            PlayerPrefs.Save();
-            Start(0);
-            Play.Click(TL + "BTN-Task");
-            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-            Play.Click("GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start");
-            for (int i = 0; i < 200 * 40 && (Player.Instance == null || !Player.Instance.isDead); i++)
-            {
-                Engine.Frame();
-            }
-            Play.Wait(10);
-            KupaoData run = Singleton<KupaoData>.Instance;
-            int[] expected = new int[3];
-            for (int i = 0; i < 3; i++)
-            {
-                expected[i] = Math.Min(GameData.GetTask(i).max, GameData.GetTask(i).GetTemporaryNum());
-                Console.Error.WriteLine("W11 task " + GameData.GetTask(i).id + " " + expected[i] + " overs " + run.numOvers + " ps " + run.perfectStartTimes + " qte " + run.numQTEs);
-            }
-            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
-            Play.Wait(4);
-            Console.Error.WriteLine("W11 windows " + string.Join(",", WindowManager.Instance.OpenedWindows()));
-            if (WindowManager.Instance.OpenedWindows().Contains("RewardWindow"))
-            {
-                Play.Click(Reward + "BtnOk");
-            }
-            Play.Wait(5);
-            Console.Error.WriteLine("W11 windows " + string.Join(",", WindowManager.Instance.OpenedWindows()));
-            for (int i = 0; i < 3; i++)
-            {
-                Console.Error.WriteLine("W11 after " + GameData.GetTask(i).id + " " + GameData.GetTask(i).num);
-            }
         });
     }
 }

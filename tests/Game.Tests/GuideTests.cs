@@ -37,7 +37,6 @@ public class GuideTests
                 }
             }
             Play.Wait(0.5f);
-            System.IO.File.AppendAllText("/tmp/w7-dbg.txt", "t " + Time.frameCount + " ex " + Engine.Exceptions.Count + " " + string.Join(",", WindowManager.Instance.OpenedWindows()) + "\n");
         }
         return 0;
     }
@@ -82,10 +81,7 @@ public class GuideTests
                 steps.Add(step);
                 gold = GameData.gold;
                 diamond = GameData.diamond;
-                System.IO.File.AppendAllText("/tmp/w7-dbg.txt", "step " + step + "\n");
-                GameHost.Execute("click " + Guide + "Target", System.IO.TextWriter.Null);
-                foreach (var e in Engine.Exceptions) System.IO.File.AppendAllText("/tmp/w7-dbg.txt", e.ToString() + "\n");
-                Play.NoErrors();
+                Play.Click(Guide + "Target");
             }
             Assert.Equal(new[] { 1000, 2000, 2005, 2010, 2015, 2020, 2025, 2030, 2040, 2050, 3000, 3030, 3080 }, steps);
             Assert.Equal(gold + 2000, GameData.gold);

@@ -49,7 +49,7 @@ public class LevelTests
         Play.Wait(1);
         Play.Click(Map + "MapScroll/Dungeon/1001/" + stage);
         Play.Click(Map + "LevelDetail/Bg/BTN-Play");
-        Random.seed = 2;
+        Random.seed = 13;
         Play.Wait(2);
     }
 
@@ -58,17 +58,18 @@ public class LevelTests
     {
         Play.LaunchReturning();
         MapWindow.curDungeonId = id;
-        Random.seed = 2;
+        Random.seed = 13;
         Singleton<GameStateMgr>.Instance.ChangeState("GameState_Task");
         Play.Wait(2);
     }
 
     // Clicks `click` if given, then runs on until the result window shows its first-clear or result
     // panel. A magic lamp picked up in the run first shows its reward window, closed here. Returns
-    // the gold held just before the step that opened the result.
-    static int RunToResult(string click = null)
+    // the gold and diamonds held just before the step that opened the result.
+    static int RunToResult(out int diamonds, string click = null)
     {
         int gold = GameData.gold;
+        diamonds = GameData.diamond;
         if (click != null)
         {
             Play.Click(click);
@@ -76,6 +77,7 @@ public class LevelTests
         for (int i = 0; i < 400 && !Shown(Result + "AnchorCenter/Fitst") && !Shown(Result + "AnchorCenter/BG"); i++)
         {
             gold = GameData.gold;
+            diamonds = GameData.diamond;
             if (Shown(RewardOk))
             {
                 Play.Click(RewardOk);
@@ -135,7 +137,6 @@ public class LevelTests
         Fresh.Run(() =>
         {
             PlayFromMap("001");
-            int diamonds = GameData.diamond;
             for (int i = 0; i < 2400 && !Mode.isEnd; i++)
             {
                 Engine.Frame();
@@ -148,7 +149,7 @@ public class LevelTests
             Assert.InRange(Player.Instance.cachedTr.position.z, z + 28, z + 30.5f);
             Assert.False(Open("LevelResultWindow"));
 
-            int gold = RunToResult();
+            int gold = RunToResult(out int diamonds);
             Assert.True(Shown(Result + "AnchorCenter/Fitst"));
             Assert.Equal("500", Text(Result + "AnchorCenter/Fitst/Ico/num"));
             Assert.Equal(diamonds + 10, GameData.diamond);
@@ -181,8 +182,7 @@ public class LevelTests
             GameData.SetDungeonStar(1001001, 1, 1, 1);
             GameData.SetDungeonRewardData(1001001, 1, 1);
             GameData.SetDungeonRewardData(1001001, 2, 1);
-            int diamonds = GameData.diamond;
-            int gold = RunToResult();
+            int gold = RunToResult(out int diamonds);
             Assert.False(Shown(Result + "AnchorCenter/Fitst"));
             Play.Wait(5);
             Assert.True(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
@@ -207,7 +207,7 @@ public class LevelTests
             Assert.True(Shown(Revive + "btn_revive"));
             Play.Wait(7.5f);
             int coins = Singleton<KupaoData>.Instance.GetTotalCoins(true);
-            int gold = RunToResult(Revive + "btn_exit");
+            int gold = RunToResult(out _, Revive + "btn_exit");
             Play.Wait(1);
             Assert.True(Shown(Result + "AnchorCenter/BG/left/FailPanel"));
             Assert.False(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
@@ -231,11 +231,10 @@ public class LevelTests
             PlayLevel(TimedLevel);
             RunOutOfTime();
             Player.Instance.playerInfo.AddCoins(100);
-            int diamonds = GameData.diamond;
             Play.Wait(7.5f);
             Assert.False(Shown(Revive + "btn_addtime"));
             int coins = Singleton<KupaoData>.Instance.GetTotalCoins(true);
-            int gold = RunToResult(Revive + "btn_exit");
+            int gold = RunToResult(out int diamonds, Revive + "btn_exit");
             Play.Wait(1);
             Assert.False(Mode.isVictory);
             Assert.True(Shown(Result + "AnchorCenter/BG/left/FailPanel"));
@@ -298,7 +297,7 @@ public class LevelTests
             Play.Wait(3);
             Assert.True(Module<KupaoModeMgr>.Instance.taskMode);
             Assert.Equal(1001000, Mode.dungeonData.id);
-            RunToResult();
+            RunToResult(out _);
             Assert.True(Mode.isVictory);
             Play.Click(Result + "AnchorCenter/Fitst/Black");
             Play.Wait(6);

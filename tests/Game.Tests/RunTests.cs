@@ -140,9 +140,14 @@ public class RunTests
     [Fact]
     public void DeathEndsInTheResultThatCreditsGoldKeepsHighScoreAndCountsDailyTasks()
     {
+        string folder = Fresh.NewDataFolder();
         Fresh.Run(() =>
         {
             StartRun();
+            // Today's tasks: an endless score of 1000 and 100 coins in one run.
+            GameData.ClearAllTasks();
+            GameData.AddTask(1, 0, 1000, 0);
+            GameData.AddTask(7, 0, 100, 0);
             int gold = GameData.gold;
             RunUntilDead();
             Assert.False(Engine.FindPath(Revive.TrimEnd('/')).activeInHierarchy);
@@ -155,6 +160,7 @@ public class RunTests
             KupaoData kd = Singleton<KupaoData>.Instance;
             int score = kd.GetTotalScore() * 101 / 100;
             int coins = kd.GetTotalCoins() * 101 / 100;
+            int coinItems = kd.FindItem(21001).num;
             Play.Click(Revive + "btn_exit");
             // This run picked up a magic lamp: its reward comes first, then the result.
             Assert.NotNull(kd.FindItem(21006));
@@ -167,18 +173,53 @@ public class RunTests
             Assert.Equal("KupaoResultWindow", string.Join(",", WindowManager.Instance.OpenedWindows()));
             Assert.Equal(gold + coins, GameData.gold);
             Assert.Equal(score, GameData.resultData.LastKuapoHighScore);
-            for (int i = 0; i < GameData.GetTaskNum(); i++)
-            {
-                TaskItemData task = GameData.GetTask(i);
-                if (ConfigDailyQuestDataMgr.Get(task.id).trigger == "infinite_score")
-                {
-                    Assert.Equal(Math.Min(score, task.max), task.num);
-                }
-            }
+            Assert.Contains("PassPanel/Bestscore/score: text=\"" + score + "\"", Play.Show("GUI/AnchorCenter/KupaoResultWindow"));
+            Assert.Equal(Math.Min(score, 1000), GameData.GetTask(0).num);
+            Assert.Equal(Math.Min(coinItems, 100), GameData.GetTask(1).num);
 
-            Play.Click("GUI/AnchorCenter/KupaoResultWindow/AnchorBottom/btn_back");
+            // Again: back to the endless shop, which shows the new best score.
+            Play.Click("GUI/AnchorCenter/KupaoResultWindow/AnchorBottom/btn_again");
             Play.Wait(4);
-            Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Contains("KupaoShopWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Equal(score.ToString(), Engine.FindPath(Shop + "AnchorTR/Top/score").GetComponent<UILabel>().text);
+            Play.NoErrors();
+            GameHost.Quit();
+        }, folder);
+
+        // The next launch keeps the best score and the gold.
+        Fresh.Run(() =>
+        {
+            GameHost.Boot();
+            Play.Wait(2);
+            Assert.True(GameData.resultData.LastKuapoHighScore > 0);
+            Assert.True(GameData.gold > 1000);
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+            Play.Wait(1);
+            Assert.Equal(GameData.resultData.LastKuapoHighScore.ToString(), Engine.FindPath(Shop + "AnchorTR/Top/score").GetComponent<UILabel>().text);
+            Play.NoErrors();
+        }, folder);
+    }
+
+    [Fact]
+    public void AHigherBestScoreIsKept()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            GameData.resultData.LastKuapoHighScore = 1000000;
+            RunUntilDead();
+            Play.Wait(9.5f);
+            int score = Singleton<KupaoData>.Instance.GetTotalScore();
+            Assert.Contains("lab_content: text=\"差" + (1000000 - score) + "分可超越历史最佳\"", Play.Show(Revive));
+            Play.Click(Revive + "btn_exit");
+            Play.Wait(4);
+            if (WindowManager.Instance.OpenedWindows().Contains("RewardWindow"))
+            {
+                Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+                Play.Wait(5);
+            }
+            Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
+            Assert.Equal(1000000, GameData.resultData.LastKuapoHighScore);
             Play.NoErrors();
         });
     }
@@ -299,6 +340,16 @@ public class RunTests
             Assert.True(info.score >= score + 10);
             Assert.True(info.hp > hp - 5);
             Assert.Equal(0, Singleton<KupaoData>.Instance.numKnocks);
+
+            // A second overtake within 3 s is a combo of 2, shown on the HUD.
+            Place(23001, 14);
+            Play.Wait(0.15f);
+            Play.Click(Hud + "Panel_BottomRight/btn_jump");
+            Play.Wait(0.4f);
+            Assert.Equal(2, Singleton<KupaoData>.Instance.numOvers);
+            Assert.Equal(2, Singleton<KupaoData>.Instance.comboParms2.val);
+            Assert.Equal("2", Engine.FindPath(Hud + "Panel_BottomLeft/Combo/lab_num").GetComponent<UILabel>().text);
+            Assert.Equal(0, Singleton<KupaoData>.Instance.numKnocks);
             Play.NoErrors();
         });
     }
@@ -324,7 +375,9 @@ public class RunTests
             Play.Wait(0.2f);
             Assert.Equal(energy + 10, info.energy);
 
+            Play.Wait(15);
             float hp = info.hp;
+            Assert.True(hp < info.hpMax - 20);
             Place(21008, 3);
             Play.Wait(0.2f);
             Assert.InRange(info.hp, hp + 19, hp + 20);
@@ -372,6 +425,16 @@ public class RunTests
             Assert.Equal(1, kd.numKnocks);
             Assert.InRange(info.hp, hp - 1, hp);
             Player.Instance.RemoveBuff(Buff.Types.Propeller);
+
+            // So does the Zoom buff (the giant).
+            Player.Instance.AddBuff(15001);
+            hp = info.hp;
+            Place(23001, 6);
+            Play.Wait(0.2f);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 1, hp);
+            Player.Instance.RemoveBuff(Buff.Types.Zoom);
+            Play.Wait(0.5f);
 
             // A picked-up shield takes one hit and is gone.
             Place(21007, 3);
@@ -493,6 +556,18 @@ public class RunTests
             Assert.False(hud.startQTE);
             Assert.Equal(1f, Time.timeScale);
             Assert.Equal(1, Singleton<KupaoData>.Instance.numQTEs);
+
+            // With no press at all it closes when its time (a second per arrow) is up.
+            Play.Wait(2);
+            Place(24006, 3);
+            Play.Wait(0.3f);
+            Assert.True(hud.startQTE);
+            Play.Wait(2.5f);
+            Assert.True(hud.startQTE);
+            Play.Wait(3.5f);
+            Assert.False(hud.startQTE);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(1, Singleton<KupaoData>.Instance.numQTEs);
             Play.NoErrors();
         });
     }
@@ -525,7 +600,30 @@ public class RunTests
             Play.Wait(4);
             Assert.Equal(1f, Time.timeScale);
             Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
-            Assert.Null(Player.Instance);
+            Assert.True(Player.Instance == null);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void ReviveRefillsFuelWithoutRaisingItsMaximum()
+    {
+        Fresh.Run(() =>
+        {
+            OpenEndlessShop();
+            // Role 10002 in its second suit, which adds 10 fuel.
+            GameData.SetPlayerLevel(10002, 1);
+            GameData.SucceedAddAndSetClothes(10002, 2);
+            GameData.globalData.curPlayerId = 10002;
+            Play.Click(Shop + "AnchorBR/btn_start");
+            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+            float hpMax = Player.Instance.playerInfo.hpMax;
+            Assert.Equal(ConfigPlayerLvDataMgr.GetData(10002, 1).life + 10, hpMax);
+            Player.Instance.AddBuff(23001);
+            RunUntilDead();
+            Play.Wait(2.1f);
+            Assert.False(Player.Instance.isDead);
+            Assert.Equal(hpMax, Player.Instance.playerInfo.hpMax);
             Play.NoErrors();
         });
     }
