@@ -861,7 +861,9 @@ public class Player : MonoBehaviour {
 
 	// 油桶
 	if (_clothesData.HasProps(ClothesProps.Props_Oil)) {
-	  _playerInfo.hpMax += _clothesData.GetProps(ClothesProps.Props_Oil);
+	  // Mended: the run's PlayerInfo is kept across revives, so the bonus went onto the level's
+	  // life again on every respawn; it is now added to the level's life once.
+	  _playerInfo.hpMax = _lvData.life + _clothesData.GetProps(ClothesProps.Props_Oil);
 	}
 	_playerInfo.hp = _playerInfo.hpMax;
   }

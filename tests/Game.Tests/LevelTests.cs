@@ -45,11 +45,16 @@ public class LevelTests
     static void PlayFromMap(string stage)
     {
         Play.LaunchReturning();
+        StartFromMap(stage);
+    }
+
+    static void StartFromMap(string stage)
+    {
         Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
         Play.Wait(1);
         Play.Click(Map + "MapScroll/Dungeon/1001/" + stage);
         Play.Click(Map + "LevelDetail/Bg/BTN-Play");
-        Random.seed = 13;
+        Random.seed = 1;
         Play.Wait(2);
     }
 
@@ -58,7 +63,7 @@ public class LevelTests
     {
         Play.LaunchReturning();
         MapWindow.curDungeonId = id;
-        Random.seed = 13;
+        Random.seed = 1;
         Singleton<GameStateMgr>.Instance.ChangeState("GameState_Task");
         Play.Wait(2);
     }
@@ -104,6 +109,17 @@ public class LevelTests
     static bool Lit(int star)
     {
         return At(Stars + star).GetComponent<UISprite>().spriteName == "ico-star001";
+    }
+
+    // Goals 2 and 3 have their slots on the pass panel, their star lit when met.
+    static string GoalSlot(int goal)
+    {
+        return Result + "AnchorCenter/BG/left/PassPanel/lb_star_reward/item" + (goal - 2);
+    }
+
+    static bool Met(int goal)
+    {
+        return At(GoalSlot(goal) + "/star").GetComponent<UISprite>().spriteName == "ico-star001";
     }
 
     [Fact]
@@ -156,12 +172,13 @@ public class LevelTests
             Play.Click(Result + "AnchorCenter/Fitst/Black");
             Play.Wait(6);
             Assert.True(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
-            Assert.True(Lit(1));
+            int stars = 1 + (Met(2) ? 1 : 0) + (Met(3) ? 1 : 0);
+            Assert.Equal(new[] { true, stars >= 2, stars == 3 }, new[] { Lit(1), Lit(2), Lit(3) });
             int earned = int.Parse(Text(Result + "AnchorCenter/BG/left/PassPanel/sp_gold/lb_gold_num"));
-            int goals = (Lit(2) ? 200 : 0) + (Lit(3) ? 300 : 0);
+            int goals = (Met(2) ? 200 : 0) + (Met(3) ? 300 : 0);
             Assert.Equal(gold + 500 + earned + goals, GameData.gold);
             DungeonSubData record = GameData.GetDungeonData(1001001);
-            Assert.Equal(new[] { 1, Lit(2) ? 1 : 0, Lit(3) ? 1 : 0 }, new[] { record.dung_st1, record.dung_st2, record.dung_st3 });
+            Assert.Equal(new[] { 1, Met(2) ? 1 : 0, Met(3) ? 1 : 0 }, new[] { record.dung_st1, record.dung_st2, record.dung_st3 });
 
             Play.Click(Result + "AnchorBottom/btn_next");
             Play.Wait(3);
@@ -178,18 +195,22 @@ public class LevelTests
     {
         Fresh.Run(() =>
         {
-            PlayFromMap("001");
-            GameData.SetDungeonStar(1001001, 1, 1, 1);
-            GameData.SetDungeonRewardData(1001001, 1, 1);
-            GameData.SetDungeonRewardData(1001001, 2, 1);
+            Play.LaunchReturning();
+            GameData.SetDungeonStar(1001001, 1, 0, 0);
+            GameData.SetDungeonStar(1001002, 1, 1, 1);
+            GameData.SetDungeonRewardData(1001002, 1, 1);
+            GameData.SetDungeonRewardData(1001002, 2, 1);
+            StartFromMap("002");
             int gold = RunToResult(out int diamonds);
             Assert.False(Shown(Result + "AnchorCenter/Fitst"));
-            Play.Wait(5);
+            Play.Wait(6);
             Assert.True(Shown(Result + "AnchorCenter/BG/left/PassPanel"));
+            Assert.True(Met(2) != Met(3));
+            Assert.False(Shown(GoalSlot(Met(2) ? 2 : 3) + "/icon"));
             int earned = int.Parse(Text(Result + "AnchorCenter/BG/left/PassPanel/sp_gold/lb_gold_num"));
             Assert.Equal(gold + earned, GameData.gold);
             Assert.Equal(diamonds, GameData.diamond);
-            Assert.Equal(3, GameData.GetDungeonTotalStar(1001001));
+            Assert.Equal(3, GameData.GetDungeonTotalStar(1001002));
             Play.NoErrors();
         });
     }

@@ -28,7 +28,7 @@ public class RunTests
         get { return Module<KupaoModeMgr>.Instance.To<KupaoModeInfinite>(); }
     }
 
-    static void Until(Func<bool> condition, float gameSeconds)
+    internal static void Until(Func<bool> condition, float gameSeconds)
     {
         for (int i = 0; i < gameSeconds * 40 && !condition(); i++)
         {
@@ -38,7 +38,7 @@ public class RunTests
     }
 
     // Start from the shop, let the countdown run out, and wait for the run to start.
-    static void StartRun()
+    internal static void StartRun()
     {
         OpenEndlessShop();
         Play.Click(Shop + "AnchorBR/btn_start");
@@ -46,7 +46,7 @@ public class RunTests
         Play.NoErrors();
     }
 
-    static void RunUntilDead()
+    internal static void RunUntilDead()
     {
         Until(() => Player.Instance.isDead, 120);
     }
@@ -158,8 +158,9 @@ public class RunTests
             // The revive countdown runs out; exit goes to the result.
             Play.Wait(7);
             KupaoData kd = Singleton<KupaoData>.Instance;
-            int score = kd.GetTotalScore() * 101 / 100;
-            int coins = kd.GetTotalCoins() * 101 / 100;
+            // The result adds the level's bonus percent (no talent or suit bonus at level 1).
+            int score = kd.GetTotalScore() * (100 + Mathf.FloorToInt(Player.Instance.lvData.add_point)) / 100;
+            int coins = kd.GetTotalCoins() * (100 + Mathf.FloorToInt(Player.Instance.lvData.add_gold)) / 100;
             int coinItems = kd.FindItem(21001).num;
             Play.Click(Revive + "btn_exit");
             // This run picked up a magic lamp: its reward comes first, then the result.
@@ -213,11 +214,8 @@ public class RunTests
             Assert.Contains("lab_content: text=\"差" + (1000000 - score) + "分可超越历史最佳\"", Play.Show(Revive));
             Play.Click(Revive + "btn_exit");
             Play.Wait(4);
-            if (WindowManager.Instance.OpenedWindows().Contains("RewardWindow"))
-            {
-                Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
-                Play.Wait(5);
-            }
+            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Wait(5);
             Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
             Assert.Equal(1000000, GameData.resultData.LastKuapoHighScore);
             Play.NoErrors();
@@ -426,7 +424,15 @@ public class RunTests
             Assert.InRange(info.hp, hp - 1, hp);
             Player.Instance.RemoveBuff(Buff.Types.Propeller);
 
-            // So does the Zoom buff (the giant).
+            // Stealth lets obstacles pass through, the Zoom buff (the giant) knocks them away.
+            Player.Instance.AddBuff(13001);
+            hp = info.hp;
+            Place(23001, 6);
+            Play.Wait(0.4f);
+            Assert.Equal(1, kd.numKnocks);
+            Assert.InRange(info.hp, hp - 1, hp);
+            Player.Instance.RemoveBuff(Buff.Types.Stealth);
+
             Player.Instance.AddBuff(15001);
             hp = info.hp;
             Place(23001, 6);
@@ -499,6 +505,11 @@ public class RunTests
             Play.Wait(2);
             Assert.Equal(SceneController.Types.Boss, scene.type);
             Assert.True(Mode.invertTouch);
+            // Steering is mirrored in the boss stage.
+            Play.Do("press " + Hud + "Panel_BottomLeft/btn_left");
+            Play.Do("release " + Hud + "Panel_BottomLeft/btn_left");
+            Assert.Equal(1, Player.Instance.targetTrack);
+            Play.Wait(0.5f);
             for (int i = 0; i < 3; i++)
             {
                 Place(24004, 3);
@@ -624,6 +635,63 @@ public class RunTests
             Play.Wait(2.1f);
             Assert.False(Player.Instance.isDead);
             Assert.Equal(hpMax, Player.Instance.playerInfo.hpMax);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void BuffsMagnetThrowCoinsMudAndExtraFuelActAsTheirTableSays()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            Play.Wait(2.5f);
+            KupaoData kd = Singleton<KupaoData>.Instance;
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+
+            // The magnet pulls a coin from the next lane.
+            Player.Instance.AddBuff(11001);
+            Vector3 pos = Player.Instance.cachedTr.position;
+            Assert.True(Item.Create(21002, Singleton<SceneHelper>.Instance.scene.dynamicObjectsTransform,
+                new Vector3(pos.x + 4, 0, pos.z + 15), Quaternion.identity, Vector3.one));
+            Play.Wait(0.5f);
+            Assert.Equal(1, kd.FindItem(21002).num);
+            Player.Instance.RemoveBuff(Buff.Types.Magnet);
+
+            // Thrown coins fly ahead and become collectable where they land.
+            pos = Player.Instance.cachedTr.position;
+            Player.Instance.AddBuff(21001);
+            Play.Wait(0.1f);
+            Item[] thrown = LayerDefine.Instance.Items.GetComponentsInChildren<Item>().Where(i => i.itemId == 21001 && !i.enabled).ToArray();
+            Assert.Equal(10, thrown.Length);
+            Play.Wait(1);
+            Assert.All(thrown, i => Assert.True(i.enabled));
+            Assert.All(thrown, i => Assert.InRange(i.transform.position.z, pos.z + 50, pos.z + 80));
+
+            // Mud slows the player and locks the steering until the func button is tapped 5 times.
+            Play.Wait(3);
+            Place(23003, 4);
+            Play.Wait(0.3f);
+            Assert.True(Player.Instance.HasBuff(14097));
+            Play.Do("press " + Hud + "Panel_BottomLeft/btn_left");
+            Play.Do("release " + Hud + "Panel_BottomLeft/btn_left");
+            Assert.Equal(0, Player.Instance.targetTrack);
+            for (int i = 0; i < 5; i++)
+            {
+                Play.Click(Hud + "Panel_BottomRight/btn_func");
+            }
+            Assert.False(Player.Instance.HasBuff(14097));
+            Assert.True(Player.Instance.HasBuff(14091));
+
+            // Extra fuel takes an obstacle's damage first.
+            Play.Wait(3);
+            Player.Instance.AddBuff(24001);
+            Assert.Equal(20f, info.hpEx);
+            float hp = info.hp;
+            Place(23001, 4);
+            Play.Wait(0.2f);
+            Assert.Equal(0f, info.hpEx);
+            Assert.InRange(info.hp, hp - 1, hp);
             Play.NoErrors();
         });
     }

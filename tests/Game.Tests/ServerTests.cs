@@ -205,6 +205,33 @@ public class ServerTests
     }
 
     [Fact]
+    public void TheEndlessResultsRankButtonSendsTheScoreAndOpensTheRanking()
+    {
+        Fresh.Run(() =>
+        {
+            RunTests.StartRun();
+            using IDisposable server = StartServer();
+            OtherPlayers(10);
+            RunTests.RunUntilDead();
+            Play.Wait(9);
+            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
+            Play.Wait(4);
+            if (SingletonWindow<RewardWindow>.Instance.IsOpened)
+            {
+                Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            }
+            Play.Wait(5);
+            int score = GameData.resultData.LastKuapoHighScore;
+            Assert.True(score > 0);
+            Play.Click("GUI/AnchorCenter/KupaoResultWindow/AnchorBottom/btn_levelup");
+            Play.Until(() => SingletonWindow<RankWindow>.Instance.IsOpened);
+            Assert.Contains(GameData.GetRankDatas(), r => r.device_id == SystemInfo.deviceUniqueIdentifier && r.score == score);
+            Assert.Equal(GameData.GetRankDatas().Count(r => r.score > score) + 1, GameData.globalData.lastRank);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
     public void AServerThatDoesNotAnswerClosesTheBusyWindowAndTheGameGoesOn()
     {
         Fresh.Run(() =>
