@@ -124,7 +124,6 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
         base.OnActive(active);
         if (active)
         {
-            GameData.PickUpItem(Singleton<KupaoData>.Instance.itemDatas);
             // Resets the time scale on activation so the WaitForSeconds delays below keep running.
             Time.timeScale = 1f;
             Init();
@@ -286,6 +285,7 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
 
     void SaveTaskInfo()
     {
+        GameData.PickUpItem(Singleton<KupaoData>.Instance.itemDatas);
         GameData.RefleshInfiniteScore(EndScore);    //得分
         GameData.RefleshPerfectstartTimes(Singleton<KupaoData>.Instance.perfectStartTimes);  //完美起跳
         GameData.RefleshOvertakeTimes(Singleton<KupaoData>.Instance.numOvers);  //超车

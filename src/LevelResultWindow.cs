@@ -168,8 +168,6 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
 
         if (active)
         {
-            // Collects the items picked up during the run before Init reads them through FindItem.
-            GameData.PickUpItem(Singleton<KupaoData>.Instance.itemDatas);
             Time.timeScale = 1f;
             Init();
         }
@@ -405,6 +403,7 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
     /// </summary>
     private void SaveTaskInfo()
     {
+        GameData.PickUpItem(Singleton<KupaoData>.Instance.itemDatas);
         GameData.RefleshTaskScore(EndScore);
         GameData.RefleshPerfectstartTimes(Singleton<KupaoData>.Instance.perfectStartTimes);
         GameData.RefleshOvertakeTimes(Singleton<KupaoData>.Instance.numOvers);

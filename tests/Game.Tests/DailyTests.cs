@@ -22,6 +22,16 @@ public class DailyTests
         Singleton<Clock>.Instance.SetGameTime(Day(day));
     }
 
+    // The same, having cleared level 1 (the endless mode is open).
+    static void StartPastLevelOne()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
+        PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
+        PlayerPrefs.Save();
+        Start(0);
+    }
+
     static bool Clickable(string path)
     {
         return Engine.FindPath(path).GetComponent<BoxCollider>().enabled;
@@ -139,6 +149,15 @@ public class DailyTests
             Play.Wait(12);
             Assert.False(LuckyWheelWindow.RotateState);
             Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
+            Play.Click(Reward + "BtnOk");
+
+            // A period later the spin is free again.
+            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            int coupons = GameData.GetItemNum(4);
+            Play.Click(Wheel + "MainUI_Big/GoButton");
+            Assert.True(LuckyWheelWindow.RotateState);
+            Assert.Equal(coupons, GameData.GetItemNum(4));
+            Assert.Equal(Day(1), GameData.wheelData.Last_Wheel_TimeStamp);
         });
     }
 
@@ -198,8 +217,7 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Start(0);
-            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            StartPastLevelOne();
             Play.Click(TL + "BTN-Task");
             Assert.Equal(3, GameData.GetTaskNum());
             var types = new System.Collections.Generic.HashSet<int>();
@@ -270,13 +288,13 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Engine.Reset();
-            PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
-            PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
-            PlayerPrefs.Save();
-            Start(0);
+            StartPastLevelOne();
+            // Draws collect-donuts, perfect starts and coins-in-one-run; the run (seed 7) picks up
+            // donuts and a magic lamp, whose reward reopens the result window.
+            UnityEngine.Random.seed = 4;
             Play.Click(TL + "BTN-Task");
             Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
+            UnityEngine.Random.seed = 7;
             Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
             Play.Wait(1);
             Play.Click("GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start");
@@ -292,13 +310,10 @@ public class DailyTests
                 counted[i] = System.Math.Min(GameData.GetTask(i).max, GameData.GetTask(i).GetTemporaryNum());
             }
             Assert.NotEqual(new int[3], counted);
+            Assert.NotNull(Singleton<KupaoData>.Instance.FindItem(21006));
             Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
             Play.Wait(4);
-            // A magic lamp picked up in the run gives its reward first.
-            if (SingletonWindow<RewardWindow>.Instance.IsOpened)
-            {
-                Play.Click(Reward + "BtnOk");
-            }
+            Play.Click(Reward + "BtnOk");
             Play.Wait(5);
             Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
             for (int i = 0; i < 3; i++)
@@ -330,13 +345,25 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Start(0);
-            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            // Level 1 cleared; a replay of it is lost: the result offers the free bag.
+            StartPastLevelOne();
             AllGiftsValid();
-            GiftBagWindow.GiftDefaultData help = LevelFailGift();
-            Assert.True(SingletonWindow<GiftBagWindow>.Instance.CheckOpen(help));
-            SingletonWindow<GiftBagWindow>.Instance.Open(null);
-            Engine.Frame();
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
+            Play.Wait(1);
+            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/MapScroll/Dungeon/1001/001");
+            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/LevelDetail/Bg/BTN-Play");
+            Play.Wait(16);
+            Player.Instance.playerInfo.AddHp(-1000);
+            Play.Wait(11);
+            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
+            for (int i = 0; i < 40 && !SingletonWindow<GiftBagWindow>.Instance.IsOpened; i++)
+            {
+                if (SingletonWindow<RewardWindow>.Instance.IsOpened)
+                {
+                    Play.Click(Reward + "BtnOk");
+                }
+                Play.Wait(0.25f);
+            }
             Assert.Contains("lab_title: text=\"新手礼包\"", Play.Show(Bag));
             int gold = GameData.GetItemNum(2);
             int diamonds = GameData.GetItemNum(1);
@@ -345,6 +372,8 @@ public class DailyTests
             Assert.Equal(gold + 5000, GameData.GetItemNum(2));
             Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
             Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
+            Play.Click("GUI/AnchorCenter/LevelResultWindow/AnchorBottom/btn_back");
+            Play.Wait(4);
 
             // The stamina "+" first offers the unlimited-stamina bag; paying is refused.
             Play.Click(TiliAdd);
@@ -377,10 +406,10 @@ public class DailyTests
             Assert.False(bag.CheckOpen(help));
             GameData.SetPlayerLevel(10002, 0);
 
-            // Once per launch: shown and closed, not again.
+            // Once per launch: shown (its button pulsing every 5 s) and closed, not again.
             bag.CheckOpen(help);
             bag.Open(null);
-            Engine.Frame();
+            Play.Wait(6);
             Play.Click(Bag + "btn_close");
             Assert.False(bag.CheckOpen(help));
 
