@@ -10,8 +10,6 @@ public static class GameHost
 {
     public static void Boot()
     {
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.Reset();
         GC.KeepAlive(typeof(GameMgr));
         Engine.LoadScene("start");

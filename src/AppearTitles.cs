@@ -52,7 +52,6 @@ public class AppearTitles : MonoBehaviour {
         CameraController.Instance.target = transTarget;
         CameraController.Instance.ChangeState("Appear", false);
 
-        // Mended: SetOffset takes an array of targets, and was passed the one Vector4.
         TerrainCurved.Instance.SetOffset(new[] { new Vector4(3.5f, -5, 0, 0) });
     }
 

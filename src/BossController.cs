@@ -14,7 +14,7 @@ public class BossController : SceneController
     public Transform boss;
     public float space = 30f;
 
-    private int m_lives;
+    private int m_lives = Lives;
 
     public override Types type => Types.Boss;
 
@@ -35,7 +35,6 @@ public class BossController : SceneController
     {
         base.Awake();
         Instance = this;
-        m_lives = Lives;
     }
 
     private void OnDestroy()

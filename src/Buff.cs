@@ -46,8 +46,7 @@ public class Buff
 
 	public enum OverlapFlags
 	{
-		// Mended: Player.AddBuff tests for None, which was missing; it is kept apart from Alone
-		// so an Alone buff still replaces the one it finds.
+		// Apart from Alone, so that Player.AddBuff still lets an Alone buff replace the one it finds.
 		None				= -1,
 		Alone				= 0,		// 独占
 		Replace				= 1,		// 替换

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.Json;
@@ -36,17 +35,15 @@ public static class ConfigControl
             {
                 continue;
             }
-            Array rows;
             try
             {
-                rows = (Array)JsonSerializer.Deserialize(File.ReadAllText(file), type.MakeArrayType(), ms_options);
+                data.tables[type] = (ConfigBase[])JsonSerializer.Deserialize(File.ReadAllText(file), type.MakeArrayType(), ms_options);
             }
             catch (JsonException e)
             {
                 Logger.Error("{0}: {1}", file, e.Message);
                 throw;
             }
-            data.tables[type] = new List<ConfigBase>((IEnumerable<ConfigBase>)rows);
         }
         Singleton<ConfigManager>.Instance.Init(data);
 

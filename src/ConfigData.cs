@@ -7,5 +7,5 @@ using System.Collections.Generic;
 [Serializable]
 public class ConfigData
 {
-    public Dictionary<Type, List<ConfigBase>> tables = new Dictionary<Type, List<ConfigBase>>();
+    public Dictionary<Type, ConfigBase[]> tables = new Dictionary<Type, ConfigBase[]>();
 }

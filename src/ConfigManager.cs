@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 /// <summary>
 /// Holds the config tables that ConfigControl loaded.
 /// </summary>
@@ -18,17 +16,11 @@ public class ConfigManager : Singleton<ConfigManager>
     /// </summary>
     public T[] GetAllConfig<T>() where T : ConfigBase
     {
-        List<ConfigBase> rows;
+        ConfigBase[] rows;
         if (!m_data.tables.TryGetValue(typeof(T), out rows))
         {
             return null;
         }
-
-        T[] result = new T[rows.Count];
-        for (int i = 0; i < rows.Count; i++)
-        {
-            result[i] = (T)rows[i];
-        }
-        return result;
+        return (T[])rows.Clone();
     }
 }

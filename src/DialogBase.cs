@@ -4,7 +4,7 @@ using UnityEngine;
 /// A part of a window built on one of its child objects: lookups are relative to it, and Open and
 /// Close show and hide it.
 /// </summary>
-public class DialogBase
+public class DialogBase : UIBase
 {
     protected GameObject panel;
 
@@ -31,23 +31,8 @@ public class DialogBase
     {
     }
 
-    public GameObject Find(string path)
+    protected override GameObject Root
     {
-        return Utils.Find(panel, path);
-    }
-
-    public T Find<T>(string path) where T : Component
-    {
-        return Utils.Find<T>(panel, path);
-    }
-
-    public UIEventListener Register(string path)
-    {
-        return UIEventListener.Get(Find(path));
-    }
-
-    public UIEventListener Register(GameObject go)
-    {
-        return UIEventListener.Get(go);
+        get { return panel; }
     }
 }

@@ -8,15 +8,9 @@ public abstract class GameState
 {
     protected List<string> window_list_ = new List<string>();
 
-    public virtual string Name()
-    {
-        return GetType().Name;
-    }
+    public abstract string Name();
 
-    public virtual bool IsState(string name)
-    {
-        return Name() == name;
-    }
+    public abstract bool IsState(string name);
 
     protected virtual void AddWindowList()
     {

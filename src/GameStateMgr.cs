@@ -20,15 +20,12 @@ public class GameStateMgr : Singleton<GameStateMgr>
             Logger.Error("ChangeState - unknown state {0}", name);
             return;
         }
-        GameState next = (GameState)Activator.CreateInstance(type);
-        GameState old = m_state;
-        m_state = null;
-        if (old != null)
+        if (m_state != null)
         {
-            old.OnExit();
+            m_state.OnExit();
         }
-        m_state = next;
-        next.OnEnter();
+        m_state = (GameState)Activator.CreateInstance(type);
+        m_state.OnEnter();
     }
 
     public void Update()

@@ -17,9 +17,6 @@ public class GuideWindow : SingletonWindow<GuideWindow>
     // ConfigGuideData.type of the steps that belong to a run; GuideStep fires only on these.
     private const int FlyingGuideType = 2;
 
-    private static int ms_currentNewbieGuideId;
-    private static bool ms_canPlayerMove = true;
-
     /// <summary>
     /// True while a step is shown and waits for its tap.
     /// </summary>
@@ -40,11 +37,7 @@ public class GuideWindow : SingletonWindow<GuideWindow>
         get { return "GuideWindow"; }
     }
 
-    public static int CurrentNewbieGuideId
-    {
-        get { return ms_currentNewbieGuideId; }
-        set { ms_currentNewbieGuideId = value; }
-    }
+    public static int CurrentNewbieGuideId { get; set; }
 
     public static bool HasNewbieGuide
     {
@@ -54,11 +47,7 @@ public class GuideWindow : SingletonWindow<GuideWindow>
     /// <summary>
     /// False only while a shown step keeps the player from steering (player_can_move 0).
     /// </summary>
-    public static bool CanPlayerMove
-    {
-        get { return ms_canPlayerMove; }
-        set { ms_canPlayerMove = value; }
-    }
+    public static bool CanPlayerMove { get; set; } = true;
 
     /// <summary>
     /// True while the current step is a run step and none is shown, so GuideStep may start one.

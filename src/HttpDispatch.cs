@@ -7,14 +7,13 @@ using CodeTitans.JSon;
 /// </summary>
 public class HttpDispatch
 {
-    private HttpSession session_;
     private Dictionary<string, HttpPacketFactory> factorys_ = new Dictionary<string, HttpPacketFactory>();
     private Dictionary<string, HttpHandleBase> handles_ = new Dictionary<string, HttpHandleBase>();
     private NetQueue<HttpPacketBase> ack_packets_ = new NetQueue<HttpPacketBase>(8);
 
+    // Nothing here sends, so the session is not kept.
     public void SetSession(HttpSession session)
     {
-        session_ = session;
     }
 
     protected void Register(HttpPacketFactory factory, HttpHandleBase handle)

@@ -16,8 +16,7 @@ public class Item : MonoBehaviour
 	#region
 	public delegate void Handle(Item item);
 
-	// Mended: KupaoModeInfinite names the start props Item.Types.Props, which did not exist; it is
-	// ItemDef.Types.InitProp.
+	// The start props, as KupaoModeInfinite names them.
 	public enum Types
 	{
 		Props = (int)ItemDef.Types.InitProp,
@@ -142,7 +141,6 @@ public class Item : MonoBehaviour
 
 	public bool isFriendship
 	{
-		// Mended: the upper bound was Role8, past the last role (RoleTypeToId maps Role1..7 only).
 		get { return type == ItemDef.Types.SceneProp && (int)subType >= (int)ItemDef.SubTypes.Role2 && (int)subType <= (int)ItemDef.SubTypes.Role7; }
 	}
 

@@ -456,7 +456,6 @@ public class KupaoModeInfinite : IKupaoMode
             }
             else
             {
-                // Mended: the override has no defaults, so the base's (true, true) are given.
                 Pause(true, true);
                 SingletonWindow<HUDWindow>.Instance.OpenReviveDialog(true, false);
             }

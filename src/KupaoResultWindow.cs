@@ -644,7 +644,6 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
                 _list.Add(ConfigGiftDefaultDataMgr.LevelResultDefaultGiftDatas[i]);
             }
 
-            // Mended: RandomSortList returns the shuffled list, which GetData takes (was assigned to an int).
             List<GiftBagWindow.GiftDefaultData> typeIndex = ConfigGiftDefaultDataMgr.RandomSortList(_list);
             GiftBagWindow.GiftDefaultData data = ConfigGiftDefaultDataMgr.GetData(typeIndex);
 

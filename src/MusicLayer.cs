@@ -26,10 +26,6 @@ public class MusicLayer : MonoBehaviour
     void Awake()
     {
         m_source = GetComponent<AudioSource>();
-        if (m_source == null)
-        {
-            m_source = gameObject.AddComponent<AudioSource>();
-        }
         m_source.playOnAwake = false;
     }
 
@@ -56,12 +52,7 @@ public class MusicLayer : MonoBehaviour
         return m_source.isPlaying && m_fadeSpeed >= 0f;
     }
 
-    public void Play()
-    {
-        Play(0f, timeSamples);
-    }
-
-    public void Play(float fadeInDuration)
+    public void Play(float fadeInDuration = 0f)
     {
         Play(fadeInDuration, timeSamples);
     }

@@ -21,14 +21,8 @@ public class Piece : MonoBehaviour
     {
         get
         {
-            if (Player.Instance == null)
-                return false;
-
-            float range = 30f;
-            if (VeryFar)
-                range = 30 * 5;
-
-            return Player.Instance.cachedTr.position.z > transform.position.z + length + range;
+            float range = VeryFar ? 30f * 5 : 30f;
+            return Player.Instance != null && Player.Instance.cachedTr.position.z > transform.position.z + length + range;
         }
     }
 

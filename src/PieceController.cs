@@ -115,14 +115,7 @@ public class PieceController : MonoBehaviour
         }
         if (m_items != null)
         {
-            for (int i = m_items.childCount - 1; i >= 0; i--)
-            {
-                Item item = m_items.GetChild(i).GetComponent<Item>();
-                if (item != null && (all || item.isFar))
-                {
-                    item.Remove();
-                }
-            }
+            SceneController.ReleaseItems(m_items, all);
         }
     }
 }

@@ -73,7 +73,6 @@ public class Player : MonoBehaviour {
   // jump pad
   private bool m_isJumpPad = false;
   private BezierAnimator m_jumpPadPather = new BezierAnimator();
-  // Mended: a struct cannot be null; it now starts at its default.
   private Item.JumpPadParms m_jumpPadParms;
 
   // rotate
@@ -817,7 +816,6 @@ public class Player : MonoBehaviour {
 		}
 		// Health drains each frame by delta time times cost times the buff ratio. The cost is
 		// lower while below max speed.
-		// Mended: was the nonexistent Types.Noraml; the endless mode is Infinite.
 		if (infinite.type == IKupaoMode.Types.Infinite) {
 		  _playerInfo.AddHp(-Time.deltaTime * cost * Singleton<KupaoData>.Instance.buffParms.hpRatio);
 		} else if (infinite.type == IKupaoMode.Types.Task) {
@@ -861,8 +859,7 @@ public class Player : MonoBehaviour {
 
 	// 油桶
 	if (_clothesData.HasProps(ClothesProps.Props_Oil)) {
-	  // Mended: the run's PlayerInfo is kept across revives, so the bonus went onto the level's
-	  // life again on every respawn; it is now added to the level's life once.
+	  // PlayerInfo is kept across revives, so the bonus is set on the level's life, not added again.
 	  _playerInfo.hpMax = _lvData.life + _clothesData.GetProps(ClothesProps.Props_Oil);
 	}
 	_playerInfo.hp = _playerInfo.hpMax;

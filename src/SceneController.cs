@@ -30,7 +30,6 @@ public abstract class SceneController : MonoBehaviour
 
     public virtual bool isShow
     {
-        get { return gameObject.activeSelf; }
         set
         {
             gameObject.SetActive(value);
@@ -52,7 +51,7 @@ public abstract class SceneController : MonoBehaviour
 
     protected virtual void Update()
     {
-        ReleaseItems(false);
+        ReleaseItems(dynamicObjectsTransform, false);
     }
 
     public int GetTrackNumByPos(Vector3 position)
@@ -144,19 +143,20 @@ public abstract class SceneController : MonoBehaviour
         {
             controllers[i].Clear();
         }
-        ReleaseItems(true);
+        ReleaseItems(dynamicObjectsTransform, true);
         m_stageIdx = 0;
         m_numPieces = 0;
     }
 
     /// <summary>
-    /// Items thrown straight into the stage (not by a piece) are released here.
+    /// Removes the items right under parent: all of them, or those far behind the player. Items
+    /// thrown straight into the stage (not by a piece) are released from dynamicObjectsTransform.
     /// </summary>
-    private void ReleaseItems(bool all)
+    internal static void ReleaseItems(Transform parent, bool all)
     {
-        for (int i = dynamicObjectsTransform.childCount - 1; i >= 0; i--)
+        for (int i = parent.childCount - 1; i >= 0; i--)
         {
-            Item item = dynamicObjectsTransform.GetChild(i).GetComponent<Item>();
+            Item item = parent.GetChild(i).GetComponent<Item>();
             if (item != null && (all || item.isFar))
             {
                 item.Remove();

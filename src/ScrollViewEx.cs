@@ -15,27 +15,14 @@ public class ScrollViewEx : MonoBehaviour
     public int initItemIndex;
 
     private List<GameObject> m_rows = new List<GameObject>();
-    private List<ScrollItemEx> m_itemsList = new List<ScrollItemEx>();
 
-    private void Awake()
-    {
-        if (scrollView == null)
-        {
-            scrollView = GetComponent<UIScrollView>();
-        }
-    }
-
-    public List<ScrollItemEx> itemsList
-    {
-        get { return m_itemsList; }
-    }
+    public List<ScrollItemEx> itemsList { get; } = new List<ScrollItemEx>();
 
     public void Init(List<ScrollItemDataEx> datas, Action<ScrollItemEx, ScrollItemDataEx> onInitItem)
     {
-        UIWidget prefabWidget = itemPrefab.GetComponent<UIWidget>();
-        float rowHeight = prefabWidget != null ? prefabWidget.height : 0f;
+        float rowHeight = itemPrefab.GetComponent<UIWidget>().height;
 
-        m_itemsList.Clear();
+        itemsList.Clear();
         for (int i = 0; i < datas.Count; i++)
         {
             if (i >= m_rows.Count)
@@ -50,11 +37,8 @@ public class ScrollViewEx : MonoBehaviour
 
             ScrollItemEx item = new ScrollItemEx();
             item.widget = row.GetComponent<UIWidget>();
-            m_itemsList.Add(item);
-            if (onInitItem != null)
-            {
-                onInitItem(item, datas[i]);
-            }
+            itemsList.Add(item);
+            onInitItem(item, datas[i]);
         }
         for (int i = datas.Count; i < m_rows.Count; i++)
         {
@@ -65,9 +49,6 @@ public class ScrollViewEx : MonoBehaviour
         float offset = initItemIndex * rowHeight;
         transform.localPosition = transform.localPosition + new Vector3(0f, offset, 0f);
         UIPanel panel = GetComponent<UIPanel>();
-        if (panel != null)
-        {
-            panel.clipOffset = new Vector2(panel.clipOffset.x, panel.clipOffset.y - offset);
-        }
+        panel.clipOffset = new Vector2(panel.clipOffset.x, panel.clipOffset.y - offset);
     }
 }

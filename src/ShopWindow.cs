@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class ShopWindow : SingletonWindow<ShopWindow>
 {
-    // Item ids of the permanent gifts: 11 unlimited stamina, 12 double gold.
+    // Item ids of the permanent gifts.
     public class TheGiftList { public enum GiftItem { UnlimitPower = 11, DoubleGold = 12 } }
 
     /// <summary> 滚动区 </summary>

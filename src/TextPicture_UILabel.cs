@@ -4,16 +4,9 @@
 /// </summary>
 public class TextPicture_UILabel : UILabel
 {
-    private string m_srcText = string.Empty;
-
     public string srcText
     {
-        get { return m_srcText; }
-        set
-        {
-            m_srcText = value;
-            text = value;
-        }
+        set { text = value; }
     }
 
     /// <summary>

@@ -134,16 +134,11 @@ public static class Utils
         return component != null ? component : transform.GetComponentInChildren<T>();
     }
 
-    public static T Instantiate<T>(T original) where T : Object
-    {
-        return Instantiate(original, null);
-    }
-
     /// <summary>
     /// The clone keeps the original's name, which CachePools uses as the pool key, and its local
     /// position, rotation and scale under the new parent.
     /// </summary>
-    public static T Instantiate<T>(T original, Transform parent) where T : Object
+    public static T Instantiate<T>(T original, Transform parent = null) where T : Object
     {
         T clone = (T)Object.Instantiate(original);
         clone.name = original.name;

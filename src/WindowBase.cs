@@ -7,9 +7,9 @@ using UnityEngine;
 /// OnActive(true), every Close OnActive(false). OnUpdate runs each frame while open; OnDestroy
 /// when WindowManager releases the window, after which a new instance takes its place.
 /// </summary>
-public abstract class WindowBase
+public abstract class WindowBase : UIBase
 {
-    protected internal GameObject m_wnd;
+    protected GameObject m_wnd;
     private WindowDef.LayerType m_layer;
     private bool m_activating;
 
@@ -21,9 +21,14 @@ public abstract class WindowBase
 
     public abstract string Bundle { get; }
 
-    public bool IsOpened { get; protected set; }
+    public bool IsOpened { get; private set; }
 
     public GameObject Wnd
+    {
+        get { return m_wnd; }
+    }
+
+    protected override GameObject Root
     {
         get { return m_wnd; }
     }
@@ -83,26 +88,6 @@ public abstract class WindowBase
 
     protected virtual void OnDestroy()
     {
-    }
-
-    public GameObject Find(string path)
-    {
-        return Utils.Find(m_wnd, path);
-    }
-
-    public TC Find<TC>(string path) where TC : Component
-    {
-        return Utils.Find<TC>(m_wnd, path);
-    }
-
-    public UIEventListener Register(string path)
-    {
-        return UIEventListener.Get(Find(path));
-    }
-
-    public UIEventListener Register(GameObject go)
-    {
-        return UIEventListener.Get(go);
     }
 
     public void StartCoroutine(IEnumerator routine)

@@ -1,6 +1,6 @@
 // Stand-in for CodeTitans.JSon's JSonReader and IJSonObject (the real library is not available):
-// parses with System.Text.Json and reads values by key, by index, as int or as text.
-using System.Globalization;
+// parses with System.Text.Json and reads values by key, by index, as int or as text. The game's
+// JSON counts only arrays and keeps its texts as JSON strings.
 using System.Text.Json;
 
 namespace CodeTitans.JSon
@@ -40,44 +40,16 @@ namespace CodeTitans.JSon
 
         public IJSonObject this[int index] => new JSonValue(_element[index]);
 
-        public int Count
-        {
-            get
-            {
-                if (_element.ValueKind == JsonValueKind.Array)
-                {
-                    return _element.GetArrayLength();
-                }
-                int count = 0;
-                foreach (JsonProperty property in _element.EnumerateObject())
-                {
-                    count++;
-                }
-                return count;
-            }
-        }
+        public int Count => _element.GetArrayLength();
 
-        public int Int32Value
-        {
-            get
-            {
-                if (_element.ValueKind == JsonValueKind.String)
-                {
-                    return int.Parse(_element.GetString(), CultureInfo.InvariantCulture);
-                }
-                int value;
-                return _element.TryGetInt32(out value) ? value : (int)_element.GetDouble();
-            }
-        }
+        public int Int32Value => _element.GetInt32();
 
-        // Numbers and booleans give their JSON text, e.g. 1.5 gives "1.5".
-        public string StringValue =>
-            _element.ValueKind == JsonValueKind.String ? _element.GetString() : _element.GetRawText();
+        public string StringValue => _element.GetString();
 
         public bool Contains(string name)
         {
             JsonElement value;
-            return _element.ValueKind == JsonValueKind.Object && _element.TryGetProperty(name, out value);
+            return _element.TryGetProperty(name, out value);
         }
     }
 }

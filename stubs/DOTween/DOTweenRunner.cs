@@ -10,9 +10,9 @@ namespace DG.Tweening
     internal sealed class DOTweenRunner : MonoBehaviour
     {
         private static DOTweenRunner s_instance;
-        private static readonly List<Tween> s_tweens = new List<Tween>();
+        private static readonly List<Tweener> s_tweens = new List<Tweener>();
 
-        internal static void Add(Tween tween)
+        internal static void Add(Tweener tween)
         {
             if (s_instance == null)
             {
@@ -25,35 +25,28 @@ namespace DG.Tweening
             s_tweens.Add(tween);
         }
 
-        internal static int Kill(object target, bool complete)
+        internal static void Kill(Component target)
         {
-            int count = 0;
-            foreach (Tween tween in s_tweens.ToArray())
+            foreach (Tweener tween in s_tweens)
             {
-                if (!tween.killed && ReferenceEquals(tween.target, target))
+                if (ReferenceEquals(tween.target, target))
                 {
-                    count++;
-                    if (complete)
-                    {
-                        tween.Complete();
-                    }
                     tween.killed = true;
                 }
             }
             s_tweens.RemoveAll(t => t.killed);
-            return count;
         }
 
         private void Update()
         {
             float delta = Time.deltaTime;
-            foreach (Tween tween in s_tweens.ToArray())
+            foreach (Tweener tween in s_tweens.ToArray())
             {
                 if (tween.killed)
                 {
                     continue;
                 }
-                if (tween.TargetDestroyed)
+                if (tween.target == null)
                 {
                     tween.killed = true;
                     continue;

@@ -2,6 +2,7 @@
 // here): the DO* tweens src starts on a Transform, from its current value to the end value, and
 // DOKill. DOPath follows the waypoints in straight lines from the current position at an even
 // speed.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,19 +20,19 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = target.localPosition;
             return Start(target, duration, t => target.localPosition = Vector3.Lerp(from, endValue, t));
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 from = target.position;
             return Start(target, duration, t => target.position = Vector3.Lerp(from, endValue, t));
         }
 
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration)
         {
             float from = target.position.z;
             return Start(target, duration, t =>
@@ -49,7 +50,8 @@ namespace DG.Tweening
             return Start(target, duration, t => target.localScale = Vector3.Lerp(from, to, t));
         }
 
-        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10)
+        // Linear Full3D is the only path src asks for; the resolution matters only to curved paths.
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType, PathMode pathMode, int resolution)
         {
             List<Vector3> points = new List<Vector3>();
             points.Add(target.position);
@@ -62,10 +64,6 @@ namespace DG.Tweening
             float total = lengths[points.Count - 1];
             return Start(target, duration, t =>
             {
-                if (points.Count < 2)
-                {
-                    return;
-                }
                 float along = t * total;
                 int i = 1;
                 while (i < points.Count - 1 && lengths[i] < along)
@@ -78,14 +76,15 @@ namespace DG.Tweening
             });
         }
 
-        public static int DOKill(this Component target, bool complete = false)
+        // src only kills without completing (complete is false), so the tweens just stop.
+        public static void DOKill(this Component target, bool complete)
         {
-            return DOTweenRunner.Kill(target, complete);
+            DOTweenRunner.Kill(target);
         }
 
-        private static Tweener Start(Transform target, float duration, System.Action<float> apply)
+        private static Tweener Start(Transform target, float duration, Action<float> apply)
         {
-            Tweener tween = new ValueTweener(target, duration, apply);
+            Tweener tween = new Tweener(target, duration, apply);
             DOTweenRunner.Add(tween);
             return tween;
         }

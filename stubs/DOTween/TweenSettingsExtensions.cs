@@ -4,19 +4,19 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
+        public static Tweener OnComplete(this Tweener t, TweenCallback action)
         {
             t.onComplete = action;
             return t;
         }
 
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static Tweener SetEase(this Tweener t, Ease ease)
         {
             t.ease = ease;
             return t;
         }
 
-        public static T SetAs<T>(this T t, TweenParams tweenParams) where T : Tween
+        public static Tweener SetAs(this Tweener t, TweenParams tweenParams)
         {
             t.onComplete = tweenParams.onComplete;
             return t;

@@ -86,19 +86,8 @@ namespace GameServer
             string action = path.Substring(path.LastIndexOf('/') + 1);
             Dictionary<string, string> query = ParseQuery(q < 0 ? string.Empty : raw.Substring(q + 1));
 
-            object reply = null;
-            int status = 200;
-            try
-            {
-                reply = Reply(action, query);
-                status = reply == null ? 404 : 200;
-            }
-            catch (Exception e)
-            {
-                // A request missing a field, or with a non-numeric number.
-                Console.Error.WriteLine("GameServer: " + e.Message);
-                status = 400;
-            }
+            object reply = Reply(action, query);
+            int status = reply == null ? 404 : 200;
             Console.Error.WriteLine("GameServer: " + raw + " -> " + status);
 
             context.Response.StatusCode = status;

@@ -1,18 +1,4 @@
-// Stand-in for NGUI's TweenAlpha (the real NGUI is not available here): tweens the alpha of the
-// widget or panel on the same object from "from" to "to".
-using UnityEngine;
-
+// Stand-in for NGUI's TweenAlpha (the real NGUI is not available here): a UITweener timing a fade.
 public class TweenAlpha : UITweener
 {
-    public float from = 1f;
-    public float to = 1f;
-
-    protected override void OnUpdate(float factor)
-    {
-        UIRect rect = GetComponent<UIRect>();
-        if (rect != null)
-        {
-            rect.alpha = Mathf.Lerp(from, to, factor);
-        }
-    }
 }

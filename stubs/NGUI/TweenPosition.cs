@@ -1,14 +1,5 @@
-// Stand-in for NGUI's TweenPosition (the real NGUI is not available here): tweens the local
-// position from "from" to "to".
-using UnityEngine;
-
+// Stand-in for NGUI's TweenPosition (the real NGUI is not available here): a UITweener timing a
+// slide.
 public class TweenPosition : UITweener
 {
-    public Vector3 from;
-    public Vector3 to;
-
-    protected override void OnUpdate(float factor)
-    {
-        transform.localPosition = Vector3.Lerp(from, to, factor);
-    }
 }

@@ -1,23 +1,14 @@
-// Stand-in for NGUI's UIButton (the real NGUI is not available here): onClick callbacks run on a
-// click while the button is enabled, and the sprite shown in the Normal state (normalSprite).
-// A button is disabled through its collider, so a disabled button takes no taps (see UICamera).
-using System;
-using System.Collections.Generic;
+// Stand-in for NGUI's UIButton (the real NGUI is not available here): the sprite shown in the
+// Normal state (normalSprite, at first the sprite's own) and isEnabled. A button is disabled
+// through its collider, so a disabled button takes no taps (see UICamera).
 using UnityEngine;
 
 public class UIButton : UIButtonColor
 {
-    [NonSerialized] public List<EventDelegate> onClick = new List<EventDelegate>();
-
     [SerializeField] protected string mNormalSprite;
 
     public string normalSprite
     {
-        get
-        {
-            Init();
-            return mNormalSprite;
-        }
         set
         {
             Init();
@@ -26,31 +17,14 @@ public class UIButton : UIButtonColor
         }
     }
 
-    public override bool isEnabled
+    public bool isEnabled
     {
-        get
-        {
-            if (!enabled)
-            {
-                return false;
-            }
-            Collider col = GetComponent<Collider>();
-            return col == null || col.enabled;
-        }
+        get { return enabled && GetComponent<Collider>().enabled; }
         set
         {
-            if (isEnabled == value)
+            if (isEnabled != value)
             {
-                return;
-            }
-            Collider col = GetComponent<Collider>();
-            if (col != null)
-            {
-                col.enabled = value;
-            }
-            else
-            {
-                enabled = value;
+                GetComponent<Collider>().enabled = value;
             }
         }
     }
@@ -69,18 +43,9 @@ public class UIButton : UIButtonColor
     {
         base.ApplyState();
         UISprite sprite = GetComponent<UISprite>();
-        if (sprite != null && state == State.Normal && !string.IsNullOrEmpty(mNormalSprite))
+        if (sprite != null && !string.IsNullOrEmpty(mNormalSprite))
         {
             sprite.spriteName = mNormalSprite;
-        }
-    }
-
-    // Sent by UICamera on a click.
-    private void OnClick()
-    {
-        if (isEnabled)
-        {
-            EventDelegate.Execute(onClick);
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIButtonColor (the real NGUI is not available here): the colors a button
-// gives the widget on its object; in the Normal state the widget shows defaultColor.
+// gives the widget on its object; in the Normal state (the only one here) the widget shows
+// defaultColor, which starts as the widget's own color.
 using UnityEngine;
 
 public class UIButtonColor : UIWidgetContainer
@@ -15,15 +16,9 @@ public class UIButtonColor : UIWidgetContainer
     [SerializeField] protected Color mDefaultColor = Color.white;
 
     private bool m_init;
-    private State m_state = State.Normal;
 
     public Color defaultColor
     {
-        get
-        {
-            Init();
-            return mDefaultColor;
-        }
         set
         {
             Init();
@@ -34,19 +29,11 @@ public class UIButtonColor : UIWidgetContainer
 
     public State state
     {
-        get { return m_state; }
         set
         {
             Init();
-            m_state = value;
             ApplyState();
         }
-    }
-
-    public virtual bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; }
     }
 
     protected virtual void Awake()
@@ -54,7 +41,6 @@ public class UIButtonColor : UIWidgetContainer
         Init();
     }
 
-    // The default color starts as the widget's own color, as set on the object.
     protected virtual void OnInit()
     {
         UIWidget widget = GetComponent<UIWidget>();
@@ -67,7 +53,7 @@ public class UIButtonColor : UIWidgetContainer
     protected virtual void ApplyState()
     {
         UIWidget widget = GetComponent<UIWidget>();
-        if (widget != null && m_state == State.Normal)
+        if (widget != null)
         {
             widget.color = mDefaultColor;
         }

@@ -1,7 +1,7 @@
 // Stand-in for NGUI's UICamera (the real NGUI is not available here): delivers the host's taps.
 // Click(go) is a tap: press down, press up, then click, each sent to every MonoBehaviour on the
-// object (OnPress(bool), OnClick), which reaches UIEventListener, UIButton and the game's own
-// receivers. Like a real tap, it reaches only an active object whose collider, if any, is enabled.
+// object (OnPress(bool), OnClick), which reaches UIEventListener and the game's own receivers.
+// Like a real tap, it reaches only an active object whose collider, if any, is enabled.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour

@@ -7,8 +7,6 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public float springStrength = 8f;
-
     [NonSerialized] public SpringPanel.OnFinished onFinished;
 
     private GameObject m_centered;
@@ -39,10 +37,6 @@ public class UICenterOnChild : MonoBehaviour
         for (Transform t = transform.parent; t != null && panel == null; t = t.parent)
         {
             panel = t.GetComponent<UIPanel>();
-        }
-        if (panel == null)
-        {
-            return;
         }
         Vector4 clip = panel.baseClipRegion;
         Vector2 offset = panel.clipOffset;
@@ -81,12 +75,6 @@ public class UICenterOnChild : MonoBehaviour
         }
         Vector3 from = panel.transform.localPosition;
         Vector3 target = new Vector3(from.x - (bestPos.x - centerX), from.y - (bestPos.y - centerY), from.z);
-        SpringPanel.Begin(panel.gameObject, target, springStrength).onFinished = () =>
-        {
-            if (onFinished != null)
-            {
-                onFinished();
-            }
-        };
+        SpringPanel.Begin(panel.gameObject, target, onFinished);
     }
 }

@@ -3,5 +3,5 @@ using UnityEngine;
 
 public class UIDrawCall : MonoBehaviour
 {
-    public int renderQueue { get; set; }
+    public int renderQueue;
 }

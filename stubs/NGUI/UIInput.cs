@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIInput (the real NGUI is not available here): a text field whose value is
-// the text of its label (the label field, or the first UILabel below it).
+// the text of its label, if it has one.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -10,28 +10,14 @@ public class UIInput : MonoBehaviour
 
     public string value
     {
-        get
-        {
-            UILabel lbl = Label();
-            return lbl != null ? lbl.text : mValue;
-        }
+        get { return label != null ? label.text : mValue; }
         set
         {
             mValue = value ?? "";
-            UILabel lbl = Label();
-            if (lbl != null)
+            if (label != null)
             {
-                lbl.text = mValue;
+                label.text = mValue;
             }
         }
-    }
-
-    private UILabel Label()
-    {
-        if (label == null)
-        {
-            label = GetComponentInChildren<UILabel>();
-        }
-        return label;
     }
 }

@@ -1,11 +1,9 @@
 // Stand-in for NGUI's UIRect (the real NGUI is not available here): the base of widgets and
-// panels, with alpha and the nearest UIRect above it in the hierarchy.
+// panels, with the nearest UIRect above it in the hierarchy.
 using UnityEngine;
 
 public abstract class UIRect : MonoBehaviour
 {
-    public abstract float alpha { get; set; }
-
     public UIRect parent
     {
         get

@@ -3,11 +3,5 @@ using UnityEngine;
 
 public class UITexture : UIBasicSprite
 {
-    [SerializeField] protected Texture mTexture;
-
-    public override Texture mainTexture
-    {
-        get { return mTexture; }
-        set { mTexture = value; }
-    }
+    public Texture mainTexture;
 }

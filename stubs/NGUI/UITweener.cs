@@ -1,6 +1,7 @@
-// Stand-in for NGUI's UITweener (the real NGUI is not available here): while enabled, moves its
-// value from "from" to "to" over duration seconds (real time if ignoreTimeScale, else scaled
-// time), then disables itself and runs onFinished. Plays once, forward.
+// Stand-in for NGUI's UITweener (the real NGUI is not available here): while enabled, runs for
+// duration seconds of real time, then disables itself and runs onFinished. Plays once, forward.
+// No layout or caller sets a tween's from/to values, so there is no value to move: a tween here
+// only times its slide or fade.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,16 +9,14 @@ using UnityEngine;
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public bool ignoreTimeScale = true;
 
     [NonSerialized] public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-    private float m_factor;
+    private float m_elapsed;
 
     public void ResetToBeginning()
     {
-        m_factor = 0f;
-        OnUpdate(0f);
+        m_elapsed = 0f;
     }
 
     public void PlayForward()
@@ -27,17 +26,12 @@ public abstract class UITweener : MonoBehaviour
 
     protected virtual void Update()
     {
-        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        m_factor = duration > 0f ? Mathf.Min(m_factor + delta / duration, 1f) : 1f;
-        OnUpdate(m_factor);
-        if (m_factor >= 1f)
+        m_elapsed += Time.unscaledDeltaTime;
+        if (m_elapsed >= duration)
         {
             // Disabled before the callbacks run, so one of them may restart this tween.
             enabled = false;
             EventDelegate.Execute(onFinished);
         }
     }
-
-    // Sets the tweened value at factor 0..1.
-    protected abstract void OnUpdate(float factor);
 }

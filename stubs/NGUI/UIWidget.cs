@@ -5,45 +5,21 @@ using UnityEngine;
 
 public class UIWidget : UIRect
 {
-    [SerializeField] protected Color mColor = Color.white;
-    [SerializeField] protected int mWidth = 100;
-    [SerializeField] protected int mHeight = 100;
+    public Color color = Color.white;
+    public int width = 100;
+    public int height = 100;
 
     // Set by the renderer in NGUI; nothing renders here, so it stays null.
     [NonSerialized] public UIDrawCall drawCall;
 
-    public Color color
+    public float alpha
     {
-        get { return mColor; }
-        set { mColor = value; }
-    }
-
-    public override float alpha
-    {
-        get { return mColor.a; }
-        set { mColor.a = value; }
-    }
-
-    public int width
-    {
-        get { return mWidth; }
-        set { mWidth = value; }
-    }
-
-    public int height
-    {
-        get { return mHeight; }
-        set { mHeight = value; }
-    }
-
-    public virtual Texture mainTexture
-    {
-        get { return null; }
-        set { }
+        get { return color.a; }
+        set { color.a = value; }
     }
 
     // Sizes the widget to its art; there is no art here, so the size stays as set.
-    public virtual void MakePixelPerfect()
+    public void MakePixelPerfect()
     {
     }
 }

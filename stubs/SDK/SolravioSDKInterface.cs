@@ -81,13 +81,7 @@ public class SolravioSDKInterface
 
     private static void Native(string objectName, string method, string message)
     {
-        GameObject target = GameObject.Find(objectName);
-        if (target == null)
-        {
-            Debug.LogError("SDK: no object " + objectName + " for " + method);
-            return;
-        }
-        target.SendMessage(method, message);
+        GameObject.Find(objectName).SendMessage(method, message);
     }
 }
 

@@ -13,19 +13,14 @@ namespace UnityEngine
         private const int MaxDepth = 7;
         private static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original)
         {
             if (Object.IsNull(original))
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject source = original as GameObject ?? (original as Component)?.m_gameObject;
-            if (source == null)
-            {
-                Object asset = original.ShallowCopy();
-                asset.name = original.name + "(Clone)";
-                return asset;
-            }
+            // The game copies objects and components, never assets.
+            GameObject source = original as GameObject ?? ((Component)original).m_gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy;
             Engine.s_buildDepth++;
@@ -38,16 +33,7 @@ namespace UnityEngine
                 Engine.s_buildDepth--;
             }
             copy.name = source.name + "(Clone)";
-            if (setPose)
-            {
-                copy.m_transform.m_localPosition = position;
-                copy.m_transform.m_localRotation = rotation;
-            }
-            if (parent != null)
-            {
-                copy.m_transform.SetParent(parent, false);
-            }
-            else if (Engine.s_buildDepth == 0)
+            if (Engine.s_buildDepth == 0)
             {
                 Lifecycle.MarkInScene(copy);
                 Engine.s_roots.Add(copy);
@@ -115,7 +101,7 @@ namespace UnityEngine
             }
         }
 
-        // Fields Unity would serialize: public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type.
+        // Fields Unity would serialize (the inspector's fields): public or [SerializeField], not static/readonly/[NonSerialized], of a serializable type.
         internal static FieldInfo[] SerializedFields(Type type)
         {
             lock (s_fields)
@@ -141,7 +127,7 @@ namespace UnityEngine
             }
         }
 
-        internal static bool IsSerialized(FieldInfo f)
+        private static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
             {

@@ -117,7 +117,7 @@ namespace UnityEngine
                     continue;
                 }
                 co.m_wait = current;
-                co.m_frame = Time.frameCount;
+                co.m_frame = Time.s_frameCount;
                 if (current is WaitForSeconds wait)
                 {
                     co.m_resumeAt = Time.s_time + wait.m_seconds;
@@ -138,7 +138,7 @@ namespace UnityEngine
             switch (co.m_wait)
             {
                 case WaitForSeconds _:
-                    return Time.frameCount > co.m_frame && Time.s_time >= co.m_resumeAt - 1e-6;
+                    return Time.s_frameCount > co.m_frame && Time.s_time >= co.m_resumeAt - 1e-6;
                 case Coroutine other:
                     return other.m_done;
                 case AsyncOperation op:
@@ -146,7 +146,7 @@ namespace UnityEngine
                 case WWW www:
                     return www.isDone;
                 default:
-                    return Time.frameCount > co.m_frame;
+                    return Time.s_frameCount > co.m_frame;
             }
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -14,7 +15,6 @@ namespace UnityEngine
         internal static readonly List<Component> s_ticking = new List<Component>();
         private static readonly List<KeyValuePair<Object, double>> s_pendingDestroy = new List<KeyValuePair<Object, double>>();
         private static readonly List<SceneLoad> s_sceneLoads = new List<SceneLoad>();
-        private static string s_assetsPath;
 
         private sealed class SceneLoad
         {
@@ -34,19 +34,9 @@ namespace UnityEngine
         {
             get
             {
-                if (s_assetsPath != null)
-                {
-                    return s_assetsPath;
-                }
                 string env = Environment.GetEnvironmentVariable("GAME_ASSETS");
                 return string.IsNullOrEmpty(env) ? Path.Combine(AppContext.BaseDirectory, "assets") : env;
             }
-            set { s_assetsPath = value; }
-        }
-
-        public static int FrameCount
-        {
-            get { return Time.frameCount; }
         }
 
         public static IReadOnlyList<GameObject> Roots
@@ -71,9 +61,7 @@ namespace UnityEngine
             Layouts.Reset();
             Time.Reset();
             Input.Reset();
-            Random.Reset();
-            Application.Reset();
-            AudioListener.volume = 1f;
+            Random.seed = 0;
             PlayerPrefs.Load();
             QuitRequested = false;
             Exceptions.Clear();
@@ -145,49 +133,16 @@ namespace UnityEngine
         // Full path from a root, e.g. "GUI/a/b#2" (b#2: the second sibling named b), active or not.
         public static GameObject FindPath(string path)
         {
-            Transform current = null;
-            foreach (string segment in path.Split('/'))
+            GameObject current = null;
+            foreach (string segment in path.Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
-                if (segment.Length == 0)
-                {
-                    continue;
-                }
-                string name = segment;
-                int index = 1;
-                int hash = segment.LastIndexOf('#');
-                if (hash > 0 && int.TryParse(segment.Substring(hash + 1), out int n))
-                {
-                    name = segment.Substring(0, hash);
-                    index = n;
-                }
-                IEnumerable<Transform> candidates = current == null ? RootTransforms() : current.m_children;
-                Transform next = null;
-                foreach (Transform t in candidates)
-                {
-                    if (t.name == name && --index == 0)
-                    {
-                        next = t;
-                        break;
-                    }
-                }
-                if (next == null)
+                current = LayoutFile.Nth(current == null ? Roots.Select(go => go.m_transform) : current.m_transform.m_children, segment);
+                if (current == null)
                 {
                     return null;
                 }
-                current = next;
             }
-            return current == null ? null : current.m_gameObject;
-        }
-
-        private static IEnumerable<Transform> RootTransforms()
-        {
-            foreach (GameObject go in s_roots.ToArray())
-            {
-                if (!go.m_destroyed)
-                {
-                    yield return go.m_transform;
-                }
-            }
+            return current;
         }
 
         // OnApplicationQuit on every MonoBehaviour that has it, then PlayerPrefs saved.

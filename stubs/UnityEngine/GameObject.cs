@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions
     {
-        RequireReceiver = 0,
         DontRequireReceiver = 1
     }
 
@@ -199,12 +198,7 @@ namespace UnityEngine
 
         // Calls the named method (private too, with or without the one argument) on every MonoBehaviour
         // of this object, enabled or not; an inactive object gets no message.
-        internal void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        internal void SendMessage(string methodName, object value, SendMessageOptions options)
+        internal void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.DontRequireReceiver)
         {
             if (m_destroyed || !activeInHierarchy)
             {
@@ -229,26 +223,15 @@ namespace UnityEngine
             {
                 return null;
             }
-            if (name.Contains('/'))
-            {
-                bool fromRoot = name.StartsWith("/");
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string first = slash < 0 ? path : path.Substring(0, slash);
-                string rest = slash < 0 ? null : path.Substring(slash + 1);
-                foreach (GameObject root in Engine.s_roots.ToArray())
-                {
-                    GameObject found = FindPathUnder(root, first, rest, !fromRoot);
-                    if (found != null)
-                    {
-                        return found;
-                    }
-                }
-                return null;
-            }
+            // "a/b": b under an active object named a at any depth; "/a/b": a is a root.
+            bool fromRoot = name.StartsWith("/");
+            string path = name.TrimStart('/');
+            int slash = path.IndexOf('/');
+            string first = slash < 0 ? path : path.Substring(0, slash);
+            string rest = slash < 0 ? null : path.Substring(slash + 1);
             foreach (GameObject root in Engine.s_roots.ToArray())
             {
-                GameObject found = FindActiveByName(root, name);
+                GameObject found = FindPathUnder(root, first, rest, !fromRoot);
                 if (found != null)
                 {
                     return found;
@@ -280,27 +263,6 @@ namespace UnityEngine
                     {
                         return found;
                     }
-                }
-            }
-            return null;
-        }
-
-        private static GameObject FindActiveByName(GameObject go, string name)
-        {
-            if (go.m_destroyed || !go.m_activeSelf)
-            {
-                return null;
-            }
-            if (go.name == name)
-            {
-                return go;
-            }
-            foreach (Transform child in go.m_transform.m_children.ToArray())
-            {
-                GameObject found = FindActiveByName(child.m_gameObject, name);
-                if (found != null)
-                {
-                    return found;
                 }
             }
             return null;

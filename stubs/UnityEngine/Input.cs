@@ -1,11 +1,10 @@
-// Stand-in for Unity's Input: key, mouse and tilt state that the host sets between frames; *Down/*Up are true only on the frame of the change.
+// Stand-in for Unity's Input: key and mouse-button state that the host sets between frames; *Down/*Up are true only on the frame of the change.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         Space = 32,
         A = 97,
@@ -30,11 +29,12 @@ namespace UnityEngine
         private static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
         private static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 
-        public static Vector3 mousePosition { get; set; }
+        // The host moves no pointer and tilts no device.
+        public static Vector3 mousePosition { get; }
 
-        public static Vector3 acceleration { get; set; }
+        public static Vector3 acceleration { get; }
 
-        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool multiTouchEnabled { get; set; }
 
         // Host side: a key goes down (true) or up (false) before the next frame.
         public static void SetKey(KeyCode key, bool down)
@@ -47,12 +47,6 @@ namespace UnityEngine
             {
                 s_pendingUp.Add(key);
             }
-        }
-
-        // Host side: mouse button 0..2 (button 0 is also KeyCode.Mouse0).
-        public static void SetMouseButton(int button, bool down)
-        {
-            SetKey((KeyCode)((int)KeyCode.Mouse0 + button), down);
         }
 
         internal static void BeginFrame()
@@ -70,9 +64,6 @@ namespace UnityEngine
             s_pendingUp.Clear();
             s_down.Clear();
             s_up.Clear();
-            mousePosition = Vector3.zero;
-            acceleration = Vector3.zero;
-            multiTouchEnabled = true;
         }
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }

@@ -123,11 +123,27 @@ namespace UnityEngine
                 Engine.s_behaviours.Add(mb);
                 Call(mb, "Awake");
             }
-            if (mb.m_enabled && !mb.m_onEnableCalled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy)
+            if (mb.m_enabled && !mb.m_destroyed && mb.m_gameObject.activeInHierarchy)
             {
-                mb.m_onEnableCalled = true;
-                Call(mb, "OnEnable");
+                SetLive(mb, true);
             }
+        }
+
+        // OnEnable when the behaviour comes alive (enabled and active), OnDisable when it stops being so.
+        private static void SetLive(MonoBehaviour mb, bool live)
+        {
+            if (mb.m_onEnableCalled != live)
+            {
+                mb.m_onEnableCalled = live;
+                Call(mb, live ? "OnEnable" : "OnDisable");
+            }
+        }
+
+        // Deactivated or destroyed: coroutines stop, OnDisable.
+        private static void Stop(MonoBehaviour mb)
+        {
+            Coroutines.StopAll(mb);
+            SetLive(mb, false);
         }
 
         internal static void Activate(GameObject go)
@@ -162,12 +178,7 @@ namespace UnityEngine
             {
                 if (c is MonoBehaviour mb)
                 {
-                    Coroutines.StopAll(mb);
-                    if (mb.m_onEnableCalled)
-                    {
-                        mb.m_onEnableCalled = false;
-                        Call(mb, "OnDisable");
-                    }
+                    Stop(mb);
                 }
             }
             foreach (Transform child in go.m_transform.m_children.ToArray())
@@ -186,16 +197,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (mb.m_enabled && !mb.m_onEnableCalled)
-            {
-                mb.m_onEnableCalled = true;
-                Call(mb, "OnEnable");
-            }
-            else if (!mb.m_enabled && mb.m_onEnableCalled)
-            {
-                mb.m_onEnableCalled = false;
-                Call(mb, "OnDisable");
-            }
+            SetLive(mb, mb.m_enabled);
         }
 
         internal static void MarkInScene(GameObject go)
@@ -241,12 +243,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                Coroutines.StopAll(mb);
-                if (mb.m_onEnableCalled)
-                {
-                    mb.m_onEnableCalled = false;
-                    Call(mb, "OnDisable");
-                }
+                Stop(mb);
                 if (mb.m_awoken)
                 {
                     Call(mb, "OnDestroy");

@@ -6,33 +6,22 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Reflection.Metadata;
-using System.Reflection.PortableExecutable;
 using System.Runtime.Loader;
 
 namespace UnityEngine
 {
     public class Resources
     {
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
-        }
-
+        // A loaded prefab stays outside the scene (no Awake, no Update) until Instantiate copies it.
         public static T Load<T>(string path) where T : Object
         {
-            return Load(path, typeof(T)) as T;
-        }
-
-        // A loaded prefab stays outside the scene (no Awake, no Update) until Instantiate copies it.
-        internal static Object Load(string path, Type type)
-        {
+            Type type = typeof(T);
             if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = Layouts.LoadPrefab(path);
-                return type == typeof(Object) || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+                return (type == typeof(Object) || type == typeof(GameObject) ? prefab : (Object)prefab.GetComponent(type)) as T;
             }
-            return Layouts.LoadAsset(path, type);
+            return Layouts.LoadAsset(path, type) as T;
         }
 
         public static AsyncOperation UnloadUnusedAssets()
@@ -48,15 +37,13 @@ namespace UnityEngine
         private static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<(Type, string), Object> s_assets = new Dictionary<(Type, string), Object>();
         private static readonly HashSet<string> s_loading = new HashSet<string>();
-        private static Dictionary<string, List<Type>> s_componentTypes;
-        private static int s_indexedAssemblies;
-        private static bool s_loadedBaseDir;
+        private static Dictionary<string, Type> s_componentTypes;
 
         internal static void Reset()
         {
             foreach (GameObject prefab in s_prefabs.Values)
             {
-                MarkDestroyed(prefab);
+                Engine.DestroyNow(prefab);
             }
             foreach (Object asset in s_assets.Values)
             {
@@ -65,19 +52,6 @@ namespace UnityEngine
             s_prefabs.Clear();
             s_assets.Clear();
             s_loading.Clear();
-        }
-
-        private static void MarkDestroyed(GameObject go)
-        {
-            foreach (Component c in go.m_components)
-            {
-                c.m_destroyed = true;
-            }
-            go.m_destroyed = true;
-            foreach (Transform child in go.m_transform.m_children)
-            {
-                MarkDestroyed(child.m_gameObject);
-            }
         }
 
         private static string LastSegment(string path)
@@ -99,7 +73,7 @@ namespace UnityEngine
             if (!s_assets.TryGetValue((kind, path), out Object asset))
             {
                 asset = kind == typeof(AudioClip) ? new AudioClip()
-                    : kind == typeof(Texture2D) ? new Texture2D(0, 0)
+                    : kind == typeof(Texture2D) ? new Texture2D()
                     : (Object)new Material();
                 asset.name = LastSegment(path);
                 s_assets[(kind, path)] = asset;
@@ -180,117 +154,34 @@ namespace UnityEngine
             }
         }
 
-        // The assemblies loaded beside the stand-in (a test may load the game several times, each in a context of its own).
-        private static Assembly[] Loaded()
-        {
-            return AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).Assemblies.ToArray();
-        }
-
-        // Component types by simple name, across every loaded assembly (the game's and the stand-ins').
+        // Component types by simple name (a top-level type before a nested one), across the loaded assemblies
+        // that use this one: the game's and the stand-ins'. A test may build a scene before it touches a game
+        // type, so the program's own assemblies that a loaded user references are loaded first.
         internal static Type FindComponentType(string name)
         {
-            Assembly[] assemblies = Loaded();
-            if (s_componentTypes == null || (!s_componentTypes.ContainsKey(name) && assemblies.Length != s_indexedAssemblies))
+            if (s_componentTypes == null)
             {
-                if (!s_loadedBaseDir)
+                Assembly self = typeof(Object).Assembly;
+                AssemblyLoadContext context = AssemblyLoadContext.GetLoadContext(self);
+                Func<Assembly, bool> usesEngine = a => a == self || a.GetReferencedAssemblies().Any(r => r.Name == self.GetName().Name);
+                foreach (Assembly user in context.Assemblies.Where(usesEngine).ToArray())
                 {
-                    s_loadedBaseDir = true;
-                    LoadAssembliesUsingEngine();
-                    assemblies = Loaded();
-                }
-                Dictionary<string, List<Type>> index = new Dictionary<string, List<Type>>();
-                foreach (Assembly asm in assemblies)
-                {
-                    Type[] types;
-                    try
+                    foreach (AssemblyName reference in user.GetReferencedAssemblies())
                     {
-                        types = asm.GetTypes();
-                    }
-                    catch (ReflectionTypeLoadException e)
-                    {
-                        types = e.Types.Where(t => t != null).ToArray();
-                    }
-                    catch (Exception)
-                    {
-                        continue;
-                    }
-                    foreach (Type t in types)
-                    {
-                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                        if (File.Exists(Path.Combine(AppContext.BaseDirectory, reference.Name + ".dll")))
                         {
-                            if (!index.TryGetValue(t.Name, out List<Type> list))
-                            {
-                                index[t.Name] = list = new List<Type>();
-                            }
-                            if (t.IsNested)
-                            {
-                                list.Add(t);
-                            }
-                            else
-                            {
-                                list.Insert(0, t);
-                            }
+                            context.LoadFromAssemblyName(reference);
                         }
                     }
                 }
-                s_componentTypes = index;
-                s_indexedAssemblies = assemblies.Length;
+                s_componentTypes = context.Assemblies.Where(usesEngine)
+                    .SelectMany(a => a.GetTypes())
+                    .Where(t => typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+                    .OrderBy(t => t.IsNested)
+                    .GroupBy(t => t.Name)
+                    .ToDictionary(g => g.Key, g => g.First());
             }
-            return s_componentTypes.TryGetValue(name, out List<Type> found) ? found[0] : null;
-        }
-
-        // The game's assembly may not be loaded yet when the first scene is built: load every assembly
-        // beside the program that references this one.
-        private static void LoadAssembliesUsingEngine()
-        {
-            string self = typeof(Object).Assembly.GetName().Name;
-            HashSet<string> loaded = new HashSet<string>(Loaded().Select(a => a.GetName().Name));
-            string[] files;
-            try
-            {
-                files = Directory.GetFiles(AppContext.BaseDirectory, "*.dll");
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            foreach (string file in files)
-            {
-                try
-                {
-                    bool uses = false;
-                    string asmName = null;
-                    using (FileStream fs = File.OpenRead(file))
-                    using (PEReader pe = new PEReader(fs))
-                    {
-                        if (!pe.HasMetadata)
-                        {
-                            continue;
-                        }
-                        MetadataReader md = pe.GetMetadataReader();
-                        if (!md.IsAssembly)
-                        {
-                            continue;
-                        }
-                        asmName = md.GetString(md.GetAssemblyDefinition().Name);
-                        foreach (AssemblyReferenceHandle h in md.AssemblyReferences)
-                        {
-                            if (md.GetString(md.GetAssemblyReference(h).Name) == self)
-                            {
-                                uses = true;
-                                break;
-                            }
-                        }
-                    }
-                    if (uses && !loaded.Contains(asmName))
-                    {
-                        AssemblyLoadContext.GetLoadContext(typeof(Object).Assembly).LoadFromAssemblyName(AssemblyName.GetAssemblyName(file));
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }
+            return s_componentTypes.TryGetValue(name, out Type found) ? found : null;
         }
     }
 
@@ -374,32 +265,13 @@ namespace UnityEngine
                     Report(line, "unknown component type " + token + ": skipped");
                     continue;
                 }
+                // A type listed n times on the line: n of it on the object (a placed prefab may hold some already).
                 listed[type] = listed.TryGetValue(type, out int n) ? n + 1 : 1;
-                if (listed[type] > 1 && go.m_components.Count(c => c.GetType() == type && !c.m_destroyed) < listed[type])
+                if (go.m_components.Count(c => c.GetType() == type && !c.m_destroyed) < listed[type])
                 {
-                    Lifecycle.Create(type, go);
-                }
-                else
-                {
-                    AddOnce(go, type);
+                    go.AddComponent(type);
                 }
             }
-        }
-
-        private static void AddOnce(GameObject go, Type type)
-        {
-            if (type == typeof(Transform) || (go.GetComponent(type) != null && go.GetComponent(type).GetType() == type))
-            {
-                return;
-            }
-            foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-            {
-                if (req.m_type != null && go.GetComponent(req.m_type) == null)
-                {
-                    AddOnce(go, req.m_type);
-                }
-            }
-            Lifecycle.Create(type, go);
         }
 
         private void Place(string path, string prefabName, int line)
@@ -408,9 +280,8 @@ namespace UnityEngine
             string norm = Normalize(path);
             int slash = norm.LastIndexOf('/');
             string parentPath = slash < 0 ? null : norm.Substring(0, slash);
-            string instName = StripIndex(slash < 0 ? norm : norm.Substring(slash + 1));
             GameObject instance = Cloner.CloneTree(template, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
-            instance.name = instName;
+            instance.name = SegmentName(slash < 0 ? norm : norm.Substring(slash + 1), out int _);
             if (parentPath == null && m_prefabRoot == null)
             {
                 m_sceneRoots.Add(instance);
@@ -430,78 +301,22 @@ namespace UnityEngine
             return path == "." ? "" : path.Trim('/');
         }
 
-        private static string StripIndex(string segment)
+        // `name#2` = the second sibling of that name.
+        private static string SegmentName(string segment, out int index)
         {
-            ParseSegment(segment, out string name, out int _);
-            return name;
-        }
-
-        private static void ParseSegment(string segment, out string name, out int index)
-        {
-            name = segment;
-            index = 1;
             int hash = segment.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(segment.Substring(hash + 1), out int n) && n > 0)
+            if (hash > 0 && int.TryParse(segment.Substring(hash + 1), out index) && index > 0)
             {
-                name = segment.Substring(0, hash);
-                index = n;
+                return segment.Substring(0, hash);
             }
+            index = 1;
+            return segment;
         }
 
-        // PATH inside this file (`name#2` = second sibling of that name); null when missing and not created.
-        internal GameObject Resolve(string path, bool create)
+        // The candidate that the path segment names, active or not; null when none.
+        internal static GameObject Nth(IEnumerable<Transform> candidates, string segment)
         {
-            string norm = Normalize(path);
-            string[] segments = norm.Length == 0 ? new string[0] : norm.Split('/');
-            GameObject current = m_prefabRoot;
-            int start = 0;
-            if (m_prefabRoot == null)
-            {
-                if (segments.Length == 0)
-                {
-                    return null;
-                }
-                ParseSegment(segments[0], out string rootName, out int rootIndex);
-                current = Nth(m_sceneRoots.Select(g => g.m_transform), rootName, rootIndex);
-                if (current == null)
-                {
-                    if (!create)
-                    {
-                        return null;
-                    }
-                    while (current == null)
-                    {
-                        GameObject created = new GameObject(rootName, false);
-                        m_sceneRoots.Add(created);
-                        current = Nth(m_sceneRoots.Select(g => g.m_transform), rootName, rootIndex);
-                    }
-                }
-                start = 1;
-            }
-            for (int i = start; i < segments.Length; i++)
-            {
-                ParseSegment(segments[i], out string name, out int index);
-                GameObject next = Nth(current.m_transform.m_children, name, index);
-                if (next == null)
-                {
-                    if (!create)
-                    {
-                        return null;
-                    }
-                    while (next == null)
-                    {
-                        GameObject created = new GameObject(name, false);
-                        created.m_transform.SetParent(current.m_transform, false);
-                        next = Nth(current.m_transform.m_children, name, index);
-                    }
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        private static GameObject Nth(IEnumerable<Transform> candidates, string name, int index)
-        {
+            string name = SegmentName(segment, out int index);
             foreach (Transform t in candidates)
             {
                 if (t.name == name && --index == 0)
@@ -510,6 +325,37 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        // PATH inside this file; null when missing and not created.
+        internal GameObject Resolve(string path, bool create)
+        {
+            GameObject current = m_prefabRoot;
+            foreach (string segment in Normalize(path).Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                Transform parent = current == null ? null : current.m_transform;
+                IEnumerable<Transform> siblings = parent == null ? m_sceneRoots.Select(g => g.m_transform) : parent.m_children;
+                GameObject next = Nth(siblings, segment);
+                while (next == null && create)
+                {
+                    GameObject created = new GameObject(SegmentName(segment, out int _), false);
+                    if (parent == null)
+                    {
+                        m_sceneRoots.Add(created);
+                    }
+                    else
+                    {
+                        created.m_transform.SetParent(parent, false);
+                    }
+                    next = Nth(siblings, segment);
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
         }
 
         // `PATH.field`, `PATH.Comp.field`, `.field` (prefab root), `..field`.
@@ -547,7 +393,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                FieldInfo f = FindField(c.GetType(), field);
+                FieldInfo f = Array.Find(Cloner.SerializedFields(c.GetType()), sf => sf.Name == field);
                 if (f != null)
                 {
                     f.SetValue(c, Convert(value, f.FieldType, line));
@@ -577,9 +423,6 @@ namespace UnityEngine
                     case "tag":
                         go.m_tag = Unquote(value);
                         return;
-                    case "active":
-                        go.m_activeSelf = bool.Parse(value);
-                        return;
                 }
             }
             Report(line, "no field '" + field + "' on " + (compName ?? "any component of") + " '" + path + "'");
@@ -595,19 +438,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        private static FieldInfo FindField(Type type, string name)
-        {
-            for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                {
-                    return f;
-                }
-            }
-            return null;
         }
 
         private static string Unquote(string v)
@@ -778,15 +608,7 @@ namespace UnityEngine
                 if (isPrefab && go.m_components.Count == 1 && go.m_transform.m_children.Count == 0 && !t.IsAbstract)
                 {
                     // A blank placeholder prefab: give it the component the field needs.
-                    Engine.s_buildDepth++;
-                    try
-                    {
-                        c = Lifecycle.Create(t, go);
-                    }
-                    finally
-                    {
-                        Engine.s_buildDepth--;
-                    }
+                    c = Lifecycle.Create(t, go);
                 }
                 else
                 {

@@ -57,8 +57,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-        public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
     public struct Vector3
@@ -131,8 +129,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     public struct Vector4
@@ -161,8 +157,6 @@ namespace UnityEngine
         }
 
         public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
-
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
     public struct Quaternion
@@ -340,8 +334,6 @@ namespace UnityEngine
             Vector3 t = Vector3.Cross(u, v) * 2f;
             return v + t * q.w + Vector3.Cross(u, t);
         }
-
-        public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
     public struct Color
@@ -368,9 +360,6 @@ namespace UnityEngine
 
         public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
 
-        public override bool Equals(object other) { return other is Color c && r == c.r && g == c.g && b == c.b && a == c.a; }
-        public override int GetHashCode() { return HashCode.Combine(r, g, b, a); }
-        public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
     public struct Bounds
@@ -385,25 +374,10 @@ namespace UnityEngine
         }
 
         public Vector3 center { get { return m_center; } set { m_center = value; } }
-        public Vector3 extents { get { return m_extents; } set { m_extents = value; } }
-        public Vector3 size { get { return m_extents * 2f; } set { m_extents = value * 0.5f; } }
-
-        public Vector3 min
-        {
-            get { return m_center - m_extents; }
-            set { SetMinMax(value, max); }
-        }
-
-        internal Vector3 max
-        {
-            get { return m_center + m_extents; }
-        }
-
-        private void SetMinMax(Vector3 mn, Vector3 mx)
-        {
-            m_extents = (mx - mn) * 0.5f;
-            m_center = mn + m_extents;
-        }
+        public Vector3 extents { get { return m_extents; } }
+        public Vector3 size { get { return m_extents * 2f; } }
+        public Vector3 min { get { return m_center - m_extents; } }
+        internal Vector3 max { get { return m_center + m_extents; } }
 
         public bool Intersects(Bounds bounds)
         {
@@ -415,28 +389,18 @@ namespace UnityEngine
 
         internal void Encapsulate(Vector3 p)
         {
-            SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
+            Vector3 mn = Vector3.Min(min, p);
+            m_extents = (Vector3.Max(max, p) - mn) * 0.5f;
+            m_center = mn + m_extents;
         }
-
-        public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_center, m_extents); }
     }
 
-#pragma warning disable CS0649
+    // Gizmos are not drawn: the matrix holds nothing.
     public struct Matrix4x4
     {
-        internal float m00, m01, m02, m03;
-        internal float m10, m11, m12, m13;
-        internal float m20, m21, m22, m23;
-        internal float m30, m31, m32, m33;
-
         public static Matrix4x4 identity
         {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f; m.m11 = 1f; m.m22 = 1f; m.m33 = 1f;
-                return m;
-            }
+            get { return new Matrix4x4(); }
         }
     }
 }

@@ -1,63 +1,21 @@
-// Stand-in for Unity's animation, audio, rendering and camera components: they keep their state (nothing is drawn or heard).
-using System.Collections;
+// Stand-in for Unity's animation, audio, rendering and camera components: they keep the state the game reads (nothing is drawn or heard).
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Legacy Animation: which clip plays; a clip is taken to last 1 s (looping clips: see m_loop).
-    public class Animation : Behaviour, IEnumerable, ITicking
+    // Legacy Animation: nothing is drawn and no caller asks what plays, so playing keeps no state.
+    public class Animation : Behaviour
     {
-        [SerializeField] internal string m_clip = "";
-#pragma warning disable CS0649 // set by layouts
-        [SerializeField] internal bool m_loop;
-#pragma warning restore CS0649
-        internal string m_playing;
-        internal float m_time;
-
-        internal bool isPlaying
+        public void Play()
         {
-            get { return m_playing != null; }
         }
 
-        public bool Play()
+        public void Play(string animation)
         {
-            return Play(m_clip);
-        }
-
-        public bool Play(string animation)
-        {
-            m_playing = animation ?? "";
-            m_time = 0f;
-            return true;
         }
 
         public void Stop()
         {
-            m_playing = null;
-            m_time = 0f;
-        }
-
-        void ITicking.Tick(float deltaTime)
-        {
-            if (m_playing == null)
-            {
-                return;
-            }
-            m_time += deltaTime;
-            if (!m_loop && m_time >= 1f)
-            {
-                m_playing = null;
-            }
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            List<string> clips = new List<string>();
-            if (!string.IsNullOrEmpty(m_clip))
-            {
-                clips.Add(m_clip);
-            }
-            return clips.GetEnumerator();
         }
     }
 
@@ -65,7 +23,6 @@ namespace UnityEngine
     {
         internal string m_name;
         internal float m_normalizedTime;
-        internal bool m_loop;
 
         // "State" or "Layer.State".
         public bool IsName(string name)
@@ -82,19 +39,18 @@ namespace UnityEngine
             get { return m_normalizedTime; }
         }
 
+        // No layout describes a clip as looping.
         public bool loop
         {
-            get { return m_loop; }
+            get { return false; }
         }
     }
 
     // Animator: the current state name and its normalized time, advanced by deltaTime * speed each frame
-    // (every clip is taken to last 1 s). Layouts may set m_defaultState, m_loopStates and m_events: the
-    // clips' animation events, "State@time=Method", sent to the object when the state's time passes time.
+    // (every clip is taken to last 1 s). Layouts may set m_events: the clips' animation events,
+    // "State@time=Method", sent to the object when the state's time passes time.
     public class Animator : Behaviour, ITicking
     {
-        [SerializeField] internal string m_defaultState = "";
-        [SerializeField] internal string[] m_loopStates = new string[0];
         [SerializeField] internal string[] m_events = new string[0];
         [SerializeField] internal float m_speed = 1f;
         internal string m_state;
@@ -130,28 +86,21 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string state = m_state ?? m_defaultState;
-            return new AnimatorStateInfo
-            {
-                m_name = state,
-                m_normalizedTime = m_normalizedTime,
-                m_loop = System.Array.IndexOf(m_loopStates, state) >= 0
-            };
+            return new AnimatorStateInfo { m_name = m_state, m_normalizedTime = m_normalizedTime };
         }
 
         public void Update(float deltaTime)
         {
             float before = m_normalizedTime;
             m_normalizedTime += deltaTime * m_speed;
-            string state = m_state ?? m_defaultState;
             foreach (string e in m_events)
             {
                 int at = e.IndexOf('@');
                 int eq = e.IndexOf('=');
                 float time = float.Parse(e.Substring(at + 1, eq - at - 1), System.Globalization.CultureInfo.InvariantCulture);
-                if (e.Substring(0, at) == state && before < time && m_normalizedTime >= time)
+                if (e.Substring(0, at) == m_state && before < time && m_normalizedTime >= time)
                 {
-                    gameObject.SendMessage(e.Substring(eq + 1), null, SendMessageOptions.DontRequireReceiver);
+                    gameObject.SendMessage(e.Substring(eq + 1), null);
                 }
             }
         }
@@ -162,11 +111,10 @@ namespace UnityEngine
         }
     }
 
-    // A silent clip: its length is what m_samples / m_frequency says (1 s by default).
+    // A blank clip: 1 s of silence at 44100 samples a second.
     public class AudioClip : Object
     {
-        internal int m_samples = 44100;
-        internal int m_frequency = 44100;
+        internal const float Length = 1f;
 
         internal AudioClip()
         {
@@ -174,18 +122,13 @@ namespace UnityEngine
 
         public int samples
         {
-            get { return m_samples; }
-        }
-
-        internal float length
-        {
-            get { return m_frequency <= 0 ? 0f : (float)m_samples / m_frequency; }
+            get { return 44100; }
         }
     }
 
     public class AudioListener : Behaviour
     {
-        public static float volume { get; set; } = 1f;
+        public static float volume { get; set; }
     }
 
     // Keeps clip, volume, loop and play state; a non-looping clip stops after its length in unscaled time.
@@ -252,11 +195,11 @@ namespace UnityEngine
                 return;
             }
             m_time += Time.unscaledDeltaTime;
-            if (m_time >= m_clip.length)
+            if (m_time >= AudioClip.Length)
             {
-                if (m_loop && m_clip.length > 0f)
+                if (m_loop)
                 {
-                    m_time %= m_clip.length;
+                    m_time %= AudioClip.Length;
                 }
                 else
                 {
@@ -270,14 +213,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         private static readonly List<Camera> s_all = new List<Camera>();
-
-        [SerializeField] internal int m_cullingMask = -1;
-        [SerializeField] internal float m_depth;
-        [SerializeField] internal float m_farClipPlane = 1000f;
-        [SerializeField] internal float m_nearClipPlane = 0.3f;
-        [SerializeField] internal float m_fieldOfView = 60f;
-        [SerializeField] internal bool m_orthographic;
-        [SerializeField] internal float m_orthographicSize = 5f;
 
         public Camera()
         {
@@ -308,57 +243,47 @@ namespace UnityEngine
             }
         }
 
-        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
-        public float depth { get { return m_depth; } set { m_depth = value; } }
-        public float farClipPlane { get { return m_farClipPlane; } set { m_farClipPlane = value; } }
-        public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
-        public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-        public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
-        public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
+        // Settings that only a drawing camera would use.
+        public int cullingMask { get; set; }
+        public float depth { get; set; }
+        public float farClipPlane { get; set; }
+        public float nearClipPlane { get; set; }
+        public float fieldOfView { get; set; }
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; }
     }
 
     public class Texture : Object
     {
-        internal int m_width;
-        internal int m_height;
-
         internal Texture()
         {
         }
     }
 
-    // Blank: only the name and the size are kept.
+    // Blank: only the name is kept.
     public class Texture2D : Texture
     {
-        internal Texture2D(int width, int height)
+        internal Texture2D()
         {
-            m_width = width;
-            m_height = height;
         }
     }
 
     public class Material : Object
     {
-        [SerializeField] internal Texture m_mainTexture;
-        [SerializeField] internal int m_renderQueue = 2000;
-        internal readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
-        internal readonly Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
-
         internal Material()
         {
         }
 
-        public Texture mainTexture { get { return m_mainTexture; } set { m_mainTexture = value; } }
-        public int renderQueue { get { return m_renderQueue; } set { m_renderQueue = value; } }
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; }
 
+        // Shader values: nothing is drawn, so none is kept.
         public void SetFloat(string name, float value)
         {
-            m_floats[name] = value;
         }
 
         public void SetVector(string name, Vector4 vector)
         {
-            m_vectors[name] = vector;
         }
     }
 
@@ -369,16 +294,9 @@ namespace UnityEngine
         public Material sharedMaterial
         {
             get { return m_materials.Length > 0 ? m_materials[0] : null; }
-            set
-            {
-                if (m_materials.Length == 0)
-                {
-                    m_materials = new Material[1];
-                }
-                m_materials[0] = value;
-            }
         }
 
+        // Set by layouts (`PATH.sharedMaterials = a, b`).
         public Material[] sharedMaterials
         {
             get { return (Material[])m_materials.Clone(); }
@@ -394,34 +312,19 @@ namespace UnityEngine
     {
     }
 
+    // Nothing is drawn and no caller asks how far the particles are, so playing keeps no state.
     public class ParticleSystem : Component
     {
-        internal bool m_playing;
-        internal float m_time;
-
         public void Play()
         {
-            m_playing = true;
         }
 
         public void Stop()
         {
-            m_playing = false;
         }
 
         public void Simulate(float t, bool withChildren, bool restart)
         {
-            m_time = restart ? t : m_time + t;
-            if (withChildren)
-            {
-                foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>())
-                {
-                    if (child != this)
-                    {
-                        child.m_time = restart ? t : child.m_time + t;
-                    }
-                }
-            }
         }
     }
 }

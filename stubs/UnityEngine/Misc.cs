@@ -56,7 +56,7 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate { get; set; }
 
         // GAME_DATA_PATH, else <base>/save.
         public static string persistentDataPath
@@ -84,23 +84,10 @@ namespace UnityEngine
         {
             Engine.QuitRequested = true;
         }
-
-        internal static void Reset()
-        {
-            targetFrameRate = -1;
-            Screen.orientation = ScreenOrientation.Portrait;
-            Screen.autorotateToLandscapeLeft = false;
-            Screen.autorotateToLandscapeRight = false;
-            Screen.autorotateToPortrait = false;
-            Screen.autorotateToPortraitUpsideDown = false;
-            Gizmos.color = Color.white;
-            Gizmos.matrix = Matrix4x4.identity;
-        }
     }
 
     public enum ScreenOrientation
     {
-        Portrait = 1,
         LandscapeLeft = 3
     }
 
@@ -110,11 +97,11 @@ namespace UnityEngine
         public static bool autorotateToLandscapeRight { get; set; }
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static ScreenOrientation orientation { get; set; }
 
         // A landscape phone screen in pixels.
-        public static int width { get; internal set; } = 1280;
-        public static int height { get; internal set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public class SystemInfo
@@ -141,8 +128,8 @@ namespace UnityEngine
     // Nothing is drawn: the gizmo state is only kept.
     public class Gizmos
     {
-        public static Color color { get; set; } = Color.white;
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+        public static Color color { get; set; }
+        public static Matrix4x4 matrix { get; set; }
 
         public static void DrawWireCube(Vector3 center, Vector3 size)
         {

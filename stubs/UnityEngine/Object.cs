@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object: names, Unity's fake null for destroyed objects, Destroy, Instantiate, DontDestroyOnLoad.
-using System.Runtime.CompilerServices;
-
 namespace UnityEngine
 {
     public enum HideFlags
@@ -21,13 +19,6 @@ namespace UnityEngine
         }
 
         public HideFlags hideFlags { get; set; }
-
-        internal Object ShallowCopy()
-        {
-            Object copy = (Object)MemberwiseClone();
-            copy.m_destroyed = false;
-            return copy;
-        }
 
         internal static bool IsNull(Object o)
         {
@@ -55,27 +46,8 @@ namespace UnityEngine
             return !IsNull(exists);
         }
 
-        public override bool Equals(object other)
-        {
-            return ReferenceEquals(this, other) || (other == null && m_destroyed);
-        }
-
-        public override int GetHashCode()
-        {
-            return RuntimeHelpers.GetHashCode(this);
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
-        public static void Destroy(Object obj)
-        {
-            Engine.ScheduleDestroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
+        // At the end of the frame, or once t seconds (scaled time) have passed.
+        public static void Destroy(Object obj, float t = 0f)
         {
             Engine.ScheduleDestroy(obj, t);
         }
@@ -94,29 +66,9 @@ namespace UnityEngine
         }
 
         // Unity's Instantiate: a copy of the hierarchy at the root of the scene, named "<name>(Clone)".
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Instantiate(original, null, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
+            return (T)Cloner.Instantiate(original);
         }
     }
 }

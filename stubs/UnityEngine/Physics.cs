@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public enum CollisionDetectionMode
     {
-        Discrete = 0,
-        Continuous = 1,
         ContinuousDynamic = 2
     }
 
@@ -21,13 +19,14 @@ namespace UnityEngine
             set { m_enabled = value; }
         }
 
-        // World-space axis-aligned box around the collider.
+        // World-space axis-aligned box around the collider (a point for a collider other than a box).
         public Bounds bounds
         {
             get
             {
-                Vector3 c, s;
-                LocalBox(out c, out s);
+                BoxCollider box = this as BoxCollider;
+                Vector3 c = box == null ? Vector3.zero : box.m_center;
+                Vector3 s = box == null ? Vector3.zero : box.m_size;
                 Transform t = transform;
                 Vector3 e = s * 0.5f;
                 Bounds b = new Bounds(t.TransformPoint(c), Vector3.zero);
@@ -38,12 +37,6 @@ namespace UnityEngine
                 }
                 return b;
             }
-        }
-
-        internal virtual void LocalBox(out Vector3 center, out Vector3 size)
-        {
-            center = Vector3.zero;
-            size = Vector3.zero;
         }
     }
 
@@ -74,12 +67,6 @@ namespace UnityEngine
             get { return m_size; }
             set { m_size = value; }
         }
-
-        internal override void LocalBox(out Vector3 c, out Vector3 s)
-        {
-            c = m_center;
-            s = m_size;
-        }
     }
 
     public class CharacterController : Collider
@@ -88,19 +75,15 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        [SerializeField] internal bool m_isKinematic;
-        [SerializeField] internal bool m_useGravity = true;
-        [SerializeField] internal CollisionDetectionMode m_collisionDetectionMode;
-
-        public bool isKinematic { get { return m_isKinematic; } set { m_isKinematic = value; } }
-        public bool useGravity { get { return m_useGravity; } set { m_useGravity = value; } }
-        public CollisionDetectionMode collisionDetectionMode { get { return m_collisionDetectionMode; } set { m_collisionDetectionMode = value; } }
+        // Nothing moves by physics: the settings are only kept.
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; }
+        public CollisionDetectionMode collisionDetectionMode { get; set; }
     }
 
     public struct RaycastHit
     {
         internal Vector3 m_point;
-        internal float m_distance;
         internal Collider m_collider;
 
         public Vector3 point
@@ -152,17 +135,12 @@ namespace UnityEngine
                 {
                     float near = Math.Max(n0, Math.Max(n1, n2));
                     float far = Math.Min(f0, Math.Min(f1, f2));
-                    if (near <= far && near >= 0f)
+                    if (near <= far && near >= 0f && near <= best)
                     {
-                        float dist = near;
-                        if (dist <= best)
-                        {
-                            best = dist;
-                            hit = true;
-                            hitInfo.m_point = origin + dir * dist;
-                            hitInfo.m_distance = dist;
-                            hitInfo.m_collider = box;
-                        }
+                        best = near;
+                        hit = true;
+                        hitInfo.m_point = origin + dir * near;
+                        hitInfo.m_collider = box;
                     }
                 }
             }

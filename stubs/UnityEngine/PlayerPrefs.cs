@@ -71,11 +71,6 @@ namespace UnityEngine
             Data.strings.Remove(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-        }
-
         public static int GetInt(string key)
         {
             return GetInt(key, 0);

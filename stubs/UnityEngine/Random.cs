@@ -5,25 +5,17 @@ namespace UnityEngine
 {
     public sealed class Random
     {
-        private static int s_seed;
         private static uint s_x, s_y, s_z, s_w;
 
         static Random()
-        {
-            Reset();
-        }
-
-        internal static void Reset()
         {
             seed = 0;
         }
 
         public static int seed
         {
-            get { return s_seed; }
             set
             {
-                s_seed = value;
                 s_x = (uint)value;
                 s_y = s_x * 1812433253u + 1u;
                 s_z = s_y * 1812433253u + 1u;

@@ -48,11 +48,6 @@ namespace UnityEngine
             set { s_timeScale = value < 0f ? 0f : value; }
         }
 
-        public static int frameCount
-        {
-            get { return s_frameCount; }
-        }
-
         internal static void Advance()
         {
             s_frameCount++;

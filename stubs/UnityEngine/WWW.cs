@@ -15,7 +15,6 @@ namespace UnityEngine
         private volatile bool m_isDone;
         private byte[] m_bytes = new byte[0];
         private string m_error;
-        private Texture2D m_texture;
 
         public WWW(string url)
         {
@@ -68,40 +67,20 @@ namespace UnityEngine
             get { return m_isDone ? m_error : null; }
         }
 
-        internal byte[] bytes
-        {
-            get { return m_isDone ? m_bytes : new byte[0]; }
-        }
-
         public string text
         {
             get
             {
-                byte[] b = bytes;
+                byte[] b = m_isDone ? m_bytes : new byte[0];
                 int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
                 return Encoding.UTF8.GetString(b, skip, b.Length - skip);
             }
         }
 
-        // A blank texture of the image's size (PNG header), named after the file.
+        // A new blank texture named after the file (nothing is drawn).
         public Texture2D texture
         {
-            get
-            {
-                if (m_texture == null)
-                {
-                    byte[] b = bytes;
-                    int w = 0, h = 0;
-                    if (b.Length >= 24 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')
-                    {
-                        w = (b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19];
-                        h = (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23];
-                    }
-                    m_texture = new Texture2D(w, h);
-                    m_texture.name = Path.GetFileNameWithoutExtension(m_url);
-                }
-                return m_texture;
-            }
+            get { return new Texture2D { name = Path.GetFileNameWithoutExtension(m_url) }; }
         }
 
         public void Dispose()

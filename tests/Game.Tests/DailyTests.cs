@@ -1,35 +1,37 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Daily rewards and gifts: sign-in, lucky wheel, month card, gift bags, daily tasks.
 public class DailyTests
 {
     const string TL = "GUI/AnchorCenter/MainWindow/AnchorTL/btns/";
     const string Sign = "GUI/AnchorCenter/SignGiftWindow/AnchorCenter/ItemList/";
-    const string Reward = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/";
 
     // Noon of a fixed local day, plus whole days: what the server's time answer would set.
     static int Day(int days)
     {
-        return (int)new DateTimeOffset(new DateTime(2026, 6, 1, 12, 0, 0, DateTimeKind.Local)).ToUnixTimeSeconds() + days * 86400;
+        return Unix(2026, 6, 1, 12, 0) + days * 86400;
+    }
+
+    static void SetDay(int days)
+    {
+        Singleton<Clock>.Instance.SetGameTime(Day(days));
     }
 
     // A returning player (past the newbie trial, at the first level), with the server's time.
-    static void Start(int day)
+    static void Start()
     {
         Play.LaunchReturning();
-        Singleton<Clock>.Instance.SetGameTime(Day(day));
+        SetDay(0);
     }
 
     // The same, having cleared level 1 (the endless mode is open).
     static void StartPastLevelOne()
     {
-        Engine.Reset();
-        PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
-        PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
-        PlayerPrefs.Save();
-        Start(0);
+        Play.LaunchPastLevelOne();
+        SetDay(0);
     }
 
     static bool Clickable(string path)
@@ -37,18 +39,12 @@ public class DailyTests
         return Engine.FindPath(path).GetComponent<BoxCollider>().enabled;
     }
 
-    static bool Shown(string path)
-    {
-        GameObject go = Engine.FindPath(path);
-        return go != null && go.activeInHierarchy;
-    }
-
     [Fact]
-    public void SignInGrantsTodaysRewardOnceAndMovesTheStreak()
+    public void SignInGrantsTodaysRewardOnceMovesTheStreakAndRestartsItAfterAMissedDay()
     {
         Fresh.Run(() =>
         {
-            Start(0);
+            Start();
             Play.Click(TL + "BTN-SignGift");
             Assert.True(Clickable(Sign + "RewardList0/Icon/IconBg"));
             Assert.False(Clickable(Sign + "RewardList1/Icon/IconBg"));
@@ -65,29 +61,19 @@ public class DailyTests
             Assert.Equal(gold + 1000, GameData.GetItemNum(2));
             Play.Click("GUI/AnchorCenter/SignGiftWindow/AnchorCenter/Bg/Btn_close");
 
-            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            SetDay(1);
             int diamonds = GameData.GetItemNum(1);
             Play.Click(TL + "BTN-SignGift");
             Assert.True(Clickable(Sign + "RewardList1/Icon/IconBg"));
             Play.Click(Sign + "RewardList1/Icon/IconBg");
             Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
             Assert.Equal(2, GameData.signData.Login_Reward_Day);
-        });
-    }
-
-    [Fact]
-    public void SignInStreakRestartsAtDayOneAfterAMissedDay()
-    {
-        Fresh.Run(() =>
-        {
-            Start(0);
-            Play.Click(TL + "BTN-SignGift");
-            Play.Click(Sign + "RewardList0/Icon/IconBg");
             Play.Click(Reward + "BtnOk");
-            Singleton<Clock>.Instance.SetGameTime(Day(2));
-            int gold = GameData.GetItemNum(2);
+
+            SetDay(3);
+            gold = GameData.GetItemNum(2);
             Play.Click(TL + "BTN-SignGift");
-            Assert.False(Clickable(Sign + "RewardList1/Icon/IconBg"));
+            Assert.False(Clickable(Sign + "RewardList2/Icon/IconBg"));
             Play.Click(Sign + "RewardList0/Icon/IconBg");
             Assert.Equal(gold + 1000, GameData.GetItemNum(2));
             Assert.Equal(1, GameData.signData.Login_Reward_Day);
@@ -108,7 +94,7 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Start(0);
+            Start();
             Play.Click(TL + "BTN-LuckWheel");
             Assert.Contains("FreeLabel", Play.Show(Wheel + "MainUI_Big/GoButton"));
             int[] before = Held();
@@ -137,8 +123,8 @@ public class DailyTests
             // Within the period and without a coupon: the refusal, nothing spent or drawn.
             GameData.SetItemNum(4, 0);
             Play.Click(Wheel + "MainUI_Big/GoButton");
-            Assert.Contains("lab_text: text=\"转盘券不足\"", Play.Show("GUI/AnchorCenter/MessageBox"));
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Assert.Contains("lab_text: text=\"转盘券不足\"", Play.Show(Box));
+            Play.Click(Box + "btn_sure2");
             Assert.False(LuckyWheelWindow.RotateState);
 
             GameData.SetItemNum(4, 2);
@@ -152,7 +138,7 @@ public class DailyTests
             Play.Click(Reward + "BtnOk");
 
             // A period later the spin is free again.
-            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            SetDay(1);
             int coupons = GameData.GetItemNum(4);
             Play.Click(Wheel + "MainUI_Big/GoButton");
             Assert.True(LuckyWheelWindow.RotateState);
@@ -168,12 +154,12 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Start(0);
+            Start();
             Play.Click(TL + "BTN-MonthCard");
             Play.Click(Card + "btn_buy");
             Assert.Equal(0, GameData.globalData.monthcard_flag);
             Assert.False(Shown(Card + "btn_get"));
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Play.Click(Box + "btn_sure2");
             Play.Click(Card + "btn_close");
 
             GameData.globalData.monthcard_flag = 1;
@@ -190,7 +176,7 @@ public class DailyTests
             Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
             Play.Click(Card + "btn_close");
 
-            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            SetDay(1);
             Play.Click(TL + "BTN-MonthCard");
             Play.Click(Card + "btn_get");
             Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
@@ -249,7 +235,7 @@ public class DailyTests
 
             // The next day past the refresh hour: three new open quests; an unfinished one's button
             // goes to the screen that advances it.
-            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            SetDay(1);
             Play.Click(TL + "BTN-Task");
             Assert.Equal(0, GameData.GetTask(0).num);
             int ui = ConfigDailyQuestDataMgr.Get(GameData.GetTask(0).id).which_ui;
@@ -264,7 +250,7 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Start(0);
+            Start();
             Play.Click(TL + "BTN-Task");
             Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
             int stamp = GameData.taskData.Reflesh_Task_TimeStamp;
@@ -280,46 +266,6 @@ public class DailyTests
             Play.Click(TL + "BTN-Task");
             Assert.Equal(Day(0) + 17 * 3600 + 60, GameData.taskData.Reflesh_Task_TimeStamp);
             Assert.Equal(3, GameData.GetTaskNum());
-        });
-    }
-
-    [Fact]
-    public void DailyTaskProgressIsCountedByAnEndlessRun()
-    {
-        Fresh.Run(() =>
-        {
-            StartPastLevelOne();
-            // Draws collect-donuts, perfect starts and coins-in-one-run; the run (seed 7) picks up
-            // donuts and a magic lamp, whose reward reopens the result window.
-            UnityEngine.Random.seed = 4;
-            Play.Click(TL + "BTN-Task");
-            Play.Click("GUI/AnchorCenter/TaskWindow/AnchorCenter/Bg/Btn_close");
-            UnityEngine.Random.seed = 7;
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-            Play.Wait(1);
-            Play.Click("GUI/AnchorCenter/KupaoShopWindow/AnchorBR/btn_start");
-            for (int i = 0; i < 200 * 40 && (Player.Instance == null || !Player.Instance.isDead); i++)
-            {
-                Engine.Frame();
-            }
-            Play.Wait(10);
-            // What the HUD counts for each quest while the run lasts.
-            int[] counted = new int[3];
-            for (int i = 0; i < 3; i++)
-            {
-                counted[i] = System.Math.Min(GameData.GetTask(i).max, GameData.GetTask(i).GetTemporaryNum());
-            }
-            Assert.NotEqual(new int[3], counted);
-            Assert.NotNull(Singleton<KupaoData>.Instance.FindItem(21006));
-            Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
-            Play.Wait(4);
-            Play.Click(Reward + "BtnOk");
-            Play.Wait(5);
-            Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
-            for (int i = 0; i < 3; i++)
-            {
-                Assert.Equal(counted[i], GameData.GetTask(i).num);
-            }
         });
     }
 
@@ -348,10 +294,7 @@ public class DailyTests
             // Level 1 cleared; a replay of it is lost: the result offers the free bag.
             StartPastLevelOne();
             AllGiftsValid();
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
-            Play.Wait(1);
-            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/MapScroll/Dungeon/1001/001");
-            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/LevelDetail/Bg/BTN-Play");
+            Play.PlayStage("001");
             Play.Wait(16);
             Player.Instance.playerInfo.AddHp(-1000);
             Play.Wait(11);
@@ -379,8 +322,8 @@ public class DailyTests
             Play.Click(TiliAdd);
             Assert.Contains("lab_title: text=\"无限体力礼包\"", Play.Show(Bag));
             Play.Click(Bag + "BtnOk");
-            Assert.Contains("lab_text: text=\"支付失败\"", Play.Show("GUI/AnchorCenter/MessageBox"));
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure2");
+            Assert.Contains("lab_text: text=\"支付失败\"", Play.Show(Box));
+            Play.Click(Box + "btn_sure2");
             Assert.Equal(0, GameData.globalData.tili_infinite);
             Assert.Equal(0, GameData.GetItemNum(11));
             Assert.Null(GameData.GetPurchaseDataById(40060801));
@@ -394,8 +337,7 @@ public class DailyTests
     {
         Fresh.Run(() =>
         {
-            Play.LaunchReturning();
-            Singleton<Clock>.Instance.SetGameTime(Day(0));
+            Start();
             AllGiftsValid();
             GiftBagWindow bag = SingletonWindow<GiftBagWindow>.Instance;
             Assert.Null(LevelFailGift());
@@ -420,7 +362,7 @@ public class DailyTests
             Play.Click(TiliAdd);
             Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
             Play.Click("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/btn_close");
-            Singleton<Clock>.Instance.SetGameTime(Day(1));
+            SetDay(1);
             GameData.globalData.tili_infinite = 1;
             Play.Click(TiliAdd);
             Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());

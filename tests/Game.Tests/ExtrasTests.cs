@@ -4,6 +4,13 @@ using Xunit;
 
 public class ExtrasTests
 {
+    const string Test = "GUI/AnchorCenter/TestWindow/AnchorCenter/";
+
+    static Vector3[] Sprites()
+    {
+        return Enumerable.Range(1, 4).Select(i => Engine.FindPath(Test + "sp_" + i).transform.localPosition).ToArray();
+    }
+
     [Fact]
     public void TestWindowTurnsItsSpritesRoundTheEllipse()
     {
@@ -11,14 +18,13 @@ public class ExtrasTests
         {
             Play.LaunchReturning();
             SingletonWindow<TestWindow>.Instance.Open();
-            string root = "GUI/AnchorCenter/TestWindow/AnchorCenter/";
-            Vector3[] start = Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition).ToArray();
-            Play.Click(root + "btn_left");
-            Vector3[] turned = Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition).ToArray();
+            Vector3[] start = Sprites();
+            Play.Click(Test + "btn_left");
+            Vector3[] turned = Sprites();
             Assert.Equal(start.OrderBy(p => p.x).ThenBy(p => p.y), turned.OrderBy(p => p.x).ThenBy(p => p.y));
             Assert.All(Enumerable.Range(0, 4), i => Assert.NotEqual(start[i], turned[i]));
-            Play.Click(root + "btn_right");
-            Assert.Equal(start, Enumerable.Range(1, 4).Select(i => Engine.FindPath(root + "sp_" + i).transform.localPosition));
+            Play.Click(Test + "btn_right");
+            Assert.Equal(start, Sprites());
         });
     }
 

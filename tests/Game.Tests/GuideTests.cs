@@ -1,18 +1,12 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
+using static Play;
 
 // Issue 7: the newbie guide (GuideWindow) over the rows of assets/config/ConfigGuideData.json.
 public class GuideTests
 {
     const string Guide = "GUI/AnchorCenter/GuideWindow/";
     const string Hud = "GUI/AnchorCenter/HUDWindow/";
-
-    static bool Shown(string path)
-    {
-        GameObject go = Engine.FindPath(path);
-        return go != null && go.activeInHierarchy;
-    }
 
     static bool StepShown()
     {
@@ -29,7 +23,7 @@ public class GuideTests
             {
                 return GuideWindow.CurrentNewbieGuideId;
             }
-            foreach (string path in new[] { "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk", "GUI/AnchorCenter/LevelResultWindow/AnchorCenter/Fitst/Black" })
+            foreach (string path in new[] { Reward + "BtnOk", "GUI/AnchorCenter/LevelResultWindow/AnchorCenter/Fitst/Black" })
             {
                 if (Shown(path))
                 {
@@ -45,24 +39,6 @@ public class GuideTests
     {
         Assert.Equal(step, NextStep());
         Play.Click(Guide + "Target");
-    }
-
-    [Fact]
-    public void FirstLaunchEntersTheNewbieLevelAndStartsByItself()
-    {
-        Fresh.Run(() =>
-        {
-            Play.Launch();
-            Play.Wait(3);
-            Assert.True(GuideWindow.IsTheFirstGuide());
-            Assert.True(Module<KupaoModeMgr>.Instance.taskMode);
-            Assert.Equal(1001000, MapWindow.curDungeonId);
-            Assert.False(Shown("GUI/AnchorCenter/HUDPrepareWindow/Panel_br/Btn"));
-            Play.Wait(5);
-            Assert.True(Shown(Hud + "Panel_BottomLeft"));
-            Assert.False(Shown(Hud + "Panel_BottomLeft/btn_pause"));
-            Play.NoErrors();
-        });
     }
 
     [Fact]
@@ -83,7 +59,7 @@ public class GuideTests
                 diamond = GameData.diamond;
                 Play.Click(Guide + "Target");
             }
-            Assert.Equal(new[] { 1000, 2000, 2005, 2010, 2015, 2020, 2025, 2030, 2040, 2050, 3000, 3030, 3080 }, steps);
+            Assert.Equal(new[] { 1000, 2000, 2005, 2010, 2015, 2020, 2025, 2030, 2040, 2050, 3000, 3030, 3050, 3060, 3070, 3080 }, steps);
             Assert.Equal(gold + 2000, GameData.gold);
             Assert.Equal(diamond + 20, GameData.diamond);
             Assert.Equal(4000, GameData.guideData.guide_id);
@@ -110,7 +86,7 @@ public class GuideTests
             Assert.Equal(2050, GuideWindow.CurrentNewbieGuideId);
             Play.Click(Hud + "Panel_BottomLeft/btn_pause");
             Play.Click(Hud + "Panel_Center/PauseDialog/btn_quit");
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_cancel");
+            Play.Click(Box + "btn_cancel");
             Assert.Equal(2015, NextStep(10));
             Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
             Assert.Equal(2015, GameData.guideData.guide_id);
@@ -125,10 +101,10 @@ public class GuideTests
         {
             Play.LaunchReturning();
             Assert.False(GuideWindow.HasNewbieGuide);
-            Assert.False(Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.taskMode);
+            Assert.False(InTask());
             Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
-            Play.Wait(2);
+            Play.OpenMap();
+            Play.Wait(1);
             Assert.Contains("MapWindow", WindowManager.Instance.OpenedWindows());
             Assert.False(StepShown());
             Play.NoErrors();

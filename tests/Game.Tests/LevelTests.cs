@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Issue 13, the run in level mode (notes/run.md 1.10, jobs 2, 22, 23): start a level, win, lose,
 // buy time, and the newbie level of a first launch.
@@ -11,30 +12,9 @@ public class LevelTests
     const string Result = "GUI/AnchorCenter/LevelResultWindow/";
     const string Stars = Result + "AnchorCenter/BG/left/bg/pass/Star_";
     const string Map = "GUI/AnchorCenter/MapWindow/AnchorCenter/";
-    const string RewardOk = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk";
     // A level of the shipped table whose goal 0 is timed (2000 m in 20 s) and that has no
     // first-clear reward.
     const int TimedLevel = 1002001;
-
-    static GameObject At(string path)
-    {
-        return Engine.FindPath(path);
-    }
-
-    static string Text(string path)
-    {
-        return At(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Shown(string path)
-    {
-        return At(path) != null && At(path).activeInHierarchy;
-    }
-
-    static bool Open(string window)
-    {
-        return WindowManager.Instance.OpenedWindows().Contains(window);
-    }
 
     static KupaoModeTask Mode
     {
@@ -50,10 +30,7 @@ public class LevelTests
 
     static void StartFromMap(string stage)
     {
-        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
-        Play.Wait(1);
-        Play.Click(Map + "MapScroll/Dungeon/1001/" + stage);
-        Play.Click(Map + "LevelDetail/Bg/BTN-Play");
+        Play.PlayStage(stage);
         Random.seed = 1;
         Play.Wait(2);
     }
@@ -83,16 +60,16 @@ public class LevelTests
         {
             gold = GameData.gold;
             diamonds = GameData.diamond;
-            if (Shown(RewardOk))
+            if (Shown(Reward + "BtnOk"))
             {
-                Play.Click(RewardOk);
+                Play.Click(Reward + "BtnOk");
             }
             else
             {
                 Play.Wait(0.25f);
             }
         }
-        Assert.True(Open("LevelResultWindow"));
+        Assert.True(Opened("LevelResultWindow"));
         return gold;
     }
 
@@ -131,10 +108,7 @@ public class LevelTests
             GameData.AddItem(20002, 1);
             ItemShopDataMgr.InfiniteStartUsingItemDict[20002] = true;
             GameData.globalData.bless_infinite = 17001;
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
-            Play.Wait(1);
-            Play.Click(Map + "MapScroll/Dungeon/1001/001");
-            Play.Click(Map + "LevelDetail/Bg/BTN-Play");
+            Play.PlayStage("001");
             Play.Wait(14);
             Assert.True(Mode.isStarted);
             Assert.Equal(1001001, Mode.dungeonData.id);
@@ -163,7 +137,7 @@ public class LevelTests
             float z = Player.Instance.cachedTr.position.z;
             Play.Wait(1.5f);
             Assert.InRange(Player.Instance.cachedTr.position.z, z + 28, z + 30.5f);
-            Assert.False(Open("LevelResultWindow"));
+            Assert.False(Opened("LevelResultWindow"));
 
             int gold = RunToResult(out int diamonds);
             Assert.True(Shown(Result + "AnchorCenter/Fitst"));
@@ -182,7 +156,7 @@ public class LevelTests
 
             Play.Click(Result + "AnchorBottom/btn_next");
             Play.Wait(3);
-            Assert.True(Open("MapWindow"));
+            Assert.True(Opened("MapWindow"));
             Assert.Equal(1001002, MapWindow.curDungeonId);
             Assert.True(At(Map + "MapScroll/Dungeon/1001/002").GetComponent<BoxCollider>().enabled);
             Assert.Equal("第2关", Text(Map + "LevelDetail/Bg/levelname"));
@@ -268,15 +242,26 @@ public class LevelTests
     }
 
     [Fact]
-    public void BuyingTimeTakesDiamondsAndGivesBackSeconds()
+    public void BuyingTimeShortOfDiamondsTakesNothingElseTakesDiamondsAndGivesBackSeconds()
     {
         Fresh.Run(() =>
         {
             PlayLevel(TimedLevel);
+            GameData.diamond = ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1;
             RunOutOfTime();
-            Assert.Equal("增加10秒时间", Text(Revive + "btn_addtime/dec"));
-            int diamonds = GameData.diamond;
             float seconds = Singleton<KupaoData>.Instance.gameSeconds;
+            Play.Click(Revive + "btn_addtime");
+            Assert.True(Opened("MessageBox"));
+            Assert.Equal(ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1, GameData.diamond);
+            Assert.Equal(seconds, Singleton<KupaoData>.Instance.gameSeconds);
+            Assert.Equal(0, Singleton<KupaoData>.Instance.numRevives);
+            Assert.True(Shown(Revive + "btn_addtime"));
+            Play.Click(Box + "btn_close");
+
+            Assert.Equal("增加10秒时间", Text(Revive + "btn_addtime/dec"));
+            GameData.diamond = 10;
+            int diamonds = GameData.diamond;
+            seconds = Singleton<KupaoData>.Instance.gameSeconds;
             Play.Click(Revive + "btn_addtime");
             Assert.Equal(diamonds - ConfigConstantDataMgr.GetInt("kupao_revive_cost"), GameData.diamond);
             float after = Singleton<KupaoData>.Instance.gameSeconds;
@@ -291,41 +276,28 @@ public class LevelTests
     }
 
     [Fact]
-    public void BuyingTimeWithTooFewDiamondsOffersTheShopAndTakesNothing()
-    {
-        Fresh.Run(() =>
-        {
-            PlayLevel(TimedLevel);
-            GameData.diamond = ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1;
-            RunOutOfTime();
-            float seconds = Singleton<KupaoData>.Instance.gameSeconds;
-            Play.Click(Revive + "btn_addtime");
-            Assert.True(Open("MessageBox"));
-            Assert.Equal(ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1, GameData.diamond);
-            Assert.Equal(seconds, Singleton<KupaoData>.Instance.gameSeconds);
-            Assert.Equal(0, Singleton<KupaoData>.Instance.numRevives);
-            Assert.True(Shown(Revive + "btn_addtime"));
-            Play.NoErrors();
-        });
-    }
-
-    [Fact]
-    public void FirstLaunchPlaysTheNewbieLevelThenReturnsToTheMainMenu()
+    public void FirstLaunchPlaysTheNewbieLevelByItselfThenReturnsToTheMainMenu()
     {
         Fresh.Run(() =>
         {
             Play.Launch();
             Play.Wait(3);
-            Assert.True(Module<KupaoModeMgr>.Instance.taskMode);
+            Assert.True(GuideWindow.IsTheFirstGuide());
+            Assert.True(InTask());
+            Assert.Equal(1001000, MapWindow.curDungeonId);
             Assert.Equal(1001000, Mode.dungeonData.id);
+            Assert.False(Shown("GUI/AnchorCenter/HUDPrepareWindow/Panel_br/Btn"));
+            Play.Wait(5);
+            Assert.True(Shown(Hud + "Panel_BottomLeft"));
+            Assert.False(Shown(Hud + "Panel_BottomLeft/btn_pause"));
             RunToResult(out _);
             Assert.True(Mode.isVictory);
             Play.Click(Result + "AnchorCenter/Fitst/Black");
             Play.Wait(6);
             Play.Click("GUI/AnchorCenter/GuideWindow/Target");
             Play.Wait(4);
-            Assert.True(Open("MainWindow"));
-            Assert.False(Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.taskMode);
+            Assert.True(Opened("MainWindow"));
+            Assert.False(InTask());
             Assert.Equal(ConfigConstantDataMgr.GetInt("main_default_player_id"), GameData.globalData.curPlayerId);
             Play.NoErrors();
         });

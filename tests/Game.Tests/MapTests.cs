@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Job 9 (pick a level on MapWindow and play it) and job 10 (star rewards), notes/menus.md section 3.
 public class MapTests
@@ -7,23 +8,7 @@ public class MapTests
     const string Map = "GUI/AnchorCenter/MapWindow/AnchorCenter/";
     const string Stages = Map + "MapScroll/Dungeon/1001/";
     const string Detail = Map + "LevelDetail/";
-    const string Box = "GUI/AnchorCenter/MessageBox/";
     const string Stars = "GUI/AnchorCenter/StarRewardWindow/AnchorCenter/";
-
-    static GameObject At(string path)
-    {
-        return Engine.FindPath(path);
-    }
-
-    static string Text(string path)
-    {
-        return At(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Shown(string path)
-    {
-        return At(path) != null && At(path).activeInHierarchy;
-    }
 
     // A returning player whose stages 1001001.. up to `last` hold the given stars, on the map.
     static void OpenMap(int last, int star2, int star3)
@@ -33,13 +18,7 @@ public class MapTests
         {
             GameData.SetDungeonStar(id, 1, star2, star3);
         }
-        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
-        Play.Wait(1);
-    }
-
-    static bool InTask()
-    {
-        return Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.taskMode;
+        Play.OpenMap();
     }
 
     [Fact]
@@ -90,7 +69,7 @@ public class MapTests
     }
 
     [Fact]
-    public void PlayWithoutStaminaOffersTheStaminaShop()
+    public void PlayWithoutStaminaOffersTheStaminaShopUnlessItIsUnlimited()
     {
         Fresh.Run(() =>
         {
@@ -104,6 +83,13 @@ public class MapTests
             Assert.Contains("ShopWindow", WindowManager.Instance.OpenedWindows());
             Assert.Equal(0, GameData.globalData.tili);
             Assert.False(InTask());
+
+            Play.Click("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/btn_close");
+            GameData.globalData.tili_infinite = 1;
+            Play.Click(Detail + "Bg/BTN-Play");
+            Play.Wait(2);
+            Assert.True(InTask());
+            Assert.Equal(0, GameData.globalData.tili);
         });
     }
 
@@ -123,22 +109,6 @@ public class MapTests
             Play.Wait(2);
             Assert.True(InTask());
             Assert.Equal(1001002, MapWindow.curDungeonId);
-        });
-    }
-
-    [Fact]
-    public void InfiniteStaminaPlaysWithoutSpending()
-    {
-        Fresh.Run(() =>
-        {
-            OpenMap(1001001, 0, 0);
-            GameData.globalData.tili = 10;
-            GameData.globalData.tili_infinite = 1;
-            Play.Click(Stages + "001");
-            Play.Click(Detail + "Bg/BTN-Play");
-            Play.Wait(2);
-            Assert.True(InTask());
-            Assert.Equal(10, GameData.globalData.tili);
         });
     }
 
@@ -188,7 +158,7 @@ public class MapTests
             Assert.False(Shown(Stars + "Btn_sure"));
             Assert.True(Shown(Stars + "Btn_hasget"));
             Assert.Equal("3/6", Text("GUI/AnchorCenter/MapWindow/AnchorBR/panel/btn_star/Label"));
-            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Click(Reward + "BtnOk");
             Play.Click(Stars + "btn_reback");
             Assert.DoesNotContain("StarRewardWindow", WindowManager.Instance.OpenedWindows());
         });
@@ -206,7 +176,7 @@ public class MapTests
             for (int i = 0; i < 3; i++)
             {
                 Play.Click(Stars + "Btn_sure");
-                Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+                Play.Click(Reward + "BtnOk");
             }
             Assert.Equal(3, GameData.dungeonData.Cur_StarReward_Lv);
             Assert.Equal(diamond + 10, GameData.GetItemNum(1));

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Main menu jobs 3 to 8, 14 and 16 of notes/menus.md section 3: characters, unlock, level up, level-up
 // show, strengthen, clothes, settings and the hub's other buttons, each from its buttons.
@@ -14,39 +15,19 @@ public class MenuTests
     const string Clothes = "GUI/AnchorCenter/ClothesWindow/AnchorR/content/";
     const string Outfit = Clothes + "MapScroll/grid/";
     const string Setting = "GUI/AnchorCenter/SettingWindow/AnchorCenter/";
-    const string Box = "GUI/AnchorCenter/MessageBox/";
     const string Show = "GUI/AnchorCenter/LevelupShowWindow/AnchorC/levelup/";
 
-    static GameObject At(string path)
+    // Another character by a button under the player panel: the old model walks out and the new one
+    // in before switching is allowed again.
+    static void Switch(string button)
     {
-        return Engine.FindPath(path);
+        Play.Click(Player + button);
+        Play.Wait(2.5f);
     }
 
-    static string Text(string path)
-    {
-        return At(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Shown(string path)
-    {
-        return At(path) != null && At(path).activeInHierarchy;
-    }
-
-    static bool Opened(string bundle)
-    {
-        return WindowManager.Instance.OpenedWindows().Contains(bundle);
-    }
-
-    static string Tip(int id)
-    {
-        return ConfigTipsDataMgr.Get(id).content;
-    }
-
-    // Next character: the old model walks out and the new one in before switching is allowed again.
     static void Next()
     {
-        Play.Click(Player + "switch/BTN-Right");
-        Play.Wait(2.5f);
+        Switch("switch/BTN-Right");
     }
 
     // A hub sub-panel button: the info block slides aside, the panel slides in.
@@ -69,10 +50,8 @@ public class MenuTests
             Assert.True(Shown(Player + "down/BTN-Create"));
             Assert.False(Shown(Player + "down/BTN-Levelup"));
 
-            Play.Click(Player + "switch/BTN-Left");
-            Play.Wait(2.5f);
-            Play.Click(Player + "switch/BTN-Left");
-            Play.Wait(2.5f);
+            Switch("switch/BTN-Left");
+            Switch("switch/BTN-Left");
             Assert.Equal(10007, GameData.globalData.curPlayerId);
             Assert.Equal("女神", Text(Info + "name"));
             Assert.Equal(Color.white, At(Player + "drag/grid/6").GetComponent<UISprite>().color);
@@ -88,12 +67,10 @@ public class MenuTests
         {
             Play.LaunchReturning();
             Play.Click(Player + "switch/BTN-Right");
-            Play.Click(Player + "switch/BTN-Right");
-            Play.Wait(2.5f);
+            Next();
             Assert.Equal(10002, GameData.globalData.curPlayerId);
 
-            Play.Click(Player + "drag/grid/4");
-            Play.Wait(2.5f);
+            Switch("drag/grid/4");
             Assert.Equal(10005, GameData.globalData.curPlayerId);
             Assert.Equal("水娃", Text(Info + "name"));
             Assert.True(MainWindow.Instance.player.LoadDone);
@@ -149,8 +126,7 @@ public class MenuTests
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
-            Play.Click(Player + "drag/grid/3");
-            Play.Wait(2.5f);
+            Switch("drag/grid/3");
             OpenPanel("BTN-Create");
             Play.Click(Levelup + "Bg/buy/Btn_buy1");
             Assert.Equal(Tip(10028), Text(Box + "lab_text"));
@@ -158,8 +134,7 @@ public class MenuTests
             Assert.Equal(0, GameData.GetPlayerLevel(10004));
 
             GameData.SetItemNum(25006, 12);
-            Play.Click(Player + "drag/grid/5");
-            Play.Wait(2.5f);
+            Switch("drag/grid/5");
             Assert.Equal("12/10", Text(Levelup + "Bg/buy/Btn_buy1/label/num"));
             Play.Click(Levelup + "Bg/buy/Btn_buy1");
             Assert.Equal(1, GameData.GetPlayerLevel(10006));
@@ -256,10 +231,7 @@ public class MenuTests
             Play.LaunchReturning();
             GameData.SetDungeonStar(1001001, 1, 0, 0);
             GameData.SetDungeonStar(1001002, 1, 0, 0);
-            Play.Click(Main + "AnchorBR/btns/BTN-LevelStart");
-            Play.Wait(1);
-            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/MapScroll/Dungeon/1001/003");
-            Play.Click("GUI/AnchorCenter/MapWindow/AnchorCenter/LevelDetail/Bg/BTN-Play");
+            Play.PlayStage("003");
             Play.Click(Box + "btn_sure");
             Assert.Equal(5, GameData.GetPlayerLevel(10001));
             Assert.True(Opened("LevelupShowWindow"));
@@ -436,7 +408,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void SettingsAreStoredAndReadBackOnTheNextLaunch()
+    public void SettingsFromTheSlidingSubMenuAreStoredAndReadBackOnTheNextLaunch()
     {
         string folder = Fresh.NewDataFolder();
         Fresh.Run(() =>
@@ -444,8 +416,14 @@ public class MenuTests
             Play.LaunchReturning();
             Play.Click(Sub + "Switch/BTN-Switch");
             Play.Wait(2);
+            Assert.False(Shown(Sub + "Switch/taohao"));
+            Assert.Equal(0f, At(Sub + "Switch/BTN-Switch").transform.localEulerAngles.z, 1);
             Play.Click(Sub + "Down/Sub/Grid/BTN-Setting");
             Assert.True(Opened("SettingWindow"));
+            // The sub-menu slides back once a button is used.
+            Play.Wait(2);
+            Assert.True(Shown(Sub + "Switch/taohao"));
+            Assert.Equal(180f, At(Sub + "Switch/BTN-Switch").transform.localEulerAngles.z, 1);
             Play.Click(Setting + "SetPanel/Music/BTN_Open");
             Play.Click(Setting + "SetPanel/Shock/BTN_Open");
             Assert.False(SoundManager.MusicEnable);
@@ -547,24 +525,6 @@ public class MenuTests
             Assert.Equal("3级起金币加成+5%", Text(Levelup + "talent/1/desc/label"));
             Play.Do("release " + Levelup + "talent/1/icon");
             Assert.False(Shown(Levelup + "talent/1/desc"));
-        });
-    }
-
-    [Fact]
-    public void TheSubMenuSlidesOutAndBackWhenAHubButtonIsUsed()
-    {
-        Fresh.Run(() =>
-        {
-            Play.LaunchReturning();
-            Play.Click(Sub + "Switch/BTN-Switch");
-            Play.Wait(2);
-            Assert.False(Shown(Sub + "Switch/taohao"));
-            Assert.Equal(0f, At(Sub + "Switch/BTN-Switch").transform.localEulerAngles.z, 1);
-
-            Play.Click(Sub + "Down/Sub/Grid/BTN-Setting");
-            Play.Wait(2);
-            Assert.True(Shown(Sub + "Switch/taohao"));
-            Assert.Equal(180f, At(Sub + "Switch/BTN-Switch").transform.localEulerAngles.z, 1);
         });
     }
 

@@ -8,6 +8,9 @@ using Xunit;
 // Drives the game as the host does: launch, frames, clicks by path, what the screen shows.
 public static class Play
 {
+    public const string Box = "GUI/AnchorCenter/MessageBox/";
+    public const string Reward = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/";
+
     // Guide progress of a player who has finished the newbie guide: the last step's next id.
     public static int GuideDone
     {
@@ -74,5 +77,72 @@ public static class Play
     public static void NoErrors()
     {
         Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions));
+    }
+
+    // A returning player who has passed level 1 (the endless mode is open).
+    public static void LaunchPastLevelOne()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
+        PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
+        PlayerPrefs.Save();
+        LaunchReturning();
+    }
+
+    public static void OpenMap()
+    {
+        Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-LevelStart");
+        Wait(1);
+    }
+
+    // From the main menu: the map, stage `stage` of chapter 1001, its Play button.
+    public static void PlayStage(string stage)
+    {
+        OpenMap();
+        Click("GUI/AnchorCenter/MapWindow/AnchorCenter/MapScroll/Dungeon/1001/" + stage);
+        Click("GUI/AnchorCenter/MapWindow/AnchorCenter/LevelDetail/Bg/BTN-Play");
+    }
+
+    public static void OpenEndlessShop()
+    {
+        Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
+        Wait(1);
+    }
+
+    public static GameObject At(string path)
+    {
+        return Engine.FindPath(path);
+    }
+
+    public static string Text(string path)
+    {
+        return At(path).GetComponent<UILabel>().text;
+    }
+
+    public static bool Shown(string path)
+    {
+        GameObject go = At(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    public static bool Opened(string bundle)
+    {
+        return WindowManager.Instance.OpenedWindows().Contains(bundle);
+    }
+
+    public static bool InTask()
+    {
+        return Module<KupaoModeMgr>.Instance != null && Module<KupaoModeMgr>.Instance.taskMode;
+    }
+
+    // A local time as the server's clock gives it, in Unix seconds.
+    public static int Unix(int year, int month, int day, int hour, int minute)
+    {
+        return (int)new DateTimeOffset(new DateTime(year, month, day, hour, minute, 0, DateTimeKind.Local)).ToUnixTimeSeconds();
+    }
+
+    public static string Tip(int id)
+    {
+        return ConfigTipsDataMgr.Get(id).content;
     }
 }

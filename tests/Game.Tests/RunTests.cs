@@ -13,14 +13,9 @@ public class RunTests
     // A returning player who has passed level 1 (endless mode is open), in the endless shop.
     static void OpenEndlessShop()
     {
-        Engine.Reset();
-        PlayerPrefs.SetString("Player_DungeonDataFlag", "{\"m_cur\":1001002,\"cur_StarReward_Lv\":0}");
-        PlayerPrefs.SetString("Player_DungeonSubDatasFlag", "[{\"dung_id\":1001001,\"dung_st1\":1,\"dung_st2\":0,\"dung_st3\":0}]");
-        PlayerPrefs.Save();
-        Play.LaunchReturning();
+        Play.LaunchPastLevelOne();
         UnityEngine.Random.seed = 7;
-        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-        Play.Wait(1);
+        Play.OpenEndlessShop();
     }
 
     static KupaoModeInfinite Mode
@@ -59,6 +54,16 @@ public class RunTests
             new Vector3(pos.x, 0, pos.z + dz), Quaternion.identity, Vector3.one));
     }
 
+    // An obstacle dz ahead that does the player no harm: the run's one knock stays the only one.
+    static void PassUnharmed(float dz, float seconds)
+    {
+        float hp = Player.Instance.playerInfo.hp;
+        Place(23001, dz);
+        Play.Wait(seconds);
+        Assert.Equal(1, Singleton<KupaoData>.Instance.numKnocks);
+        Assert.InRange(Player.Instance.playerInfo.hp, hp - 1, hp);
+    }
+
     [Fact]
     public void StartPaysStaminaCountsDownAndStartsWithGodBuffStartPropsAndBless()
     {
@@ -67,10 +72,13 @@ public class RunTests
             OpenEndlessShop();
             // The start shield (800 gold) is bought and so ticked; the bless costs 10 diamonds.
             Play.Click(Shop + "AnchorL/SCV_Items/Item/ShopItem#2/btn_buy");
+            Assert.False(Play.Shown(Shop + "AnchorBR/lb_bless"));
             Play.Click(Shop + "AnchorL/SCV_Items/Item/ShopItem#4/btn_buy");
             Assert.Equal(1, GameData.GetItemNum(20002));
             int bless = GameData.globalData.bless_infinite;
             Assert.Contains(bless, new[] { 17001, 18001, 24001 });
+            Assert.Equal(0, GameData.diamond);
+            Assert.Equal(ConfigBuffDataMgr.Get(bless).desc, Play.Text(Shop + "AnchorBR/lb_bless"));
             int tili = GameData.globalData.tili;
 
             Play.Click(Shop + "AnchorBR/btn_start");
@@ -100,22 +108,13 @@ public class RunTests
     }
 
     [Fact]
-    public void TimedOutCountdownIsNoPerfectStart()
+    public void TimedOutCountdownIsNoPerfectStartAndTheRunGrowsDistanceAndScoreReachesMaxSpeedAndDrainsFuelOnTheHud()
     {
         Fresh.Run(() =>
         {
             StartRun();
             Assert.Equal(0, Singleton<KupaoData>.Instance.perfectStartTimes);
             Assert.False(Player.Instance.HasBuffs(Buff.Types.Accel));
-        });
-    }
-
-    [Fact]
-    public void RunGrowsDistanceAndScoreReachesMaxSpeedAndDrainsFuelOnTheHud()
-    {
-        Fresh.Run(() =>
-        {
-            StartRun();
             KupaoData.PlayerInfo info = Player.Instance.playerInfo;
             float distance = info.distance;
             float hp = info.hp;
@@ -126,12 +125,12 @@ public class RunTests
             Assert.True(info.hp < hp - 5);
             Assert.True(Singleton<KupaoData>.Instance.gameSeconds > 5);
 
-            string[] shownHp = Engine.FindPath(Hud + "Panel_TopLeft/HpBar/lab_hp").GetComponent<UILabel>().text.Split('/');
+            string[] shownHp = Play.Text(Hud + "Panel_TopLeft/HpBar/lab_hp").Split('/');
             Assert.InRange(int.Parse(shownHp[0]), (int)info.hp, (int)info.hp + 1);
             Assert.Equal((int)info.hpMax, int.Parse(shownHp[1]));
             Assert.Equal(info.hp / info.hpMax, Engine.FindPath(Hud + "Panel_TopLeft/HpBar/spr_bar").GetComponent<UISprite>().fillAmount, 2);
             // The label follows the score (it is drawn before the player moves in a frame).
-            int shown = int.Parse(Engine.FindPath(Hud + "Panel_TopRight/lab_score").GetComponent<UILabel>().text);
+            int shown = int.Parse(Play.Text(Hud + "Panel_TopRight/lab_score"));
             Assert.InRange(shown, Singleton<KupaoData>.Instance.GetTotalScore() - 5, Singleton<KupaoData>.Instance.GetTotalScore());
             Play.NoErrors();
         });
@@ -152,7 +151,7 @@ public class RunTests
             RunUntilDead();
             Assert.False(Engine.FindPath(Revive.TrimEnd('/')).activeInHierarchy);
             Play.Wait(2.1f);
-            Assert.True(Engine.FindPath(Revive + "btn_revive").activeInHierarchy);
+            Assert.True(Play.Shown(Revive + "btn_revive"));
             Assert.Equal(0f, Time.timeScale);
 
             // The revive countdown runs out; exit goes to the result.
@@ -169,7 +168,7 @@ public class RunTests
             Assert.Equal("RewardWindow", string.Join(",", WindowManager.Instance.OpenedWindows()));
             Assert.True(GameData.gold >= gold);
             gold = GameData.gold;
-            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Click(Play.Reward + "BtnOk");
             Play.Wait(5);
             Assert.Equal("KupaoResultWindow", string.Join(",", WindowManager.Instance.OpenedWindows()));
             Assert.Equal(gold + coins, GameData.gold);
@@ -182,7 +181,7 @@ public class RunTests
             Play.Click("GUI/AnchorCenter/KupaoResultWindow/AnchorBottom/btn_again");
             Play.Wait(4);
             Assert.Contains("KupaoShopWindow", WindowManager.Instance.OpenedWindows());
-            Assert.Equal(score.ToString(), Engine.FindPath(Shop + "AnchorTR/Top/score").GetComponent<UILabel>().text);
+            Assert.Equal(score.ToString(), Play.Text(Shop + "AnchorTR/Top/score"));
             Play.NoErrors();
             GameHost.Quit();
         }, folder);
@@ -194,9 +193,8 @@ public class RunTests
             Play.Wait(2);
             Assert.True(GameData.resultData.LastKuapoHighScore > 0);
             Assert.True(GameData.gold > 1000);
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-            Play.Wait(1);
-            Assert.Equal(GameData.resultData.LastKuapoHighScore.ToString(), Engine.FindPath(Shop + "AnchorTR/Top/score").GetComponent<UILabel>().text);
+            Play.OpenEndlessShop();
+            Assert.Equal(GameData.resultData.LastKuapoHighScore.ToString(), Play.Text(Shop + "AnchorTR/Top/score"));
             Play.NoErrors();
         }, folder);
     }
@@ -214,7 +212,7 @@ public class RunTests
             Assert.Contains("lab_content: text=\"差" + (1000000 - score) + "分可超越历史最佳\"", Play.Show(Revive));
             Play.Click(Revive + "btn_exit");
             Play.Wait(4);
-            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Click(Play.Reward + "BtnOk");
             Play.Wait(5);
             Assert.Contains("KupaoResultWindow", WindowManager.Instance.OpenedWindows());
             Assert.Equal(1000000, GameData.resultData.LastKuapoHighScore);
@@ -223,11 +221,19 @@ public class RunTests
     }
 
     [Fact]
-    public void ReviveBuffGivesOneAutomaticReviveAtTheSameSpot()
+    public void ReviveBuffGivesOneAutomaticReviveAtTheSameSpotRefillingFuelWithoutRaisingItsMaximum()
     {
         Fresh.Run(() =>
         {
-            StartRun();
+            OpenEndlessShop();
+            // Role 10002 in its second suit, which adds 10 fuel.
+            GameData.SetPlayerLevel(10002, 1);
+            GameData.SucceedAddAndSetClothes(10002, 2);
+            GameData.globalData.curPlayerId = 10002;
+            Play.Click(Shop + "AnchorBR/btn_start");
+            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+            float hpMax = Player.Instance.playerInfo.hpMax;
+            Assert.Equal(ConfigPlayerLvDataMgr.GetData(10002, 1).life + 10, hpMax);
             Player.Instance.AddBuff(23001);
             Assert.Equal(1, Mode.reviveCount);
             RunUntilDead();
@@ -236,7 +242,8 @@ public class RunTests
             Play.Wait(2.1f);
             Assert.NotSame(dead, Player.Instance);
             Assert.False(Player.Instance.isDead);
-            Assert.InRange(Player.Instance.playerInfo.hp, Player.Instance.playerInfo.hpMax - 1, Player.Instance.playerInfo.hpMax);
+            Assert.Equal(hpMax, Player.Instance.playerInfo.hpMax);
+            Assert.InRange(Player.Instance.playerInfo.hp, hpMax - 1, hpMax);
             Assert.True(Player.Instance.HasBuffs(Buff.Types.God));
             Assert.Equal(0, Mode.reviveCount);
             Assert.InRange(Player.Instance.cachedTr.position.z, z, z + 5);
@@ -245,7 +252,7 @@ public class RunTests
             // The second death has no revive left: the paid revive dialog opens.
             RunUntilDead();
             Play.Wait(2.1f);
-            Assert.True(Engine.FindPath(Revive + "btn_revive").activeInHierarchy);
+            Assert.True(Play.Shown(Revive + "btn_revive"));
             Play.NoErrors();
         });
     }
@@ -262,7 +269,7 @@ public class RunTests
             {
                 RunUntilDead();
                 Play.Wait(2.1f);
-                Assert.Equal(i + ":" + costs[i], i + ":" + Engine.FindPath(Revive + "btn_revive/lab_cost").GetComponent<UILabel>().text);
+                Assert.Equal(i + ":" + costs[i], i + ":" + Play.Text(Revive + "btn_revive/lab_cost"));
                 int diamonds = GameData.diamond;
                 Play.Click(Revive + "btn_revive");
                 Play.Wait(0.5f);
@@ -346,7 +353,7 @@ public class RunTests
             Play.Wait(0.4f);
             Assert.Equal(2, Singleton<KupaoData>.Instance.numOvers);
             Assert.Equal(2, Singleton<KupaoData>.Instance.comboParms2.val);
-            Assert.Equal("2", Engine.FindPath(Hud + "Panel_BottomLeft/Combo/lab_num").GetComponent<UILabel>().text);
+            Assert.Equal("2", Play.Text(Hud + "Panel_BottomLeft/Combo/lab_num"));
             Assert.Equal(0, Singleton<KupaoData>.Instance.numKnocks);
             Play.NoErrors();
         });
@@ -406,39 +413,23 @@ public class RunTests
             Assert.True(Player.Instance.HasBuffs(Buff.Types.God));
 
             // Under the God buff the next obstacle is knocked away.
-            hp = info.hp;
-            Place(23001, 2);
-            Play.Wait(0.2f);
-            Assert.Equal(1, kd.numKnocks);
-            Assert.InRange(info.hp, hp - 1, hp);
+            PassUnharmed(2, 0.2f);
 
             // A propeller (key W) makes the player immune too.
             Play.Wait(2.5f);
             Play.Do("keydown W");
             Play.Do("keyup W");
             Assert.True(Player.Instance.HasBuffs(Buff.Types.Propeller));
-            hp = info.hp;
-            Place(23001, 6);
-            Play.Wait(0.2f);
-            Assert.Equal(1, kd.numKnocks);
-            Assert.InRange(info.hp, hp - 1, hp);
+            PassUnharmed(6, 0.2f);
             Player.Instance.RemoveBuff(Buff.Types.Propeller);
 
             // Stealth lets obstacles pass through, the Zoom buff (the giant) knocks them away.
             Player.Instance.AddBuff(13001);
-            hp = info.hp;
-            Place(23001, 6);
-            Play.Wait(0.4f);
-            Assert.Equal(1, kd.numKnocks);
-            Assert.InRange(info.hp, hp - 1, hp);
+            PassUnharmed(6, 0.4f);
             Player.Instance.RemoveBuff(Buff.Types.Stealth);
 
             Player.Instance.AddBuff(15001);
-            hp = info.hp;
-            Place(23001, 6);
-            Play.Wait(0.2f);
-            Assert.Equal(1, kd.numKnocks);
-            Assert.InRange(info.hp, hp - 1, hp);
+            PassUnharmed(6, 0.2f);
             Player.Instance.RemoveBuff(Buff.Types.Zoom);
             Play.Wait(0.5f);
 
@@ -446,12 +437,8 @@ public class RunTests
             Place(21007, 3);
             Play.Wait(0.2f);
             Assert.True(Player.Instance.hasShield);
-            hp = info.hp;
-            Place(23001, 4);
-            Play.Wait(0.2f);
+            PassUnharmed(4, 0.2f);
             Assert.False(Player.Instance.hasShield);
-            Assert.Equal(1, kd.numKnocks);
-            Assert.InRange(info.hp, hp - 1, hp);
             Play.NoErrors();
         });
     }
@@ -595,8 +582,8 @@ public class RunTests
             Play.Wait(1);
             Assert.Equal(z, Player.Instance.cachedTr.position.z);
             Play.Click(Hud + "Panel_Center/PauseDialog/btn_resume");
-            Assert.Equal("3", Engine.FindPath(Hud + "Panel_Center/ReadyDialog/lab_num").GetComponent<UILabel>().text);
-            Assert.True(Engine.FindPath(Hud + "Panel_Center/ReadyDialog").activeInHierarchy);
+            Assert.Equal("3", Play.Text(Hud + "Panel_Center/ReadyDialog/lab_num"));
+            Assert.True(Play.Shown(Hud + "Panel_Center/ReadyDialog"));
             Play.Wait(1);
             Assert.Equal(0f, Time.timeScale);
             Play.Wait(2);
@@ -607,34 +594,11 @@ public class RunTests
             Play.Do("keyup Space");
             Assert.Equal(0f, Time.timeScale);
             Play.Click(Hud + "Panel_Center/PauseDialog/btn_quit");
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_cancel");
+            Play.Click(Play.Box + "btn_cancel");
             Play.Wait(4);
             Assert.Equal(1f, Time.timeScale);
             Assert.Contains("MainWindow", WindowManager.Instance.OpenedWindows());
             Assert.True(Player.Instance == null);
-            Play.NoErrors();
-        });
-    }
-
-    [Fact]
-    public void ReviveRefillsFuelWithoutRaisingItsMaximum()
-    {
-        Fresh.Run(() =>
-        {
-            OpenEndlessShop();
-            // Role 10002 in its second suit, which adds 10 fuel.
-            GameData.SetPlayerLevel(10002, 1);
-            GameData.SucceedAddAndSetClothes(10002, 2);
-            GameData.globalData.curPlayerId = 10002;
-            Play.Click(Shop + "AnchorBR/btn_start");
-            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
-            float hpMax = Player.Instance.playerInfo.hpMax;
-            Assert.Equal(ConfigPlayerLvDataMgr.GetData(10002, 1).life + 10, hpMax);
-            Player.Instance.AddBuff(23001);
-            RunUntilDead();
-            Play.Wait(2.1f);
-            Assert.False(Player.Instance.isDead);
-            Assert.Equal(hpMax, Player.Instance.playerInfo.hpMax);
             Play.NoErrors();
         });
     }

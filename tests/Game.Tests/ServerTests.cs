@@ -14,12 +14,18 @@ public class ServerTests
     const string Main = "GUI/AnchorCenter/MainWindow/";
     const string Setting = "GUI/AnchorCenter/SettingWindow/AnchorCenter/";
 
-    static IDisposable StartServer(string exchangeFile = null)
+    static int FreePort()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
+        return port;
+    }
+
+    static IDisposable StartServer(string exchangeFile = null)
+    {
+        int port = FreePort();
         IDisposable server = GameServer.Server.Start(port, exchangeFile);
         ConfigConstantDataMgr.Get("server_url").value = "http://127.0.0.1:" + port + "/bl/";
         return server;
@@ -42,7 +48,7 @@ public class ServerTests
 
     static string Message
     {
-        get { return Engine.FindPath("GUI/AnchorCenter/MessageBox/lab_text").GetComponent<UILabel>().text; }
+        get { return Play.Text(Play.Box + "lab_text"); }
     }
 
     const string CloseSignIn = "GUI/AnchorCenter/SignGiftWindow/AnchorCenter/Bg/Btn_close";
@@ -119,10 +125,10 @@ public class ServerTests
             Assert.True(SingletonWindow<SetNameWindow>.Instance.IsOpened);
             input.value = "GM";
             Play.Click(ok);
-            Assert.Equal(ConfigTipsDataMgr.Get(10015).content, Message);
+            Assert.Equal(Play.Tip(10015), Message);
             input.value = "abcdefghijklmnopq";
             Play.Click(ok);
-            Assert.Equal(ConfigTipsDataMgr.Get(10016).content, Message);
+            Assert.Equal(Play.Tip(10016), Message);
             input.value = "Runner";
             Play.Click(ok);
             Assert.Equal("Runner", GameData.globalData.name);
@@ -155,17 +161,17 @@ public class ServerTests
             SingletonWindow<SettingWindow>.Instance.Open();
             Play.Click(Setting + "SetPanel/btn_change");
             Play.Until(() => Engine.FindPath(Setting + "ExchangePanel").activeSelf);
-            Assert.Equal("10", Engine.FindPath(Setting + "ExchangePanel/need").GetComponent<UILabel>().text);
-            Assert.Equal("3", Engine.FindPath(Setting + "ExchangePanel/left/num").GetComponent<UILabel>().text);
+            Assert.Equal("10", Play.Text(Setting + "ExchangePanel/need"));
+            Assert.Equal("3", Play.Text(Setting + "ExchangePanel/left/num"));
 
             Play.Click(Setting + "ExchangePanel/btn");
-            Assert.Equal(ConfigTipsDataMgr.Get(10021).content, Message);
+            Assert.Equal(Play.Tip(10021), Message);
 
             GameData.SetItemNum(coupon, 25);
             for (int i = 1; i <= 2; i++)
             {
                 Play.Click(Setting + "ExchangePanel/btn");
-                Play.Click("GUI/AnchorCenter/MessageBox/btn_sure");
+                Play.Click(Play.Box + "btn_sure");
                 Play.Until(() => GameData.GetExchangeCodeList().Count == i);
             }
             Assert.Equal(new[] { "RUN-7Q2K-0001", "RUN-7Q2K-0002" }, GameData.GetExchangeCodeList().OrderBy(c => c));
@@ -173,7 +179,7 @@ public class ServerTests
 
             GameData.SetItemNum(coupon, 25);
             Play.Click(Setting + "ExchangePanel/btn");
-            Assert.Equal(ConfigTipsDataMgr.Get(10025).content, Message);
+            Assert.Equal(Play.Tip(10025), Message);
             Assert.Equal(2, GameData.GetExchangeCodeList().Count);
             Play.NoErrors();
         });
@@ -193,13 +199,13 @@ public class ServerTests
             Play.Click(Setting + "SetPanel/btn_change");
             Play.Until(() => Engine.FindPath(Setting + "ExchangePanel").activeSelf);
             Play.Click(Setting + "ExchangePanel/btn");
-            Play.Click("GUI/AnchorCenter/MessageBox/btn_sure");
-            Play.Until(() => Message == ConfigTipsDataMgr.Get(10024).content);
+            Play.Click(Play.Box + "btn_sure");
+            Play.Until(() => Message == Play.Tip(10024));
             Assert.Empty(GameData.GetExchangeCodeList());
 
             GameData.exchangeData.end_time = (int)Singleton<Clock>.Instance.seconds - 1;
             Play.Click(Setting + "ExchangePanel/btn");
-            Assert.Equal(ConfigTipsDataMgr.Get(10022).content, Message);
+            Assert.Equal(Play.Tip(10022), Message);
             Play.NoErrors();
         });
     }
@@ -218,7 +224,7 @@ public class ServerTests
             Play.Wait(4);
             if (SingletonWindow<RewardWindow>.Instance.IsOpened)
             {
-                Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+                Play.Click(Play.Reward + "BtnOk");
             }
             Play.Wait(5);
             int score = GameData.resultData.LastKuapoHighScore;
@@ -237,10 +243,7 @@ public class ServerTests
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            ConfigConstantDataMgr.Get("server_url").value = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/bl/";
-            probe.Stop();
+            ConfigConstantDataMgr.Get("server_url").value = "http://127.0.0.1:" + FreePort() + "/bl/";
             Play.Click(CloseSignIn);
             Play.Click(Main + "AnchorTL/btns/BTN-SignGift");
             Play.Until(() => !Busy);

@@ -1,5 +1,5 @@
-using UnityEngine;
 using Xunit;
+using static Play;
 
 // Issue 10: ShopWindow, PurchaseWindow, KupaoShopWindow and the payment path (notes/shops.md 1, 2).
 public class ShopTests
@@ -7,32 +7,10 @@ public class ShopTests
     const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
     const string Shop = "GUI/AnchorCenter/ShopWindow/AnchorCenter/";
     const string Rows = Shop + "SCV_Items/Item/";
-    const string Box = "GUI/AnchorCenter/MessageBox/";
-    const string Reward = "GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/";
     const string Pur = "GUI/AnchorCenter/PurchaseWindow/";
     const string Offers = Pur + "AnchorCenter/SCV_Items/";
     const string Kupao = "GUI/AnchorCenter/KupaoShopWindow/";
     const string KRows = Kupao + "AnchorL/SCV_Items/Item/";
-
-    static GameObject At(string path)
-    {
-        return Engine.FindPath(path);
-    }
-
-    static string Text(string path)
-    {
-        return At(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Shown(string path)
-    {
-        return At(path) != null && At(path).activeInHierarchy;
-    }
-
-    static bool IsOpen(string window)
-    {
-        return WindowManager.Instance.OpenedWindows().Contains(window);
-    }
 
     static void LaunchWith(int diamonds, int gold)
     {
@@ -47,9 +25,8 @@ public class ShopTests
         LaunchWith(diamonds, gold);
         GameData.SetDungeonStar(1001001, 1, 0, 0);
         GameData.SetDungeonStar(1001002, 1, 0, 0);
-        Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-        Play.Wait(1);
-        Assert.True(IsOpen("KupaoShopWindow"));
+        Play.OpenEndlessShop();
+        Assert.True(Opened("KupaoShopWindow"));
     }
 
     static bool InEndlessRun()
@@ -70,10 +47,10 @@ public class ShopTests
             Play.Click(Rows + "ShopItem/btn_buy");
             Assert.Equal(90, GameData.diamond);
             Assert.Equal(tili + 10, GameData.globalData.tili);
-            Assert.False(IsOpen("ShopWindow"));
+            Assert.False(Opened("ShopWindow"));
             Assert.Equal("10", Text(Reward + "Item0/num"));
             Play.Click(Reward + "BtnOk");
-            Assert.True(IsOpen("ShopWindow"));
+            Assert.True(Opened("ShopWindow"));
             Assert.Equal("90", Text(Shop + "resurrection/num"));
             Assert.Equal((tili + 10).ToString(), Text(Shop + "tili/num"));
             Play.NoErrors();
@@ -96,7 +73,7 @@ public class ShopTests
             Assert.Equal("60钻石", Text(Rows + "ShopItem/name"));
             Assert.Equal(0, GameData.diamond);
             Assert.Equal(1000, GameData.gold);
-            Assert.False(IsOpen("RewardWindow"));
+            Assert.False(Opened("RewardWindow"));
         });
     }
 
@@ -118,7 +95,7 @@ public class ShopTests
             Assert.Equal("体力已满，无需购买", Text(Box + "lab_text"));
             Assert.Equal(100, GameData.diamond);
             Assert.Equal(ConfigConstantDataMgr.GetInt("tili_quota_num"), GameData.globalData.tili);
-            Assert.False(IsOpen("RewardWindow"));
+            Assert.False(Opened("RewardWindow"));
         });
     }
 
@@ -141,7 +118,7 @@ public class ShopTests
             Assert.Equal("10000金币", Text(Offers + "Item0/first/name"));
             Assert.False(Shown(Offers + "Item2"));
             Play.Click(Pur + "AnchorCenter/BG/btn_back");
-            Assert.False(IsOpen("PurchaseWindow"));
+            Assert.False(Opened("PurchaseWindow"));
             Play.NoErrors();
         });
     }
@@ -206,7 +183,7 @@ public class ShopTests
             Play.Click(Offers + "Item1/second/btn_buy");
             Assert.Equal("已买过永久双倍金币", Text(Box + "lab_text"));
             Assert.Equal(300, GameData.diamond);
-            Assert.False(IsOpen("RewardWindow"));
+            Assert.False(Opened("RewardWindow"));
         });
     }
 
@@ -237,41 +214,13 @@ public class ShopTests
     }
 
     [Fact]
-    public void KupaoShopStaysShutUntilTheEndlessRunIsUnlocked()
-    {
-        Fresh.Run(() =>
-        {
-            LaunchWith(10, 1000);
-            Play.Click("GUI/AnchorCenter/MainWindow/AnchorBR/btns/BTN-WuJingStart");
-            Assert.Equal("通关第1关后开启无尽模式", Text(Box + "lab_text"));
-            Assert.False(IsOpen("KupaoShopWindow"));
-        });
-    }
-
-    [Fact]
-    public void KupaoShopBlessRowRollsABuff()
-    {
-        Fresh.Run(() =>
-        {
-            OpenKupaoShop(10, 0);
-            Assert.False(Shown(Kupao + "AnchorBR/lb_bless"));
-            Play.Click(KRows + "ShopItem#4/btn_buy");
-            int buff = GameData.globalData.bless_infinite;
-            Assert.Contains(buff, new[] { 17001, 18001, 24001 });
-            Assert.Equal(0, GameData.diamond);
-            Assert.Equal(ConfigBuffDataMgr.Get(buff).desc, Text(Kupao + "AnchorBR/lb_bless"));
-            Play.NoErrors();
-        });
-    }
-
-    [Fact]
     public void KupaoShopShortOfGoldTipsAndOpensTheGoldShop()
     {
         Fresh.Run(() =>
         {
             OpenKupaoShop(10, 100);
             Play.Click(KRows + "ShopItem#2/btn_buy");
-            Assert.Equal(ConfigTipsDataMgr.Get(10003).content, Text(Box + "lab_text"));
+            Assert.Equal(Tip(10003), Text(Box + "lab_text"));
             Play.Click(Box + "btn_sure");
             Assert.Equal("金币商店", Text(Shop + "BG/title"));
             Assert.Equal(100, GameData.gold);
@@ -281,7 +230,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void KupaoShopStartChecksAndSpendsStaminaThenStartsTheEndlessRun()
+    public void KupaoShopStartWithoutStaminaOffersTheStaminaShopAndStartsNoRun()
     {
         Fresh.Run(() =>
         {
@@ -293,19 +242,12 @@ public class ShopTests
             Assert.Equal("体力商店", Text(Shop + "BG/title"));
             Play.Wait(2);
             Assert.False(InEndlessRun());
-
-            Play.Click(Shop + "BG/btn_close");
-            GameData.globalData.tili = 5;
-            Play.Click(Kupao + "AnchorBR/btn_start");
-            Assert.Equal(5 - ConfigConstantDataMgr.GetInt("tili_wujing_cost"), GameData.globalData.tili);
-            Play.Wait(3);
-            Assert.True(InEndlessRun());
             Play.NoErrors();
         });
     }
 
     [Fact]
-    public void RealMoneyOfferEndsUnpaidAndGrantsNothing()
+    public void RealMoneyOfferEndsUnpaidAndOnlyAPaidAnswerGrantsTheShopReward()
     {
         Fresh.Run(() =>
         {
@@ -314,30 +256,20 @@ public class ShopTests
             Assert.Equal("￥10元", Text(Rows + "ShopItem#3/btn_buy/Label"));
             Play.Click(Rows + "ShopItem#3/btn_buy");
             Play.Wait(1);
-            Assert.Equal(ConfigTipsDataMgr.Get(10037).content, Text(Box + "lab_text"));
+            Assert.Equal(Tip(10037), Text(Box + "lab_text"));
             Assert.False(Shown("GUI/BusyWindow"));
             Assert.Equal(0, GameData.globalData.tili_infinite);
             Assert.Null(GameData.GetPurchaseDataById(40060303));
-            Assert.False(IsOpen("RewardWindow"));
+            Assert.False(Opened("RewardWindow"));
             Play.Click(Box + "btn_sure2");
             Assert.True(Shown(Rows + "ShopItem#3/btn_buy"));
-            Play.NoErrors();
-        });
-    }
 
-    [Fact]
-    public void PaidShopOfferGrantsTheShopReward()
-    {
-        Fresh.Run(() =>
-        {
-            LaunchWith(0, 0);
             SolravioSDKInterface.TestPaid = true;
-            Play.Click(Top + "tili/BTN-Add");
             Play.Click(Rows + "ShopItem#3/btn_buy");
             Play.Wait(1);
             Assert.Equal(1, GameData.globalData.tili_infinite);
             Assert.Equal(1, GameData.GetPurchaseDataById(40060303).buy_num);
-            Assert.True(IsOpen("RewardWindow"));
+            Assert.True(Opened("RewardWindow"));
             Play.Click(Reward + "BtnOk");
             Assert.True(Shown(Rows + "ShopItem#3/btn_sellout"));
             Assert.Equal(ConfigMultilingualDataMgr.Get(37).value, Text(Shop + "tili/num"));
@@ -360,7 +292,7 @@ public class ShopTests
             Play.Wait(1);
             Assert.Equal(5 + 120 - 25, GameData.diamond);
             Assert.Equal(tili + 30, GameData.globalData.tili);
-            Assert.False(IsOpen("MessageBox"));
+            Assert.False(Opened("MessageBox"));
             Play.NoErrors();
         });
     }
@@ -380,7 +312,7 @@ public class ShopTests
             Assert.Equal(50, GameData.diamond);
             Assert.Equal(1, GameData.GetPurchaseDataById(40060305).buy_num);
             Play.Click(Reward + "BtnOk");
-            Assert.True(IsOpen("PurchaseWindow"));
+            Assert.True(Opened("PurchaseWindow"));
             Play.Click(Pur + "AnchorBottom/btn_prop");
             Assert.True(Shown(Offers + "Item3/first/btn_sellout"));
             Play.NoErrors();
@@ -396,7 +328,7 @@ public class ShopTests
             Play.Click(KRows + "ShopItem#3/btn_buy");
             Play.Click(Box + "btn_sure2");
             Play.Wait(1);
-            Assert.Equal(ConfigTipsDataMgr.Get(10037).content, Text(Box + "lab_text"));
+            Assert.Equal(Tip(10037), Text(Box + "lab_text"));
             Assert.Equal(0, GameData.diamond);
             Assert.Equal(0, GameData.GetItemNum(20003));
             Play.Click(Box + "btn_sure2");

@@ -6,25 +6,14 @@ using System.Reflection;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The start (issue 6), the player data (issue 5) and the config rules the jobs rest on (issue 4).
 public class StartTests
 {
     const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
-    const string Box = "GUI/AnchorCenter/MessageBox/";
 
     static int s_tiliSeen;
-
-    static string Text(string path)
-    {
-        return Engine.FindPath(path).GetComponent<UILabel>().text;
-    }
-
-    static bool Shown(string path)
-    {
-        GameObject go = Engine.FindPath(path);
-        return go != null && go.activeInHierarchy;
-    }
 
     // Ids of the shipped purchase rows of one tab and shop, in file order.
     static int[] ShippedPurchases(int type, int shop)
@@ -33,11 +22,6 @@ public class StartTests
         return JsonDocument.Parse(File.ReadAllText(file)).RootElement.EnumerateArray()
             .Where(row => row.GetProperty("type").GetInt32() == type && row.GetProperty("shop_type").GetInt32() == shop)
             .Select(row => row.GetProperty("id").GetInt32()).ToArray();
-    }
-
-    static int Unix(int year, int month, int day, int hour, int minute)
-    {
-        return (int)new DateTimeOffset(new DateTime(year, month, day, hour, minute, 0, DateTimeKind.Local)).ToUnixTimeSeconds();
     }
 
     // Issue 6: start.
@@ -167,9 +151,9 @@ public class StartTests
             SingletonWindow<RewardWindow>.Instance.Open(3, null, string.Empty);
             Play.Wait(0.1f);
             Assert.Equal(gold + 10000, GameData.gold);
-            Assert.Equal("10000", Text("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/Item0/num"));
+            Assert.Equal("10000", Text(Reward + "Item0/num"));
             Assert.Equal((gold + 10000).ToString(), Text(Top + "gold/num"));
-            Play.Click("GUI/AnchorCenter/RewardWindow/AnchorC/Center/Panel/BtnOk");
+            Play.Click(Reward + "BtnOk");
             Assert.False(SingletonWindow<RewardWindow>.Instance.IsOpened);
             Assert.Equal(gold + 10000, GameData.gold);
         });
