@@ -91,6 +91,10 @@ namespace UnityEngine
         // One frame: Start, Update, coroutines, animators, LateUpdate, end-of-frame coroutines, destroys, scene loads.
         public static void Frame()
         {
+            if (WWW.s_pending > 0)
+            {
+                System.Threading.Thread.Sleep(TimeSpan.FromSeconds(Time.FrameSeconds));
+            }
             Time.Advance();
             Input.BeginFrame();
             Lifecycle.RunStarts();

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -10,6 +11,9 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         private static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        // Requests on their way: while there are any, frames keep to real time (Engine.Frame).
+        internal static int s_pending;
 
         private readonly string m_url;
         private volatile bool m_isDone;
@@ -21,6 +25,7 @@ namespace UnityEngine
             m_url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
+                Interlocked.Increment(ref s_pending);
                 Task.Run(() => Fetch(url));
                 return;
             }
@@ -54,6 +59,7 @@ namespace UnityEngine
                 m_error = e.Message;
             }
             m_isDone = true;
+            Interlocked.Decrement(ref s_pending);
         }
 
         internal bool isDone
