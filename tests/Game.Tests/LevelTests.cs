@@ -247,6 +247,7 @@ public class LevelTests
         Fresh.Run(() =>
         {
             PlayLevel(TimedLevel);
+            Play.SetHour(12);
             GameData.diamond = ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1;
             RunOutOfTime();
             float seconds = Singleton<KupaoData>.Instance.gameSeconds;

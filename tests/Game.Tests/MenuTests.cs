@@ -106,6 +106,7 @@ public class MenuTests
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
+            Play.SetHour(12);
             Next();
             Play.Click(Main + "AnchorBR/btns/BTN-LevelStart");
             Assert.False(Opened("MapWindow"));
@@ -116,6 +117,25 @@ public class MenuTests
             Assert.Equal(Tip(10037), Text(Box + "lab_text"));
             Assert.Equal(0, GameData.GetPlayerLevel(10002));
             Assert.Equal(1000, GameData.gold);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void UnlockingShortOfGoldOutsideTheOfferHoursTipsAndOpensTheGoldShop()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            Play.SetHour(23);
+            Next();
+            OpenPanel("BTN-Create");
+            Play.Click(Levelup + "Bg/buy/Btn_buy2");
+            Assert.Equal(Tip(10003), Text(Box + "lab_text"));
+            Play.Click(Box + "btn_sure");
+            Assert.Equal("金币商店", Text("GUI/AnchorCenter/ShopWindow/AnchorCenter/BG/title"));
+            Assert.Equal(1000, GameData.gold);
+            Assert.Equal(0, GameData.GetPlayerLevel(10002));
             Play.NoErrors();
         });
     }
@@ -203,6 +223,7 @@ public class MenuTests
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
+            Play.SetHour(12);
             GameData.gold = 100;
             OpenPanel("BTN-Levelup");
             Play.Click(Levelup + "Bg/levelup/Btn_levelup");

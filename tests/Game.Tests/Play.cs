@@ -145,4 +145,11 @@ public static class Play
     {
         return ConfigTipsDataMgr.Get(id).content;
     }
+
+    // The game clock at a local hour of a fixed day, as the server's time answer sets it: a shortfall
+    // gets the bound real-money offer inside the purchase_day_* hours, else the tip and the shop.
+    public static void SetHour(int hour)
+    {
+        Singleton<Clock>.Instance.SetGameTime(Unix(2026, 6, 1, hour, 0));
+    }
 }

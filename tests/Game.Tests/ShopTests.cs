@@ -283,6 +283,7 @@ public class ShopTests
         Fresh.Run(() =>
         {
             LaunchWith(5, 0);
+            Play.SetHour(12);
             SolravioSDKInterface.TestPaid = true;
             int tili = GameData.globalData.tili;
             Play.Click(Top + "tili/BTN-Add");
@@ -325,6 +326,7 @@ public class ShopTests
         Fresh.Run(() =>
         {
             OpenKupaoShop(0, 0);
+            Play.SetHour(12);
             Play.Click(KRows + "ShopItem#3/btn_buy");
             Play.Click(Box + "btn_sure2");
             Play.Wait(1);

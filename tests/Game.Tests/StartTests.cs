@@ -270,13 +270,12 @@ public class StartTests
             Assert.Equal(1, ConfigDailyQuestDataMgr.Get(8).GetMax());
             Assert.Equal(new List<int> { 10001, 1, 1 }, ConfigConstantDataMgr.GetInts("newbieplayermsg"));
 
-            // 2026-03-11 is a Wednesday (day 3).
-            ConfigConstantDataMgr.Add(new ConfigConstantData { key = "purchase_day_3", value = "10,22" });
-            Assert.False(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 9, 59)));
-            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 10, 0)));
+            // The shipped bound hours are "8,22" on a Wednesday, both hours inclusive, and "0,23" on a Sunday.
+            Assert.False(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 7, 59)));
+            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 8, 0)));
             Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 22, 59)));
             Assert.False(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 11, 23, 0)));
-            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 12, 23, 0)));
+            Assert.True(ConfigConstantDataMgr.IsInPurchaseBindTime(Unix(2026, 3, 15, 23, 0)));
         });
     }
 
