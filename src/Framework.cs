@@ -64,6 +64,16 @@ public class Framework
     }
 
     /// <summary>
+    /// A runner of its own under the hidden object, whose coroutines stop when its owner destroys it.
+    /// </summary>
+    public MonoBehaviour NewCoroutineRunner(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = m_runner.transform;
+        return go.AddComponent<CoroutineRunner>();
+    }
+
+    /// <summary>
     /// True until the player's first sign-in round is marked (SignData.Login_First_Flag).
     /// </summary>
     public bool FirstLogin()

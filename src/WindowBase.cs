@@ -12,6 +12,7 @@ public abstract class WindowBase : UIBase
     protected GameObject m_wnd;
     private WindowDef.LayerType m_layer;
     private bool m_activating;
+    private MonoBehaviour m_runner;
 
     protected WindowBase(WindowDef.LayerType layer)
     {
@@ -90,9 +91,15 @@ public abstract class WindowBase : UIBase
     {
     }
 
+    // On the window's own runner, not on m_wnd: a coroutine goes on while the window is closed
+    // (GuideWindow starts one after its Close) and stops when the window is released.
     public void StartCoroutine(IEnumerator routine)
     {
-        Framework.Instance.StartCoroutine(routine);
+        if (m_runner == null)
+        {
+            m_runner = Framework.Instance.NewCoroutineRunner(Bundle);
+        }
+        m_runner.StartCoroutine(routine);
     }
 
     /// <summary>
@@ -122,6 +129,11 @@ public abstract class WindowBase : UIBase
             Object.Destroy(m_wnd);
         }
         m_wnd = null;
+        if (m_runner != null)
+        {
+            m_runner.StopAllCoroutines();
+            Object.Destroy(m_runner.gameObject);
+        }
         ClearInstance();
     }
 

@@ -80,6 +80,25 @@ public class StartTests
         });
     }
 
+    // Issue 6: a released window's coroutines stop (the level-up panel's close slides the main
+    // window's info block back over ~2.8 s).
+    [Fact]
+    public void ChangeStateStopsTheReleasedWindowsCoroutines()
+    {
+        Fresh.Run(() =>
+        {
+            Play.LaunchReturning();
+            Play.Click("GUI/AnchorCenter/MainWindow/AnchorL/player/down/BTN-Levelup");
+            Play.Wait(3);
+            Play.Click("GUI/AnchorCenter/LevelupWindow/AnchorR/content/Bg/Btn_return");
+            Play.Wait(1.1f);
+            Assert.False(SingletonWindow<LevelupWindow>.Instance.IsOpened);
+            Singleton<GameStateMgr>.Instance.ChangeState("GameState_Login");
+            Play.Wait(4);
+            Play.NoErrors();
+        });
+    }
+
     // Issue 6: the top bar's stamina regeneration.
     [Fact]
     public void TopBarRegainsStaminaPerPeriodUpToTheMaxWithTheCountdownAtZero()
