@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Text;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
@@ -41,9 +41,10 @@ public static class Utils
         return string.Format("{0:00}:{1:00}:{2:00}", seconds / 3600, seconds / 60 % 60, seconds % 60);
     }
 
+    // One byte for an ASCII character and two for any other.
     public static int GetByteCount(string text)
     {
-        return Encoding.UTF8.GetByteCount(text);
+        return text.Length + text.Count(c => c > 127);
     }
 
     public static bool IsNullOrWhiteSpace(string text)

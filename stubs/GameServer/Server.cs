@@ -1,6 +1,7 @@
 // Stand-in for the game's server (the real one is not available): answers the GET requests that
 // HttpSession sends (currentTime, sendrank, getrank, get_exchange_info, exchange) on 127.0.0.1,
-// from the scores it was sent and the exchange event in exchange.json, all kept in memory.
+// from the scores it was sent (over a starting board of other players, ranks.json) and the exchange
+// event in exchange.json, all kept in memory.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,6 +50,12 @@ namespace GameServer
         private Server(int port, string exchangeFile)
         {
             _exchange = JsonSerializer.Deserialize<Exchange>(File.ReadAllText(exchangeFile));
+            List<Entry> board = JsonSerializer.Deserialize<List<Entry>>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ranks.json")), new JsonSerializerOptions { IncludeFields = true });
+            foreach (Entry entry in board)
+            {
+                entry.order = _orders++;
+                _ranks["board-" + entry.order] = entry;
+            }
             _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             _listener.Start();
             new Thread(Listen) { IsBackground = true, Name = "GameServer" }.Start();

@@ -31,16 +31,6 @@ public class ServerTests
         return server;
     }
 
-    static void OtherPlayers(int count)
-    {
-        using var http = new HttpClient();
-        string url = ConfigConstantDataMgr.Get("server_url").value;
-        for (int i = 0; i < count; i++)
-        {
-            http.GetStringAsync(url + "sendrank?id=other" + i + "&score=" + (i * 100) + "&name=p" + i + "&image_id=0").Wait();
-        }
-    }
-
     static bool Busy
     {
         get { return Engine.FindPath("GUI/BusyWindow").activeSelf; }
@@ -89,11 +79,13 @@ public class ServerTests
         {
             Play.LaunchReturning();
             using IDisposable server = StartServer();
-            OtherPlayers(12);
             GameData.resultData.LastKuapoHighScore = 550;
             OpenRanking();
-            Assert.Equal(7, GameData.globalData.lastRank);
+            Assert.Equal(9, GameData.globalData.lastRank);
             Assert.Contains(GameData.GetRankDatas(), r => r.device_id == SystemInfo.deviceUniqueIdentifier && r.score == 550);
+            string rows = Play.Show("GUI/AnchorCenter/RankWindow/AnchorCenter/RankList");
+            Assert.Equal(10, rows.Split('\n').Count(line => line.Contains("/player_name:")));
+            Assert.Contains("RankList/Item8/bg: sprite=bg-phb002", rows);
             Assert.False(Busy);
 
             int gold = GameData.gold;
@@ -113,7 +105,6 @@ public class ServerTests
         {
             Play.LaunchReturning();
             using IDisposable server = StartServer();
-            OtherPlayers(10);
             OpenRanking();
             Assert.Equal(0, GameData.globalData.lastRank);
             SingletonWindow<SetNameWindow>.Instance.Open();
@@ -137,15 +128,17 @@ public class ServerTests
             GameData.globalData.canModifyName = 1;
             GameData.resultData.LastKuapoHighScore = 50;
             OpenRanking();
-            Assert.Equal(10, GameData.globalData.lastRank);
+            Assert.Equal(13, GameData.globalData.lastRank);
             GameObject rename = Engine.FindPath("GUI/AnchorCenter/RankWindow").GetComponentsInChildren<BoxCollider>()
                 .Select(c => c.gameObject).Single(go => go.name == "btn_changename");
             UICamera.Click(rename);
-            input.value = "Dasher";
+            Play.Click("GUI/AnchorCenter/SetNameWindow/AnchorCenter/BtnRandomName");
+            string random = input.value;
             Play.Click(ok);
             Assert.Equal("Runner", GameData.globalData.name);
-            Play.Until(() => GameData.globalData.name == "Dasher");
-            Assert.Contains(GameData.GetRankDatas(), r => r.name == "Dasher");
+            Play.Until(() => GameData.globalData.name == random);
+            Assert.Contains(GameData.GetRankDatas(), r => r.name == random);
+            Assert.Contains("player_name: text=\"" + random + "\"", Play.Show("GUI/AnchorCenter/RankWindow/AnchorCenter/RankList"));
             Play.NoErrors();
         });
     }
@@ -217,7 +210,6 @@ public class ServerTests
         {
             RunTests.StartRun();
             using IDisposable server = StartServer();
-            OtherPlayers(10);
             RunTests.RunUntilDead();
             Play.Wait(9);
             Play.Click("GUI/AnchorCenter/HUDWindow/Panel_Center/ReviveDialog/btn_exit");
@@ -233,6 +225,7 @@ public class ServerTests
             Play.Until(() => SingletonWindow<RankWindow>.Instance.IsOpened);
             Assert.Contains(GameData.GetRankDatas(), r => r.device_id == SystemInfo.deviceUniqueIdentifier && r.score == score);
             Assert.Equal(GameData.GetRankDatas().Count(r => r.score > score) + 1, GameData.globalData.lastRank);
+            Assert.Contains("/bg: sprite=bg-phb002", Play.Show("GUI/AnchorCenter/RankWindow/AnchorCenter/RankList"));
             Play.NoErrors();
         });
     }
