@@ -5,14 +5,15 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 
-// The start: does Unity's part for the game. Loads scene "start", runs frames and takes typed commands.
+// The start: does Unity's part for the game. Loads the first scene, "splash" (which hands on to "start"),
+// runs frames and takes typed commands.
 public static class GameHost
 {
     public static void Boot()
     {
         Engine.Reset();
         GC.KeepAlive(typeof(GameMgr));
-        Engine.LoadScene("start");
+        Engine.LoadScene("splash");
         Engine.Frame();
     }
 
@@ -109,6 +110,11 @@ public static class GameHost
         if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
         {
             shown.Append(" sprite=").Append(sprite.spriteName);
+        }
+        UITexture texture = t.GetComponent<UITexture>();
+        if (texture != null && texture.mainTexture != null)
+        {
+            shown.Append(" texture=").Append(texture.mainTexture.name);
         }
         UISlider slider = t.GetComponent<UISlider>();
         if (slider != null)

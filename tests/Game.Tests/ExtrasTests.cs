@@ -33,8 +33,7 @@ public class ExtrasTests
     {
         Fresh.Run(() =>
         {
-            Engine.Reset();
-            Engine.LoadScene("splash");
+            GameHost.Boot();
             UITexture logo = Engine.FindPath("Splash/Logo").GetComponent<UITexture>();
             Engine.Run(0.25f);
             Assert.InRange(logo.color.a, 0.1f, 0.9f);
@@ -52,14 +51,11 @@ public class ExtrasTests
     {
         Fresh.Run(() =>
         {
-            Engine.Reset();
-            GameObject go = new GameObject("FPS");
-            FPS fps = go.AddComponent<FPS>();
-            fps.InfoLabel = go.AddComponent<UILabel>();
+            Play.Launch();
             Engine.Run(0.5f);
-            Assert.Equal("", fps.InfoLabel.text ?? "");
+            Assert.Equal("", Play.Text("GUI/FPS") ?? "");
             Engine.Run(0.6f);
-            Assert.Matches(@"^\d+\.\dms 4\d\.\d\dFPS$", fps.InfoLabel.text);
+            Assert.Matches(@"^\d+\.\dms 4\d\.\d\dFPS$", Play.Text("GUI/FPS"));
         });
     }
 }

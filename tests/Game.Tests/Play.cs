@@ -22,9 +22,15 @@ public static class Play
         }
     }
 
+    // The host's start: the splash scene, until it hands on to the start scene.
     public static void Launch()
     {
         GameHost.Boot();
+        for (int frame = 0; At("GameMgr") == null; frame++)
+        {
+            Assert.True(frame < 200, "the splash did not load the start scene");
+            Engine.Frame();
+        }
     }
 
     // A returning player: the saved guide progress is set before the launch.
@@ -33,7 +39,7 @@ public static class Play
         Engine.Reset();
         PlayerPrefs.SetString("Player_GuideDataFlag", "{\"m_guide_id\":" + (guideId < 0 ? GuideDone : guideId) + "}");
         PlayerPrefs.Save();
-        GameHost.Boot();
+        Launch();
         Wait(2);
     }
 

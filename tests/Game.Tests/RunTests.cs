@@ -189,7 +189,7 @@ public class RunTests
         // The next launch keeps the best score and the gold.
         Fresh.Run(() =>
         {
-            GameHost.Boot();
+            Play.Launch();
             Play.Wait(2);
             Assert.True(GameData.resultData.LastKuapoHighScore > 0);
             Assert.True(GameData.gold > 1000);

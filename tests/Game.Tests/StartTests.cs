@@ -33,7 +33,7 @@ public class StartTests
             Engine.Reset();
             PlayerPrefs.SetString("Player_GuideDataFlag", "{\"m_guide_id\":" + Play.GuideDone + "}");
             PlayerPrefs.Save();
-            GameHost.Boot();
+            Play.Launch();
             Engine.Frame();
             Assert.True(Shown("GUI/LoadingWindow"));
             Assert.DoesNotContain("MainWindow", WindowManager.Instance.OpenedWindows());
