@@ -15,23 +15,9 @@ public class Framework
 
     private CoroutineRunner m_runner;
 
-    /// <summary>
-    /// Starts the managers afresh, also when the game boots again in the same process.
-    /// </summary>
     public void Initialize()
     {
         Instance = this;
-        Scheduler.Clear();
-        Singleton<WindowManager>.Instance.ReleaseAll();
-        Singleton<WindowManager>.Reset();
-        Singleton<GameStateMgr>.Reset();
-        Singleton<SceneMgr>.Reset();
-        Singleton<AssetMgr>.Reset();
-        Singleton<Clock>.Reset();
-        Singleton<CachePools>.Reset();
-        Singleton<InputMgr>.Reset();
-        Singleton<HttpSession>.Reset();
-
         GameObject go = new GameObject("Framework");
         go.hideFlags = HideFlags.HideInHierarchy;
         Object.DontDestroyOnLoad(go);

@@ -9,10 +9,31 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 	}
 
 	// location_id values of ConfigGiftDefaultData, 1 to 18; LevelBegin (5) is the one gated by LocationArgs dungeon ids.
-	public enum GiftWindowId { CityPanel = 1, RolePanel, PetPanel, LevelResult, LevelBegin, MapPanel, PkMatch, ExchangeDiamond, ExchangeGold, ExchangeTili, LevelResultPanel, FlyAwayPanel, LevelPassPanel, PurchasePanel, ExchangeMaYaShi, CommonPanel, PassLevelPanel, GuideLevel }
+	public enum GiftWindowId {
+		CityPanel = 1,
+		RolePanel,
+		PetPanel,
+		LevelResult,
+		LevelBegin,
+		MapPanel,
+		PkMatch,
+		ExchangeDiamond,
+		ExchangeGold,
+		ExchangeTili,
+		LevelResultPanel,
+		FlyAwayPanel,
+		LevelPassPanel,
+		PurchasePanel,
+		ExchangeMaYaShi,
+		CommonPanel,
+		PassLevelPanel,
+		GuideLevel,
+	}
 
 	// CheckOpen opens PopupFreq 1 (per login), 2 (per day) and 3 (content check only); PassLevel entries open on the content check.
-	public enum PopupFreqType { PassLevel = 3 }
+	public enum PopupFreqType {
+		PassLevel = 3,
+	}
 	
 	private class GiftContent {
 		public int baseId;

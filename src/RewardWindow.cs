@@ -3,8 +3,15 @@ using UnityEngine;
 
 public class RewardWindow : SingletonWindow<RewardWindow>
 {
-	public enum Type { MonthToken = 7 }
-	public static class DungeonTypes { public const int StarReward = 5; }
+	public enum Type
+	{
+		MonthToken = 7,
+	}
+
+	public static class DungeonTypes
+	{
+		public const int StarReward = 5;
+	}
 
 	private GameObject itemTemplate;
 	private List<GameObject> itemList = new List<GameObject>();

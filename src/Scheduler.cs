@@ -29,9 +29,4 @@ public static class Scheduler
             e.action();
         }
     }
-
-    public static void Clear()
-    {
-        s_events.Clear();
-    }
 }

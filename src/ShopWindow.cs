@@ -9,7 +9,14 @@ using UnityEngine;
 public class ShopWindow : SingletonWindow<ShopWindow>
 {
     // Item ids of the permanent gifts.
-    public class TheGiftList { public enum GiftItem { UnlimitPower = 11, DoubleGold = 12 } }
+    public class TheGiftList
+    {
+        public enum GiftItem
+        {
+            UnlimitPower = 11,
+            DoubleGold = 12,
+        }
+    }
 
     /// <summary> 滚动区 </summary>
     private UIScrollView m_scroll_view;

@@ -20,14 +20,6 @@ public class Singleton<T> where T : class, new()
         }
     }
 
-    /// <summary>
-    /// Drops the instance so the next use creates a fresh one (Framework.Initialize on every boot).
-    /// </summary>
-    internal static void Reset()
-    {
-        s_instance = null;
-    }
-
     protected static void Destroy(Object obj)
     {
         Object.Destroy(obj);

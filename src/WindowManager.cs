@@ -75,25 +75,6 @@ public class WindowManager : Singleton<WindowManager>
         }
     }
 
-    /// <summary>
-    /// Drops every window, global ones too (a new boot in the same process).
-    /// </summary>
-    internal void ReleaseAll()
-    {
-        foreach (WindowBase window in m_windows.ToArray())
-        {
-            try
-            {
-                Release(window);
-            }
-            catch (Exception e)
-            {
-                Logger.Error("Release {0} failed: {1}", window.Bundle, e.Message);
-            }
-        }
-        m_global.Clear();
-    }
-
     private void Release(WindowBase window)
     {
         m_windows.Remove(window);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Xunit;
 using static Play;
 
-// Issue 7: the newbie guide (GuideWindow) over the rows of assets/config/ConfigGuideData.json.
+// The newbie guide (GuideWindow) over the rows of assets/config/ConfigGuideData.json.
 public class GuideTests
 {
     const string Guide = "GUI/AnchorCenter/GuideWindow/";

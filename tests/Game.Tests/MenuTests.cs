@@ -552,17 +552,20 @@ public class MenuTests
     [Fact]
     public void BothQuitButtonsExitThroughTheSdk()
     {
+        string folder = Fresh.NewDataFolder();
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
             Play.Click(Main + "AnchorTR/BTN-Quit");
             Assert.True(Engine.QuitRequested);
-
+        }, folder);
+        Fresh.Run(() =>
+        {
             Play.LaunchReturning();
             Assert.False(Engine.QuitRequested);
             Play.Click(Sub + "Down/Sub/Grid/BTN-Quit");
             Assert.True(Engine.QuitRequested);
-        });
+        }, folder);
     }
 
     [Fact]

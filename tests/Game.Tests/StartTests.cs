@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The start (issue 6), the player data (issue 5) and the config rules the jobs rest on (issue 4).
+// The start, the player data and the config rules the jobs rest on.
 public class StartTests
 {
     const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
@@ -24,7 +24,6 @@ public class StartTests
             .Select(row => row.GetProperty("id").GetInt32()).ToArray();
     }
 
-    // Issue 6: start.
     [Fact]
     public void ReturningPlayerGoesThroughTheLoadingScreenToTheMainMenu()
     {
@@ -54,7 +53,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: game-state switching and the login state.
+    // Game-state switching and the login state.
     [Fact]
     public void ChangeStateReleasesTheOldWindowsAndLoginEntersTheMainState()
     {
@@ -80,7 +79,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: a released window's coroutines stop (the level-up panel's close slides the main
+    // A released window's coroutines stop (the level-up panel's close slides the main
     // window's info block back over ~2.8 s).
     [Fact]
     public void ChangeStateStopsTheReleasedWindowsCoroutines()
@@ -99,7 +98,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: the top bar's stamina regeneration.
+    // The top bar's stamina regeneration.
     [Fact]
     public void TopBarRegainsStaminaPerPeriodUpToTheMaxWithTheCountdownAtZero()
     {
@@ -125,7 +124,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: the message box runs the handler of the button clicked.
+    // The message box runs the handler of the button clicked.
     [Fact]
     public void MessageBoxButtonsRunTheirHandlers()
     {
@@ -158,7 +157,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: the reward window grants what it shows.
+    // The reward window grants what it shows.
     [Fact]
     public void RewardWindowGrantsTheItemsItShows()
     {
@@ -178,7 +177,7 @@ public class StartTests
         });
     }
 
-    // Issue 6: quit saves the data, then the framework goes.
+    // Quit saves the data, then the framework goes.
     [Fact]
     public void QuitSavesTheDataBeforeTheFrameworkGoes()
     {
@@ -194,7 +193,7 @@ public class StartTests
         });
     }
 
-    // Issue 5: the first launch's starter pack, kept by a second launch with what was saved since.
+    // The first launch's starter pack, kept by a second launch with what was saved since.
     [Fact]
     public void FirstLaunchGrantsTheStarterPackAndASecondLaunchKeepsTheSave()
     {
@@ -238,7 +237,7 @@ public class StartTests
         }, folder);
     }
 
-    // Issue 5: AddItem refuses an overdraw; stamina clamps at 0 and tells its listeners.
+    // AddItem refuses an overdraw; stamina clamps at 0 and tells its listeners.
     [Fact]
     public void AddItemRefusesAnOverdrawAndStaminaClampsAtZero()
     {
@@ -260,7 +259,7 @@ public class StartTests
         });
     }
 
-    // Issue 5: DiffDay counts calendar days by the game clock.
+    // DiffDay counts calendar days by the game clock.
     [Fact]
     public void DiffDayCountsCalendarDays()
     {
@@ -275,7 +274,7 @@ public class StartTests
         });
     }
 
-    // Issue 4: quest goals by trigger and the constants' rules, from the shipped files.
+    // Quest goals by trigger and the constants' rules, from the shipped files.
     [Fact]
     public void QuestGoalsAndConstantRulesFromTheShippedConfig()
     {
@@ -298,7 +297,7 @@ public class StartTests
         });
     }
 
-    // Issue 4: the shop lists by tab and shop, the wheel's weights, the skill a level has.
+    // The shop lists by tab and shop, the wheel's weights, the skill a level has.
     [Fact]
     public void PurchaseListsWheelWeightsAndSkillsByLevel()
     {
