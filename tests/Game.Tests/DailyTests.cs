@@ -96,7 +96,7 @@ public class DailyTests
         {
             Start();
             Play.Click(TL + "BTN-LuckWheel");
-            Assert.Contains("FreeLabel", Play.Show(Wheel + "MainUI_Big/GoButton"));
+            Assert.Contains("FreeLabel: text=\"免费\"", Play.Show(Wheel + "MainUI_Big/GoButton"));
             int[] before = Held();
             Play.Click(Wheel + "MainUI_Big/GoButton");
             Assert.Equal(Day(0), GameData.wheelData.Last_Wheel_TimeStamp);

@@ -12,9 +12,8 @@ public class LevelTests
     const string Result = "GUI/AnchorCenter/LevelResultWindow/";
     const string Stars = Result + "AnchorCenter/BG/left/bg/pass/Star_";
     const string Map = "GUI/AnchorCenter/MapWindow/AnchorCenter/";
-    // A level of the shipped table whose goal 0 is timed (2000 m in 20 s) and that has no
-    // first-clear reward.
-    const int TimedLevel = 1002001;
+    // The map's timed stage: its goal 0 is 1000 m within 32 s.
+    const int TimedLevel = 1001003;
 
     static KupaoModeTask Mode
     {
@@ -35,13 +34,16 @@ public class LevelTests
         Play.Wait(2);
     }
 
-    // A level that is not on the map starts as MapWindow starts one.
-    static void PlayLevel(int id)
+    // A returning player who has cleared stages 1 and 2 starts the timed stage 3 from the map,
+    // past the warning that a level-1 character is below its recommended strength.
+    static void PlayTimedStage()
     {
         Play.LaunchReturning();
-        MapWindow.curDungeonId = id;
+        GameData.SetDungeonStar(1001001, 1, 0, 0);
+        GameData.SetDungeonStar(1001002, 1, 0, 0);
+        Play.PlayStage("003");
+        Play.Click(Box + "btn_cancel");
         Random.seed = 1;
-        Singleton<GameStateMgr>.Instance.ChangeState("GameState_Task");
         Play.Wait(2);
     }
 
@@ -223,7 +225,7 @@ public class LevelTests
     {
         Fresh.Run(() =>
         {
-            PlayLevel(TimedLevel);
+            PlayTimedStage();
             RunOutOfTime();
             Player.Instance.playerInfo.AddCoins(100);
             Play.Wait(7.5f);
@@ -242,11 +244,11 @@ public class LevelTests
     }
 
     [Fact]
-    public void BuyingTimeShortOfDiamondsTakesNothingElseTakesDiamondsAndGivesBackSeconds()
+    public void BuyingTimeShortOfDiamondsTakesNothingElseTakesDiamondsAndGivesBackSecondsToFinishInTime()
     {
         Fresh.Run(() =>
         {
-            PlayLevel(TimedLevel);
+            PlayTimedStage();
             Play.SetHour(12);
             GameData.diamond = ConfigConstantDataMgr.GetInt("kupao_revive_cost") - 1;
             RunOutOfTime();
@@ -272,6 +274,11 @@ public class LevelTests
             Play.Wait(2);
             Assert.True(Singleton<KupaoData>.Instance.gameSeconds > after + 1);
             Assert.False(Mode.isEnd);
+            for (int i = 0; i < 400 && !Mode.isEnd; i++)
+            {
+                Engine.Frame();
+            }
+            Assert.True(Mode.isVictory);
             Play.NoErrors();
         });
     }

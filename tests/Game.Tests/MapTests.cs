@@ -181,6 +181,7 @@ public class MapTests
             Assert.Equal(3, GameData.dungeonData.Cur_StarReward_Lv);
             Assert.Equal(diamond + 10, GameData.GetItemNum(1));
             Assert.True(Shown(Stars + "lb_allget"));
+            Assert.Equal("奖励已全部领取", Text(Stars + "lb_allget"));
             Assert.False(Shown(Stars + "Btn_sure"));
         });
     }

@@ -227,7 +227,8 @@ public class MenuTests
             GameData.gold = 100;
             OpenPanel("BTN-Levelup");
             Play.Click(Levelup + "Bg/levelup/Btn_levelup");
-            Assert.Equal("一键满级", Text(Box + "lab_title"));
+            Assert.Equal("一键升级", Text(Box + "lab_title"));
+            Assert.Equal("购买20000金币，补足金币，角色立即升一级！", Text(Box + "lab_text"));
             Play.Click(Box + "btn_sure2");
             Play.Wait(1);
             Assert.Equal(Tip(10037), Text(Box + "lab_text"));
