@@ -46,6 +46,15 @@ public class RunTests
         Until(() => Player.Instance.isDead, 120);
     }
 
+    // On through the rainbow stage to the track's next piece, then one lane to that side.
+    static void PastTheRainbowInto(string button)
+    {
+        Until(() => Singleton<SceneHelper>.Instance.type == SceneController.Types.Rainbow, 40);
+        Until(() => Singleton<SceneHelper>.Instance.type == SceneController.Types.Terrain, 30);
+        Play.Do("press " + Hud + button);
+        Play.Do("release " + Hud + button);
+    }
+
     // Places an item of that config id in the player's lane, dz ahead.
     static void Place(int itemId, float dz)
     {
@@ -221,7 +230,7 @@ public class RunTests
     }
 
     [Fact]
-    public void ReviveBuffGivesOneAutomaticReviveAtTheSameSpotRefillingFuelWithoutRaisingItsMaximum()
+    public void ThePickedUpReviveGivesOneAutomaticReviveAtTheSameSpotRefillingFuelWithoutRaisingItsMaximum()
     {
         Fresh.Run(() =>
         {
@@ -234,8 +243,9 @@ public class RunTests
             Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
             float hpMax = Player.Instance.playerInfo.hpMax;
             Assert.Equal(ConfigPlayerLvDataMgr.GetData(10002, 1).life + 10, hpMax);
-            Player.Instance.AddBuff(23001);
-            Assert.Equal(1, Mode.reviveCount);
+            Assert.Equal(0, Mode.reviveCount);
+            PastTheRainbowInto("Panel_BottomLeft/btn_left");
+            Until(() => Mode.reviveCount == 1, 5);
             RunUntilDead();
             Player dead = Player.Instance;
             float z = dead.cachedTr.position.z;
@@ -444,7 +454,7 @@ public class RunTests
     }
 
     [Fact]
-    public void SkillCastsAtFullEnergyOnly()
+    public void TheTrackDonutsFillTheEnergyAndTheSkillCastsAtFullEnergyOnly()
     {
         Fresh.Run(() =>
         {
@@ -453,32 +463,28 @@ public class RunTests
             Play.Do("press " + Hud + "Panel_BottomLeft/btn_skill");
             Play.Do("release " + Hud + "Panel_BottomLeft/btn_skill");
             Assert.False(Player.Instance.HasBuff(10003));
-            for (int i = 0; i < 10; i++)
-            {
-                Place(21014, 3);
-                Play.Wait(0.15f);
-            }
-            Assert.Equal(100f, info.energy);
+            Until(() => info.energy == 100f, 30);
             Play.Do("press " + Hud + "Panel_BottomLeft/btn_skill");
             Play.Do("release " + Hud + "Panel_BottomLeft/btn_skill");
             Assert.Equal(0f, info.energy);
             Assert.True(Player.Instance.HasBuff(10003));
+            Assert.True(Player.Instance.FindSkillByUIPosMaxLv(0).isCD);
             Play.NoErrors();
         });
     }
 
     [Fact]
-    public void RainbowAndBossPortalsEnterTheirStagesWhichLeadBackToTheTrack()
+    public void TheTrackBringsAQteAJumpPadAndBothPortalsWhoseStagesLeadBackToIt()
     {
         Fresh.Run(() =>
         {
             StartRun();
             SceneHelper scene = Singleton<SceneHelper>.Instance;
-            Place(24003, 3);
-            Play.Wait(0.2f);
-            Assert.Equal(IKupaoMode.TransmitTypes.Rainbow, Mode.transmit);
-            Play.Wait(2);
-            Assert.Equal(SceneController.Types.Rainbow, scene.type);
+            HUDWindow hud = SingletonWindow<HUDWindow>.Instance;
+            Until(() => hud.startQTE, 30);
+            Until(() => !hud.startQTE, 10);
+            Until(() => Player.Instance.isJumpPad, 5);
+            Until(() => scene.type == SceneController.Types.Rainbow, 10);
             float distance = Player.Instance.playerInfo.distance;
             float hp = Player.Instance.playerInfo.hp;
             Assert.True(Player.Instance.cachedTr.position.z < 100);
@@ -486,25 +492,74 @@ public class RunTests
             Assert.Equal(hp, Player.Instance.playerInfo.hp);
             Assert.InRange(Player.Instance.cachedTr.position.z, distance, distance + 50);
 
-            // The boss stage ends when the boss has taken its three attacks.
-            Play.Wait(2);
-            Place(24002, 3);
-            Play.Wait(2);
-            Assert.Equal(SceneController.Types.Boss, scene.type);
+            // The next piece's portal leads to the boss, whose attack triggers lie in the right lane.
+            Until(() => scene.type == SceneController.Types.Boss, 30);
             Assert.True(Mode.invertTouch);
             // Steering is mirrored in the boss stage.
             Play.Do("press " + Hud + "Panel_BottomLeft/btn_left");
             Play.Do("release " + Hud + "Panel_BottomLeft/btn_left");
             Assert.Equal(1, Player.Instance.targetTrack);
-            Play.Wait(0.5f);
-            for (int i = 0; i < 3; i++)
-            {
-                Place(24004, 3);
-                Play.Wait(0.3f);
-            }
-            Play.Wait(2);
-            Assert.Equal(SceneController.Types.Terrain, scene.type);
+            // The stage ends at the third attack, before the end of its track.
+            Until(() => Mode.transmit == IKupaoMode.TransmitTypes.None, 30);
+            Assert.True(Player.Instance.cachedTr.position.z < 590);
+            Until(() => scene.type == SceneController.Types.Terrain, 3);
             Assert.False(Mode.invertTouch);
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void AnUnownedFriendOnTheTrackPausesTheRunForItsDialogAndClosingResumes()
+    {
+        Fresh.Run(() =>
+        {
+            StartRun();
+            const string Friend = Hud + "Panel_Center/FriendshipDialog/";
+            PastTheRainbowInto("Panel_BottomRight/btn_right");
+            Until(() => Play.Shown(Friend.TrimEnd('/')), 5);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal("金币+10  油量+10", Play.Text(Friend + "skill/lb_tips"));
+            Assert.Equal("10", Play.Text(Friend + "sp_price/lb_price"));
+            float z = Player.Instance.cachedTr.position.z;
+            Play.Wait(1);
+            Assert.Equal(z, Player.Instance.cachedTr.position.z);
+
+            Play.Click(Friend + "btn_close");
+            Assert.False(Play.Shown(Friend.TrimEnd('/')));
+            Assert.Equal(1f, Time.timeScale);
+            Play.Wait(1);
+            Assert.True(Player.Instance.cachedTr.position.z > z + 10);
+            Assert.Null(Singleton<KupaoData>.Instance.FindItem(21032));
+            Play.NoErrors();
+        });
+    }
+
+    [Fact]
+    public void AnOwnedFriendIsPickedUpWithGoldAndFuelTimesItsLevel()
+    {
+        Fresh.Run(() =>
+        {
+            OpenEndlessShop();
+            GameData.SetPlayerLevel(10002, 3);
+            Play.Click(Shop + "AnchorBR/btn_start");
+            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+            KupaoData kd = Singleton<KupaoData>.Instance;
+            KupaoData.PlayerInfo info = Player.Instance.playerInfo;
+            PastTheRainbowInto("Panel_BottomRight/btn_right");
+            float hp = 0, coins = 0;
+            Until(() =>
+            {
+                if (kd.FindItem(21032) != null)
+                {
+                    return true;
+                }
+                hp = info.hp;
+                coins = info.coins;
+                return false;
+            }, 5);
+            Assert.False(Play.Shown(Hud + "Panel_Center/FriendshipDialog"));
+            Assert.Equal(coins + 30 * (1 + kd.totalCoinsRatio), info.coins, 3);
+            Assert.InRange(info.hp, hp + 29.9f, hp + 30);
             Play.NoErrors();
         });
     }
