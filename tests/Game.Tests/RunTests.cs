@@ -36,6 +36,11 @@ public class RunTests
     internal static void StartRun()
     {
         OpenEndlessShop();
+        StartFromShop();
+    }
+
+    static void StartFromShop()
+    {
         Play.Click(Shop + "AnchorBR/btn_start");
         Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
         Play.NoErrors();
@@ -239,8 +244,7 @@ public class RunTests
             GameData.SetPlayerLevel(10002, 1);
             GameData.SucceedAddAndSetClothes(10002, 2);
             GameData.globalData.curPlayerId = 10002;
-            Play.Click(Shop + "AnchorBR/btn_start");
-            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+            StartFromShop();
             float hpMax = Player.Instance.playerInfo.hpMax;
             Assert.Equal(ConfigPlayerLvDataMgr.GetData(10002, 1).life + 10, hpMax);
             Assert.Equal(0, Mode.reviveCount);
@@ -541,8 +545,7 @@ public class RunTests
         {
             OpenEndlessShop();
             GameData.SetPlayerLevel(10002, 3);
-            Play.Click(Shop + "AnchorBR/btn_start");
-            Until(() => Module<KupaoModeMgr>.Instance != null && Mode.isStarted, 15);
+            StartFromShop();
             KupaoData kd = Singleton<KupaoData>.Instance;
             KupaoData.PlayerInfo info = Player.Instance.playerInfo;
             PastTheRainbowInto("Panel_BottomRight/btn_right");
