@@ -120,7 +120,7 @@ public class AppearTitles : MonoBehaviour {
                 egg.transform.localScale = Vector3.one;
                 // The speed effect is freed after the buff's configured duration so they end
                 // together.
-                StartCoroutine(BuffEff(egg, ConfigBuffDataMgr.Get(prefectStartData.buff).duration));
+                Player.Instance.StartCoroutine(BuffEff(egg, ConfigBuffDataMgr.Get(prefectStartData.buff).duration));
             }, false);
         }
         else {
