@@ -9,8 +9,8 @@ public class Buff_HpAdd : Buff
 	protected override void OnStart()
 	{
 		base.OnStart();
-		// Stored as a negative value, then reset to 1 on end.
-		Singleton<KupaoData>.Instance.buffParms.hpRatio = -value;
+		// Stored as the configured multiplier, then reset to 1 on end.
+		Singleton<KupaoData>.Instance.buffParms.hpRatio = value;
 	}
 
 	protected override void OnEnd()
