@@ -99,6 +99,7 @@ public class CachePools : Singleton<CachePools>
 
 		// Detached and hidden so it can sit inactive with no parent until reused.
 		go.transform.parent 	= null;
+		DontDestroyOnLoad(go);
 		go.hideFlags 			= HideFlags.HideInHierarchy;
 		go.SetActive(false);
 		p.cacheObjects.Add(go);
