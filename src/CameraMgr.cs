@@ -122,11 +122,11 @@ public class CameraMgr : SingletonMonoBehaviour<CameraMgr> {
         cam.depth = depth;
         if (!orthographic)
         {
-            cam.fieldOfView = 4;
+            cam.fieldOfView = fov;
         }
         else
         {
-            cam.orthographicSize = 1;
+            cam.orthographicSize = size;
         }
         cam.fieldOfView = fov;
     }
