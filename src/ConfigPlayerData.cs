@@ -122,7 +122,7 @@ public static class ConfigPlayerDataMgr {
 	private static Dictionary<int,ConfigPlayerData> _playerDataDict;
 	private static List<ConfigPlayerData> _players;
 	/// <summary>
-	/// Nothing shown fills this list, so GetPlayerMinID, GetPlayerMaxID and GetPlayerIdByIcon
+	/// Nothing shown fills this list, so GetPlayerMinID and GetPlayerMaxID
 	/// depend on it being set elsewhere.
 	/// </summary>
 	public static List<ConfigPlayerData> Players
@@ -199,7 +199,7 @@ public static class ConfigPlayerDataMgr {
 		if (_playerDataDict == null) {
 			Load ();
 		}
-		List<ConfigPlayerData> list = Players;
+		List<ConfigPlayerData> list = PlayerLists;
 		for (int i = 0; i < list.Count; i++) {
 			if (list[i].icon.Equals(icon) || list[i].icon_gray.Equals(icon)) {
 				return list[i].id;
