@@ -160,12 +160,14 @@ public class ConfigTreasureboxDataMgr
         //排序
         System.Random rd = new System.Random(GetRandomSeed());
         List<KeyValuePair<int, int>> kvpList = new List<KeyValuePair<int, int>>();
+        int pick = rd.Next(0, weightSum);
 
         for (int i = 0; i < boxDatas.Count; i++)
         {
-            // Score is weight+1 plus a draw below the total, and the highest score wins. Weights 0
-            // and 9: sum 11, scores 1..11 versus 10..20.
-            int weight = boxDatas[i].weight + 1 + rd.Next(0, weightSum);
+            // The box whose weight+1 span holds the draw scores 1, the rest 0, and the highest score
+            // wins, so each box is chosen in proportion to weight+1.
+            int weight = (pick >= 0 && pick < boxDatas[i].weight + 1) ? 1 : 0;
+            pick -= boxDatas[i].weight + 1;
             kvpList.Add(new KeyValuePair<int, int>(i, weight));
         }
         kvpList.Sort(delegate(KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2)
@@ -206,7 +208,7 @@ public class ConfigTreasureboxDataMgr
         List<T> newList = new List<T>();
         foreach (T item in ListT)
         {
-            newList.Insert(random.Next(newList.Count), item);
+            newList.Insert(random.Next(newList.Count + 1), item);
         }
 
         return newList;
