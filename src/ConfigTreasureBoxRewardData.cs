@@ -108,11 +108,15 @@ public class ConfigTreasureboxRewardDataMgr
         System.Random rd = new System.Random(GetRandomSeed());
         List<KeyValuePair<int, int>> kvpList = new List<KeyValuePair<int, int>>();
 
+        int pick = rd.Next(0, weightSum);
+        int cumulative = 0;
         for (int i = 0; i < boxDatas.Count; i++)
         {
-            // Score is weight+1 plus a draw below the total. Weights 2 and 5 give sum 9, with
-            // scores in 3..11 and 6..14.
-            int weight = boxDatas[i].weight + 1 + rd.Next(0, weightSum);
+            // One draw below the total; the reward whose weight+1 band holds it scores 1,
+            // the rest score 0.
+            int before = cumulative;
+            cumulative += boxDatas[i].weight + 1;
+            int weight = (pick >= before && pick < cumulative) ? 1 : 0;
             kvpList.Add(new KeyValuePair<int, int>(i, weight));
         }
         kvpList.Sort(delegate(KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2)
