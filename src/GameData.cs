@@ -229,6 +229,7 @@ public class GameData
                     if (lists[index].num < 0 && itemDatas[i].num < -lists[index].num)
                     {
                         Logger.Error(string.Format("addItem {0} 增加 {1} 失败！", itemDatas[i].id, lists[index].num));
+                        has = true;
                         break;
                     }
                     itemDatas[i].num += lists[index].num;
