@@ -209,7 +209,7 @@ public class InputMgr : Singleton<InputMgr>
                 }
                 else
                 {
-                    if (angle < -45 && angle >= -89f)
+                    if (angle < -45 && angle >= -90f)
                     {
                         m_directionType = DirectionTypes.Up;
                         m_activeInput = false;
@@ -238,7 +238,7 @@ public class InputMgr : Singleton<InputMgr>
                 }
                 else
                 {
-                    if (angle > 45 && angle < 89)
+                    if (angle > 45 && angle <= 90)
                     {
                         m_directionType = DirectionTypes.Down;
                         m_activeInput = false;
