@@ -166,7 +166,7 @@ public class KupaoData : Singleton<KupaoData>
 
     /// <summary>
     /// Adds up percentage points and returns them as a fraction. Player level 10, clothes 5,
-    /// scoreAdd 0 and scoreRatio 1 give 16 × 0.01 = 0.16.
+    /// scoreAdd 0 and scoreRatio 1 give 15 × 0.01 = 0.15.
     /// </summary>
     public float totalScoreRatio
     {
@@ -182,10 +182,10 @@ public class KupaoData : Singleton<KupaoData>
                 }
             }
             val += m_buffParms.scoreAdd;
-            // scoreRatio starts at 1, so it adds 1 percentage point by default. totalCoinsRatio
-            // has no matching term.
-            val += m_buffParms.scoreRatio;
             val *= 0.01f;
+            // scoreRatio starts at 1 and scales the whole score multiplier. totalCoinsRatio
+            // has no matching term.
+            val = (1f + val) * m_buffParms.scoreRatio - 1f;
             return val;
         }
     }

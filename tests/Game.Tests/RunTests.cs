@@ -705,6 +705,14 @@ public class RunTests
             Assert.False(Player.Instance.HasBuff(14097));
             Assert.True(Player.Instance.HasBuff(14091));
 
+            // The score buff doubles what a pick-up scores.
+            float ratio = kd.totalScoreRatio;
+            Player.Instance.AddBuff(17001);
+            float score = info.score;
+            Place(21002, 3);
+            Play.Wait(0.2f);
+            Assert.Equal(score + 50 * 2 * (1 + ratio), info.score, 3);
+
             // Extra fuel takes an obstacle's damage first.
             Play.Wait(3);
             Player.Instance.AddBuff(24001);
