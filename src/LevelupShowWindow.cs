@@ -124,8 +124,13 @@ public class LevelupShowWindow : SingletonWindow<LevelupShowWindow> {
 		
 		if (start == 0 || end == 0)
 		{
-			// In static mode nothing is filled in beyond the title; the bars keep their previous
-			// values.
+			// In static mode the bars and labels show the start level's values without animation.
+			RefleshLevelup((startLvdata.life + clothesAddOil) * 1f / (MaxOil + clothesAddOil),
+			               startLvdata.life + clothesAddOil,
+			               (startLvdata.max_speed + clothesAddMaxSpeed) * 1f / (MaxMaxSpeed + clothesAddMaxSpeed),
+			               (startLvdata.max_speed + clothesAddMaxSpeed) * mainwindow_speed_k,
+			               skillStr,
+			               startBuffData.duration + clothesAddSkillAdd);
 			yield break;
 		}
 		ConfigPlayerLvData endLvdata = ConfigPlayerLvDataMgr.GetData(m_playerId, end);
