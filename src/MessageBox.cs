@@ -337,7 +337,7 @@ public class MessageBox : SingletonWindow<MessageBox>
         {
             if (lb_sure != null)
             {
-                SingletonWindow<MessageBox>.Instance.m_sure = lb_sure;
+                SingletonWindow<MessageBox>.Instance.m_ok = lb_sure;
             } else {
                 ConfigMultilingualData item = ConfigMultilingualDataMgr.Get(19);
                 SingletonWindow<MessageBox>.Instance.m_ok = item.value;
@@ -348,12 +348,12 @@ public class MessageBox : SingletonWindow<MessageBox>
             if (lb_sure == null || lb_sure == string.Empty)
             {
                 ConfigMultilingualData item = ConfigMultilingualDataMgr.Get(19);
-                lb_sure = item.value;
+                SingletonWindow<MessageBox>.Instance.m_sure = item.value;
             }
             if (lb_cancel == null || lb_cancel == string.Empty)
             {
                 ConfigMultilingualData item = ConfigMultilingualDataMgr.Get(20);
-                lb_cancel = item.value;
+                SingletonWindow<MessageBox>.Instance.m_cancel = item.value;
             }
         }
         else
@@ -363,8 +363,10 @@ public class MessageBox : SingletonWindow<MessageBox>
                 ConfigMultilingualData item = ConfigMultilingualDataMgr.Get(19);
                 lb_close = item.value;
             }
+            SingletonWindow<MessageBox>.Instance.m_ok = lb_close;
         }
         SingletonWindow<MessageBox>.Instance.handleOk = handleOk;
+        SingletonWindow<MessageBox>.Instance.handleMiddle = handleOk;
         SingletonWindow<MessageBox>.Instance.m_handle_ok_args = okArgs;
         SingletonWindow<MessageBox>.Instance.handleCancel = handleCancel;
         // Only this overload gives the close button its own callback.
