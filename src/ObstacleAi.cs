@@ -351,12 +351,12 @@ public class ObstacleAi : MonoBehaviour {
 			default:
 				pos += m_motionDir * Time.deltaTime * motionSpeed;
 				if (motionMoveDistance > 0f) {
-					// Clamping by component keeps the position from overshooting the Z stop point;
+					// Clamping Z alone keeps the position from overshooting the Z stop point;
 					// the sign of the distance picks Min or Max.
-					pos = Vector3.Min(pos, m_motionDstPos);
+					pos.z = Mathf.Min(pos.z, m_motionDstPos.z);
 				}
 				else if (motionMoveDistance < 0f) {
-					pos = Vector3.Max(pos, m_motionDstPos);
+					pos.z = Mathf.Max(pos.z, m_motionDstPos.z);
 				}
 				break;
 			case MotionTypes.Bounce:
