@@ -281,9 +281,9 @@ public class Player : MonoBehaviour {
   }
 
   public void SetSkinMeshActive(int index) {
-	// A negative index such as -1 from ClothesToMeshIndex passes this check and hides every mesh
-	// before indexing.
-	if (index >= skinMeshes.Length) {
+	// An index outside the mesh array, such as -1 from ClothesToMeshIndex, leaves the meshes as
+	// they are.
+	if (index < 0 || index >= skinMeshes.Length) {
 	  return;
 	}
 	for (int i = 0; i < skinMeshes.Length; ++i) {
