@@ -541,8 +541,11 @@ public class RewardWindow : SingletonWindow<RewardWindow>
                     if(player != null)
                     {
                         pbriServerData.Add(pri);
-                        GameData.SetPlayerLevel(player.id,1);
-                        GameData.AddItem(player.cost[0], 0);
+                        if(GameData.GetPlayerLevel(pri.base_id) <= 0)
+                        {
+                            GameData.SetPlayerLevel(player.id,1);
+                            GameData.AddItem(player.cost[0], 0);
+                        }
                     }
                 }
 
