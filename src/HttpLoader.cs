@@ -15,7 +15,7 @@ public class HttpLoader : MonoBehaviour
     public IEnumerator StartHttp(string url, Action<WWW> callback)
     {
         Logger.Debug("send url {0}", url);//调试下Url发出差异
-        url = System.Uri.EscapeUriString(url);//防止有非法字符
+        url = new System.Uri(url).AbsoluteUri;//防止有非法字符
         WWW www = new WWW(url);
         yield return www;
         if (callback != null)

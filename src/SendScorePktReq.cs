@@ -13,6 +13,6 @@ public class SendScorePktReq : HttpPacketBase
     public override string GetRequire()
     {
         // Score 1200 and image 3 give "&score=1200&name=...&image_id=3".
-        return "id=" + id + "&score=" + score + "&name=" + name + "&image_id=" + image_id;
+        return "id=" + id + "&score=" + score + "&name=" + System.Uri.EscapeDataString(name ?? "") + "&image_id=" + image_id;
     }
 }

@@ -105,7 +105,8 @@ namespace GameServer
             context.Response.Close();
         }
 
-        // The game escapes its URL with Uri.EscapeUriString: '%' sequences are UTF-8, '+' is a plus.
+        // The game escapes the name with Uri.EscapeDataString and its URL once more with Uri.AbsoluteUri,
+        // which keeps those escapes: '%' sequences are UTF-8, '+' is a plus.
         private static Dictionary<string, string> ParseQuery(string text)
         {
             Dictionary<string, string> query = new Dictionary<string, string>();

@@ -139,6 +139,13 @@ public class ServerTests
             Play.Until(() => GameData.globalData.name == random);
             Assert.Contains(GameData.GetRankDatas(), r => r.name == random);
             Assert.Contains("player_name: text=\"" + random + "\"", Play.Show("GUI/AnchorCenter/RankWindow/AnchorCenter/RankList"));
+
+            // A name with a query separator reaches the server whole.
+            SingletonWindow<SetNameWindow>.Instance.Open();
+            input.value = "Tom&Jerry";
+            Play.Click(ok);
+            Play.Until(() => GameData.globalData.name == "Tom&Jerry");
+            Assert.Contains(GameData.GetRankDatas(), r => r.name == "Tom&Jerry");
             Play.NoErrors();
         });
     }
