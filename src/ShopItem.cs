@@ -149,9 +149,8 @@ public class ShopItem
                 btn_sellout.SetActive(false);
             }
             
-            // This check runs for every limited quota and always sets the buttons. For a quota-1
-            // offer it takes the else branch and turns the buy button back on, so it overrides the
-            // sold-out state set just above.
+            // This check sets the buttons only for quota-2 offers, so the quota-1 sold-out state
+            // set just above is kept.
             if (m_cpd.quota == 2 && pd != null
                 && GameMgr.DiffDay(pd.buy_timestamp) == 0
                 && pd.buy_num >= m_cpd.quota_num)
@@ -160,7 +159,7 @@ public class ShopItem
                 btn_sellout.SetActive(true);
                 lb_init_price.gameObject.SetActive(false);
             }
-            else
+            else if (m_cpd.quota == 2)
             {
                 btn_buy.SetActive(true);
                 btn_sellout.SetActive(false);
