@@ -253,8 +253,12 @@ public class Skill
 
         if (m_effectAnimator != null)
         {
-            UnityEngine.Object.Destroy(m_effectAnimator.gameObject);
+            Singleton<CachePools>.Instance.Free<Animator>(m_effectAnimator);
             m_effectAnimator = null;
+            ApplyBuffs();
+
+            SingletonWindow<HUDWindow>.Instance.Active(true);
+            Time.timeScale = SlowMotionValMax;
         }
     }
 
