@@ -71,11 +71,20 @@ public class TestWindow : SingletonWindow<TestWindow>
         base.OnActive(active);
         if (active)
         {
+            if (Sprites != null)
+            {
+                for (int i = 0; i < Sprites.Length; i++)
+                {
+                    if (Sprites[i] != null)
+                        GameObject.Destroy(Sprites[i]);
+                }
+            }
             Sprites = new GameObject[4];
 
             for (int i = 0; i < Sprites.Length; i++)
             {
                 Sprites[i] = Utils.Instantiate(sp, content.transform);
+                Sprites[i].SetActive(true);
                 Sprites[i].name = string.Format("sp_{0}", i + 1);
                 if (i <= 2)
                 {
@@ -109,6 +118,7 @@ public class TestWindow : SingletonWindow<TestWindow>
     void makespriteSort()
     {
         Vector3 centerPosition = Vector3.zero;
+        angle = firstangle;
       
                 if (Sprites.Length % 2 == 0)
                 {
