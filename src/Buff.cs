@@ -101,7 +101,7 @@ public class Buff
 	/// Each stacked layer adds one more multiple of the configured value, e.g. value 1.5 with 2
 	/// layers gives 4.5.
 	/// </summary>
-	public float value { get { return ((m_data.value)) * ((m_overlapLayers) + (1)); } }
+	public float value { get { return m_data.value * (m_overlapLayers + 1); } }
 	public ConfigBuffData data { get { return m_data; } }
 	public float remainSeconds { get { return m_remainSeconds; } }
 	public int overlapLayers { get { return m_overlapLayers; } set { m_overlapLayers = value; } }
