@@ -132,8 +132,7 @@ public class MainFrameTopWindow : SingletonWindow<MainFrameTopWindow>
             // elapsed 700, period 300, so the remainder is 100 and lastAddTiliTime becomes now -
             // 100. The remainder is kept even when the gain was trimmed at the cap.
             GameData.globalData.lastAddTiliTime = now - Mathf.Clamp(now - GameData.globalData.lastAddTiliTime, 0, int.MaxValue) % add_tili_per_second;
-            // Writes the stat directly, so tiliChangeAction is not raised here and the stamina
-            // label can show the old value until the next RefleshTili.
+            // The tili setter raises tiliChangeAction, so TiliChange shows the new value at once.
             GameData.globalData.tili += addTili;
         }
 
