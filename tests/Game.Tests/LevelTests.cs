@@ -3,8 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The run in level mode (notes/run.md 1.10, jobs 2, 22, 23): start a level, win, lose,
-// buy time, and the newbie level of a first launch.
+// The run in level mode: start a level, win, lose, buy time, and the newbie level of a first launch.
 public class LevelTests
 {
     const string Hud = "GUI/AnchorCenter/HUDWindow/";

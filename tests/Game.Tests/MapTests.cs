@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Job 9 (pick a level on MapWindow and play it) and job 10 (star rewards), notes/menus.md section 3.
+// Picking a level on MapWindow and playing it, and the star rewards.
 public class MapTests
 {
     const string Map = "GUI/AnchorCenter/MapWindow/AnchorCenter/";

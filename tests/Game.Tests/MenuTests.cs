@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Main menu jobs 3 to 8, 14 and 16 of notes/menus.md section 3: characters, unlock, level up, level-up
-// show, strengthen, clothes, settings and the hub's other buttons, each from its buttons.
+// The main menu: characters, unlock, level up, level-up show, strengthen, clothes, settings and the
+// hub's other buttons, each from its buttons.
 public class MenuTests
 {
     const string Main = "GUI/AnchorCenter/MainWindow/";

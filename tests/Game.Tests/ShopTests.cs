@@ -1,7 +1,7 @@
 using Xunit;
 using static Play;
 
-// ShopWindow, PurchaseWindow, KupaoShopWindow and the payment path (notes/shops.md 1, 2).
+// ShopWindow, PurchaseWindow, KupaoShopWindow and the payment path.
 public class ShopTests
 {
     const string Top = "GUI/AnchorCenter/MainFrameTopWindow/AnchorTL/";
