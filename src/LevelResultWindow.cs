@@ -728,12 +728,7 @@ public class LevelResultWindow : SingletonWindow<LevelResultWindow>
                 {
                     tipsData = ConfigTipsDataMgr.Get(10003);
 
-                    var t1 = tipsData.caption;
-                    var c1 = tipsData.content.Replace("\\n", "\n");
-
-                    var m1 = MessageBox.Mode.Ok;
-
-                    MessageBox.Open(t1, c1, m1, (arg) =>
+                    MessageBox.Open(tipsData.caption, tipsData.content.Replace("\\n", "\n"), MessageBox.Mode.Ok, (arg) =>
                     {
                         SingletonWindow<ShopWindow>.Instance.OpenByType(ConfigPurchaseDataMgr.PurchaseType.Gold);
                     },null,null);
