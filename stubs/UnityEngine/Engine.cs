@@ -88,7 +88,7 @@ namespace UnityEngine
             return load.op;
         }
 
-        // One frame: Start, Update, coroutines, animators, LateUpdate, end-of-frame coroutines, destroys, scene loads.
+        // One frame: Start, Update, coroutines, animators and audio sources, LateUpdate, end-of-frame coroutines, destroys, scene loads.
         public static void Frame()
         {
             if (WWW.s_pending > 0)
