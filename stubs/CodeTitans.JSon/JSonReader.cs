@@ -48,8 +48,7 @@ namespace CodeTitans.JSon
 
         public bool Contains(string name)
         {
-            JsonElement value;
-            return _element.TryGetProperty(name, out value);
+            return _element.TryGetProperty(name, out _);
         }
     }
 }

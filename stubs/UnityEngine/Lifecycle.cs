@@ -73,8 +73,7 @@ namespace UnityEngine
             MethodInfo m = FindEvent(mb.GetType(), name);
             if (m != null)
             {
-                object r = Invoke(mb, m, null);
-                if (r is IEnumerator routine)
+                if (Invoke(mb, m, null) is IEnumerator routine)
                 {
                     Coroutines.Start(mb, routine);
                 }
@@ -254,7 +253,7 @@ namespace UnityEngine
         }
     }
 
-    // Engine components that advance every frame by themselves (Animator).
+    // Engine components that advance every frame by themselves (Animator, AudioSource).
     internal interface ITicking
     {
         void Tick(float deltaTime);
