@@ -15,7 +15,7 @@ public class MenuTests
     const string Clothes = "GUI/AnchorCenter/ClothesWindow/AnchorR/content/";
     const string Outfit = Clothes + "MapScroll/grid/";
     const string Setting = "GUI/AnchorCenter/SettingWindow/AnchorCenter/";
-    const string Show = "GUI/AnchorCenter/LevelupShowWindow/AnchorC/levelup/";
+    const string LevelupShow = "GUI/AnchorCenter/LevelupShowWindow/AnchorC/levelup/";
 
     // Another character by a button under the player panel: the old model walks out and the new one
     // in before switching is allowed again.
@@ -257,16 +257,16 @@ public class MenuTests
             Play.Click(Box + "btn_sure");
             Assert.Equal(5, GameData.GetPlayerLevel(10001));
             Assert.True(Opened("LevelupShowWindow"));
-            Play.Click(Show + "mask");
+            Play.Click(LevelupShow + "mask");
             Assert.True(Opened("LevelupShowWindow"));
 
             Play.Wait(1);
-            Assert.Equal(ConfigMultilingualDataMgr.Get(63).value, Text(Show + "title"));
-            Assert.Equal("+40", Text(Show + "oil/add"));
-            Assert.Equal("+8", Text(Show + "speed/add"));
-            Assert.Equal("145", Text(Show + "oil/cur"));
-            Assert.Equal("38", Text(Show + "speed/cur"));
-            Play.Click(Show + "mask");
+            Assert.Equal(ConfigMultilingualDataMgr.Get(63).value, Text(LevelupShow + "title"));
+            Assert.Equal("+40", Text(LevelupShow + "oil/add"));
+            Assert.Equal("+8", Text(LevelupShow + "speed/add"));
+            Assert.Equal("145", Text(LevelupShow + "oil/cur"));
+            Assert.Equal("38", Text(LevelupShow + "speed/cur"));
+            Play.Click(LevelupShow + "mask");
             Assert.False(Opened("LevelupShowWindow"));
             Play.NoErrors();
         });
