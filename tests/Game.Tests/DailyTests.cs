@@ -48,9 +48,9 @@ public class DailyTests
             Play.Click(TL + "BTN-SignGift");
             Assert.True(Clickable(Sign + "RewardList0/Icon/IconBg"));
             Assert.False(Clickable(Sign + "RewardList1/Icon/IconBg"));
-            int gold = GameData.GetItemNum(2);
+            int gold = GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD);
             Play.Click(Sign + "RewardList0/Icon/IconBg");
-            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(gold + 1000, GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD));
             Assert.Equal(1, GameData.signData.Login_Reward_Day);
             Assert.Contains("Item0/num: text=\"1000\"", Play.Show(Reward));
             Play.Click(Reward + "BtnOk");
@@ -58,24 +58,24 @@ public class DailyTests
             Play.Click(TL + "BTN-SignGift");
             Assert.False(Clickable(Sign + "RewardList0/Icon/IconBg"));
             Play.Click(Sign + "RewardList0/Icon/IconBg");
-            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(gold + 1000, GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD));
             Play.Click("GUI/AnchorCenter/SignGiftWindow/AnchorCenter/Bg/Btn_close");
 
             SetDay(1);
-            int diamonds = GameData.GetItemNum(1);
+            int diamonds = GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND);
             Play.Click(TL + "BTN-SignGift");
             Assert.True(Clickable(Sign + "RewardList1/Icon/IconBg"));
             Play.Click(Sign + "RewardList1/Icon/IconBg");
-            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
             Assert.Equal(2, GameData.signData.Login_Reward_Day);
             Play.Click(Reward + "BtnOk");
 
             SetDay(3);
-            gold = GameData.GetItemNum(2);
+            gold = GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD);
             Play.Click(TL + "BTN-SignGift");
             Assert.False(Clickable(Sign + "RewardList2/Icon/IconBg"));
             Play.Click(Sign + "RewardList0/Icon/IconBg");
-            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(gold + 1000, GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD));
             Assert.Equal(1, GameData.signData.Login_Reward_Day);
         });
     }
@@ -163,23 +163,23 @@ public class DailyTests
             Play.Click(Card + "btn_close");
 
             GameData.globalData.monthcard_flag = 1;
-            int diamonds = GameData.GetItemNum(1);
+            int diamonds = GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND);
             Play.Click(TL + "BTN-MonthCard");
             Play.Click(Card + "btn_get");
-            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
             Assert.Contains("Item0/num: text=\"10\"", Play.Show(Reward));
             Play.Click(Reward + "BtnOk");
 
             Play.Click(TL + "BTN-MonthCard");
             Assert.False(Shown(Card + "btn_get"));
             Assert.True(Shown(Card + "btn_hasget"));
-            Assert.Equal(diamonds + 10, GameData.GetItemNum(1));
+            Assert.Equal(diamonds + 10, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
             Play.Click(Card + "btn_close");
 
             SetDay(1);
             Play.Click(TL + "BTN-MonthCard");
             Play.Click(Card + "btn_get");
-            Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
+            Assert.Equal(diamonds + 20, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
         });
     }
 
@@ -308,12 +308,12 @@ public class DailyTests
                 Play.Wait(0.25f);
             }
             Assert.Contains("lab_title: text=\"新手礼包\"", Play.Show(Bag));
-            int gold = GameData.GetItemNum(2);
-            int diamonds = GameData.GetItemNum(1);
+            int gold = GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD);
+            int diamonds = GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND);
             Play.Click(Bag + "BtnOk");
             Assert.Equal(1, GameData.GetPlayerLevel(10002));
-            Assert.Equal(gold + 5000, GameData.GetItemNum(2));
-            Assert.Equal(diamonds + 20, GameData.GetItemNum(1));
+            Assert.Equal(gold + 5000, GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD));
+            Assert.Equal(diamonds + 20, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
             Assert.DoesNotContain("GiftBagWindow", WindowManager.Instance.OpenedWindows());
             Play.Click("GUI/AnchorCenter/LevelResultWindow/AnchorBottom/btn_back");
             Play.Wait(4);

@@ -146,12 +146,12 @@ public class MapTests
         Fresh.Run(() =>
         {
             OpenMap(1001001, 1, 1);
-            int gold = GameData.GetItemNum(2);
+            int gold = GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD);
             Play.Click("GUI/AnchorCenter/MapWindow/AnchorBR/panel/btn_star");
             Assert.Equal("3/3", Text(Stars + "new_lb_star/num"));
             Play.Click(Stars + "Btn_sure");
             Assert.Contains("RewardWindow", WindowManager.Instance.OpenedWindows());
-            Assert.Equal(gold + 1000, GameData.GetItemNum(2));
+            Assert.Equal(gold + 1000, GameData.GetItemNum(KupaoDefine.ITEM_ID_GOLD));
             Assert.Equal(1, GameData.dungeonData.Cur_StarReward_Lv);
             // The next entry needs 6 stars: nothing more to claim.
             Assert.Equal("3/6", Text(Stars + "new_lb_star/num"));
@@ -171,7 +171,7 @@ public class MapTests
         {
             OpenMap(1001005, 1, 1);
             Assert.True(At(Stages + "006").GetComponent<BoxCollider>().enabled);
-            int diamond = GameData.GetItemNum(1);
+            int diamond = GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND);
             Play.Click("GUI/AnchorCenter/MapWindow/AnchorBR/panel/btn_star");
             for (int i = 0; i < 3; i++)
             {
@@ -179,7 +179,7 @@ public class MapTests
                 Play.Click(Reward + "BtnOk");
             }
             Assert.Equal(3, GameData.dungeonData.Cur_StarReward_Lv);
-            Assert.Equal(diamond + 10, GameData.GetItemNum(1));
+            Assert.Equal(diamond + 10, GameData.GetItemNum(KupaoDefine.ITEM_ID_DIAMOND));
             Assert.True(Shown(Stars + "lb_allget"));
             Assert.Equal("奖励已全部领取", Text(Stars + "lb_allget"));
             Assert.False(Shown(Stars + "Btn_sure"));

@@ -15,8 +15,8 @@ public class ShopTests
     static void LaunchWith(int diamonds, int gold)
     {
         Play.LaunchReturning();
-        GameData.SetItemNum(1, diamonds);
-        GameData.SetItemNum(2, gold);
+        GameData.SetItemNum(KupaoDefine.ITEM_ID_DIAMOND, diamonds);
+        GameData.SetItemNum(KupaoDefine.ITEM_ID_GOLD, gold);
     }
 
     // The endless run is open once the highest stage passes wujing_can_play_level.

@@ -134,21 +134,21 @@ public class StartTests
             int gold = GameData.gold;
             int diamond = GameData.diamond;
 
-            MessageBox.Open("title", "text", MessageBox.Mode.Ok, args => GameData.AddItem(2, 1));
+            MessageBox.Open("title", "text", MessageBox.Mode.Ok, args => GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, 1));
             Play.Wait(0.1f);
             Assert.False(Shown(Box + "btn_cancel"));
             Play.Click(Box + "btn_sure2");
             Assert.Equal(gold + 1, GameData.gold);
             Assert.False(SingletonWindow<MessageBox>.Instance.IsOpened);
 
-            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(2, 1), null, () => GameData.AddItem(1, 1));
+            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, 1), null, () => GameData.AddItem(KupaoDefine.ITEM_ID_DIAMOND, 1));
             Play.Wait(0.1f);
             Assert.Equal(ConfigMultilingualDataMgr.Get(20).value, Text(Box + "btn_cancel/Label"));
             Play.Click(Box + "btn_cancel");
             Assert.Equal(gold + 1, GameData.gold);
             Assert.Equal(diamond + 1, GameData.diamond);
 
-            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(2, 1), null, () => GameData.AddItem(1, 1));
+            MessageBox.Open("title", "text", MessageBox.Mode.OkCancel, args => GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, 1), null, () => GameData.AddItem(KupaoDefine.ITEM_ID_DIAMOND, 1));
             Play.Wait(0.1f);
             Assert.Equal(ConfigMultilingualDataMgr.Get(19).value, Text(Box + "btn_sure/Label"));
             Play.Click(Box + "btn_sure");
@@ -166,7 +166,7 @@ public class StartTests
             Play.LaunchReturning();
             int gold = GameData.gold;
             ConfigPurchaseDataMgr.CurPurchaseData = ConfigPurchaseDataMgr.Get(40060105);
-            SingletonWindow<RewardWindow>.Instance.Open(3, null, string.Empty);
+            SingletonWindow<RewardWindow>.Instance.Open((int)ConfigLoginRewardDataMgr.RewardType.PURCHASE, null, string.Empty);
             Play.Wait(0.1f);
             Assert.Equal(gold + 10000, GameData.gold);
             Assert.Equal("10000", Text(Reward + "Item0/num"));
@@ -210,7 +210,7 @@ public class StartTests
             Assert.Equal(1, GameData.GetPlayerClothes(10001));
             Assert.Equal(ConfigMultilingualDataMgr.Get(1).value, GameData.globalData.name);
 
-            GameData.AddItem(2, 234);
+            GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, 234);
             GameData.SetPlayerLevel(10002, 3);
             GameData.SetDungeonStar(1001001, 1, 0, 1);
             GameData.signData.Login_Reward_Day = 3;
@@ -244,9 +244,9 @@ public class StartTests
         Fresh.Run(() =>
         {
             Play.LaunchReturning();
-            GameData.AddItem(2, -1001);
+            GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, -1001);
             Assert.Equal(1000, GameData.gold);
-            GameData.AddItem(2, -1000);
+            GameData.AddItem(KupaoDefine.ITEM_ID_GOLD, -1000);
             Assert.Equal(0, GameData.gold);
 
             GameData.globalData.tili = 2;
