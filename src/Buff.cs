@@ -127,7 +127,7 @@ public class Buff
 		get 
 		{
 			// Base duration plus any clothing bonus plus stacked extra time.
-			return ((m_data.duration) + (DurationAdd())) + (m_overlapTimes);
+			return m_data.duration + DurationAdd() + m_overlapTimes;
 		} 
 	}
 
@@ -286,7 +286,7 @@ public class Buff
 	{
 		// Only buffs with bit 0 of flags set get extra time from clothing with the skill-add
 		// property.
-		if (((m_data.flags & (1 << 0)) == 0) || (!m_player.clothesData.HasProps(ClothesProps.Props_SkillAdd)))
+		if ((m_data.flags & (1 << 0)) == 0 || !m_player.clothesData.HasProps(ClothesProps.Props_SkillAdd))
 			return 0f;
 
 		return m_player.clothesData.GetProps(ClothesProps.Props_SkillAdd);

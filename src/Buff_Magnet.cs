@@ -14,7 +14,7 @@ public class Buff_Magnet : Buff
 		for (int i = 0; i < items.Length; i++)
 		{
 			// Items already pulled or not matching this buff's flags are skipped.
-			if ((!items[i].IsAttract(m_data.flags)) || (items[i].isAttracted))
+			if (!items[i].IsAttract(m_data.flags) || items[i].isAttracted)
 				continue;
 
 			Vector3 pos1 = items[i].transform.position;

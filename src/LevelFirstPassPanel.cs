@@ -17,7 +17,7 @@ public class LevelFirstPassPanel
     {
         icon = Utils.Find<UISprite>(m_panel, "Ico");
         num = Utils.Find<UILabel>(m_panel, "Ico/num");
-        UIEventListener.Get((Utils.Find(m_panel, "Black"))).onClick = CloseFirstRewardPanel;
+        UIEventListener.Get(Utils.Find(m_panel, "Black")).onClick = CloseFirstRewardPanel;
 
     }
 

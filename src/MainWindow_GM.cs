@@ -58,7 +58,7 @@ public class MainWindow_GM : DialogBase
                     break;
                 case "-eqdiamond":
                     if (gmArr.Length >= 2)
-                        GameData.diamond = (int.Parse((gmArr[1])));
+                        GameData.diamond = int.Parse(gmArr[1]);
                     break;
                 case "-additem": //添加道具  参数:【道具id】【道具数量】...
                     if (gmArr.Length > 1)
