@@ -476,7 +476,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 			}
 			else if(gift_bag_data.content_type == 1)
 			{
-				for(int i = 0; i < (int)gift_bag_data.item.Length; i++)
+				for(int i = 0; i < gift_bag_data.item.Length; i++)
 				{
 					if (GameData.GetPlayerLevel(gift_bag_data.item[i]) <= 0)
 					{
@@ -494,7 +494,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 		}
 		else if(gift_bag_data.content_type == 1)
 		{
-			for(int i = 0; i < (int)gift_bag_data.item.Length; i++)
+			for(int i = 0; i < gift_bag_data.item.Length; i++)
 			{
 				if (GameData.GetPlayerLevel(gift_bag_data.item[i]) <= 0)
 				{
@@ -541,7 +541,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 			{
 				for (int i = 0; i < totalCnt; i++)
 				{
-					GameObject reward = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent) as GameObject;
+					GameObject reward = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent);
 					reward.name = string.Format("Item{0}", i);
 					reward.transform.localPosition = new Vector3(132 + 80*i, 30f, 0);
 					reward.SetActive(true);
@@ -780,7 +780,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 				bool isOwn = true;;
 				if(gift_bag_data.content_type == 1)
 				{
-					for(int i = 0; i < (int)gift_bag_data.item.Length; i++)
+					for(int i = 0; i < gift_bag_data.item.Length; i++)
 					{
 						baseId = gift_bag_data.item[i];
 						if (GameData.GetPlayerLevel(baseId) <= 0)
@@ -844,7 +844,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 				bool isOwn = true;
 				if(gift_bag_data.content_type == 1)
 				{
-					for(int i = 0; i < (int)gift_bag_data.item.Length; i++)
+					for(int i = 0; i < gift_bag_data.item.Length; i++)
 					{
 						baseId = gift_bag_data.item[i];
 						if (GameData.GetPlayerLevel(baseId) <= 0)

@@ -448,8 +448,8 @@ public class KupaoShopWindow : SingletonWindow<KupaoShopWindow>
 				{
 					// Looks up a bundle for the shortfall. For example, a price of 50 with 30
 					// owned asks for a bundle covering 20.
-					int purId = ConfigPurchaseBindInfoDataMgr.GetPurchaseId(m_data.price_type,(int)(m_data.price - soul));
-					ConfigPurchaseData data = ConfigPurchaseDataMgr.Get((int)purId);
+					int purId = ConfigPurchaseBindInfoDataMgr.GetPurchaseId(m_data.price_type,m_data.price - soul);
+					ConfigPurchaseData data = ConfigPurchaseDataMgr.Get(purId);
 					// A bundle is offered only inside the bind window and only when both an id and
 					// its data exist. Otherwise the plain diamond-shortage box is shown.
 					if (ConfigConstantDataMgr.IsInPurchaseBindTime ((int)Singleton<Clock>.Instance.seconds) && purId != 0 && data != null)

@@ -451,8 +451,8 @@ public class LuckyWheelWindow : SingletonWindow<LuckyWheelWindow>
     /// </summary>
     string GetFormatTime(int seconds)
     {
-        int h = (int)(seconds / 3600);
-        int m = (int)(seconds - h * 3600) / 60;
+        int h = seconds / 3600;
+        int m = (seconds - h * 3600) / 60;
         int s = seconds % 60;
         return string.Format("{0}:{1:D2}:{2:D2}", h, m, s);
     }

@@ -127,7 +127,7 @@ public class MonthcardWindow : SingletonWindow<MonthcardWindow>
         GameData.globalData.monthcard_reward_timestamp = (int)Clock.Instance.seconds;
         ConfigPurchaseDataMgr.CurPurchaseData = ConfigPurchaseDataMgr.Get(40060900);
         Close();
-        SingletonWindow<RewardWindow>.Instance.Open((int)RewardWindow.Type.MonthToken, (pbRewardItemList)null, string.Empty);
+        SingletonWindow<RewardWindow>.Instance.Open((int)RewardWindow.Type.MonthToken, null, string.Empty);
         SingletonWindow<RewardWindow>.Instance.AddCloseHandle(delegate
         {                    
         });

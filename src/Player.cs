@@ -1069,7 +1069,7 @@ public class Player : MonoBehaviour {
   }
 
   void OnJumpOverObstacle(Item item) {
-	Logger.Debug("Jump over obstacle {0}", (item as Component).name);
+	Logger.Debug("Jump over obstacle {0}", item.name);
   }
 
   public void AddShield(int value) {

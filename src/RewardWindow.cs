@@ -232,7 +232,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 				GameObject go;
 				if (i >= itemList.Count)
 				{
-					go = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent) as GameObject;
+					go = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent);
 					go.name = string.Format("Item{0}", i);
 					itemList.Add(go);
 				}

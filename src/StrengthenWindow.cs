@@ -409,7 +409,7 @@ public class StrengthenWindow : SingletonWindow<StrengthenWindow>
             // Materials are reported to the plugin before the local count is lowered, then the
             // level is saved and m_std moves to the next level's row so the next price comes from
             // it.
-            PluginRequest.Instance.ConsumeItem(m_std.GetNeedItemId().ToString(), ConfigItemDataMgr.Get(m_std.GetNeedItemId()).name, (int)m_std.GetNeedItemNum(), (item.name + "_" + "技能强化"));
+            PluginRequest.Instance.ConsumeItem(m_std.GetNeedItemId().ToString(), ConfigItemDataMgr.Get(m_std.GetNeedItemId()).name, m_std.GetNeedItemNum(), item.name + "_" + "技能强化");
             GameData.SetItemNum(m_std.GetNeedItemId(), GameData.GetItemNum(m_std.GetNeedItemId()) - m_std.GetNeedItemNum());
             GameData.SetPropStrengthenData(m_std.item_id, GameData.GetPropStrengthenLv(m_std.item_id, GameData.globalData.curPlayerId) + 1, GameData.globalData.curPlayerId);
             int curPropStrengthenLv = GameData.GetPropStrengthenLv(m_std.item_id, GameData.globalData.curPlayerId);

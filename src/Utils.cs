@@ -141,7 +141,7 @@ public static class Utils
     /// </summary>
     public static T Instantiate<T>(T original, Transform parent = null) where T : Object
     {
-        T clone = (T)Object.Instantiate(original);
+        T clone = Object.Instantiate(original);
         clone.name = original.name;
         Transform from = TransformOf(original);
         Transform to = TransformOf(clone);
