@@ -353,7 +353,7 @@ public class GiftBagMainWindow : SingletonWindow<GiftBagMainWindow>
             }
             else
             {
-                SingletonWindow<RewardWindow>.Instance.Open(3, null, string.Empty);
+                SingletonWindow<RewardWindow>.Instance.Open((int)ConfigLoginRewardDataMgr.RewardType.PURCHASE, null, string.Empty);
             }
         }
         else if (curPurchaseData.id == 40060306 || curPurchaseData.id == 40060307)

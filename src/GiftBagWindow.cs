@@ -814,7 +814,7 @@ public class GiftBagWindow : SingletonWindow<GiftBagWindow>
 				}
 
 				//弹出条件检查
-				if (data.LocationArgs.Length > 0 && data.LocationId == 5)
+				if (data.LocationArgs.Length > 0 && data.LocationId == (int)GiftWindowId.LevelBegin)
 				{
 					bool isLevelId = false;
 					for (int i = 0; i < data.LocationArgs.Length; i++)

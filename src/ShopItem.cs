@@ -168,7 +168,7 @@ public class ShopItem
 
         // When tili_infinite is set, these two offers are forced to sold out, whatever quota they
         // have.
-        if (m_cpd.id == 40060303 || m_cpd.id == 40060801)
+        if (m_cpd.id == (int)eSpecialPurchaseId.TILI_INFINITE || m_cpd.id == (int)eSpecialPurchaseId.TILI_INFINITE_SP)
         {
             if (GameData.globalData.tili_infinite == 1)
             {
