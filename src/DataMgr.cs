@@ -27,10 +27,9 @@ public static class DataMgr
         {
             foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                FieldInfo f = field;
-                JsonPropertyInfo property = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-                property.Get = f.GetValue;
-                property.Set = f.SetValue;
+                JsonPropertyInfo property = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
+                property.Get = field.GetValue;
+                property.Set = field.SetValue;
                 info.Properties.Add(property);
             }
         }

@@ -644,8 +644,7 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
                 _list.Add(ConfigGiftDefaultDataMgr.LevelResultDefaultGiftDatas[i]);
             }
 
-            List<GiftBagWindow.GiftDefaultData> typeIndex = ConfigGiftDefaultDataMgr.RandomSortList(_list);
-            GiftBagWindow.GiftDefaultData data = ConfigGiftDefaultDataMgr.GetData(typeIndex);
+            GiftBagWindow.GiftDefaultData data = ConfigGiftDefaultDataMgr.GetData(ConfigGiftDefaultDataMgr.RandomSortList(_list));
 
             if (SingletonWindow<GiftBagWindow>.Instance.CheckOpen(data))
             {
