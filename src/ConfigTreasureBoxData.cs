@@ -166,9 +166,9 @@ public class ConfigTreasureboxDataMgr
         {
             // The box whose weight+1 span holds the draw scores 1, the rest 0, and the highest score
             // wins, so each box is chosen in proportion to weight+1.
-            int weight = (pick >= 0 && pick < boxDatas[i].weight + 1) ? 1 : 0;
+            int score = (pick >= 0 && pick < boxDatas[i].weight + 1) ? 1 : 0;
             pick -= boxDatas[i].weight + 1;
-            kvpList.Add(new KeyValuePair<int, int>(i, weight));
+            kvpList.Add(new KeyValuePair<int, int>(i, score));
         }
         kvpList.Sort(delegate(KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2)
         {

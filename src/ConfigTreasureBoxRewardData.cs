@@ -116,8 +116,8 @@ public class ConfigTreasureboxRewardDataMgr
             // the rest score 0.
             int before = cumulative;
             cumulative += boxDatas[i].weight + 1;
-            int weight = (pick >= before && pick < cumulative) ? 1 : 0;
-            kvpList.Add(new KeyValuePair<int, int>(i, weight));
+            int score = (pick >= before && pick < cumulative) ? 1 : 0;
+            kvpList.Add(new KeyValuePair<int, int>(i, score));
         }
         kvpList.Sort(delegate(KeyValuePair<int, int> kvp1, KeyValuePair<int, int> kvp2)
         {
