@@ -122,8 +122,7 @@ public static class ConfigPlayerDataMgr {
 	private static Dictionary<int,ConfigPlayerData> _playerDataDict;
 	private static List<ConfigPlayerData> _players;
 	/// <summary>
-	/// Nothing shown fills this list, so GetPlayerMinID and GetPlayerMaxID
-	/// depend on it being set elsewhere.
+	/// Nothing fills this list, so GetPlayerMinID and GetPlayerMaxID (neither is called) would throw.
 	/// </summary>
 	public static List<ConfigPlayerData> Players
 	{
