@@ -232,7 +232,7 @@ public class RewardWindow : SingletonWindow<RewardWindow>
 				GameObject go;
 				if (i >= itemList.Count)
 				{
-					go = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent) as GameObject;
+					go = Utils.Instantiate(itemTemplate, itemTemplate.transform.parent);
 					go.name = string.Format("Item{0}", i);
 					itemList.Add(go);
 				}
@@ -541,8 +541,11 @@ public class RewardWindow : SingletonWindow<RewardWindow>
                     if(player != null)
                     {
                         pbriServerData.Add(pri);
-                        GameData.SetPlayerLevel(player.id,1);
-                        GameData.AddItem(player.cost[0], 0);
+                        if(GameData.GetPlayerLevel(pri.base_id) <= 0)
+                        {
+                            GameData.SetPlayerLevel(player.id,1);
+                            GameData.AddItem(player.cost[0], 0);
+                        }
                     }
                 }
 
