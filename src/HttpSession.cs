@@ -24,7 +24,7 @@ public class HttpSession : Singleton<HttpSession>
     /// Transport errors call OnDisconnect. Parse or dispatch exceptions call OnDataError. A null
     /// packet from CreatePacket is dropped without notice.
     /// </summary>
-    private void HttpCallback(WWW www)
+    private void HttpCallback(WWW www, HttpPacketBase sent)
     {
         try
         {
@@ -40,9 +40,8 @@ public class HttpSession : Singleton<HttpSession>
             IJSonObject jobj = new JSonReader().ReadAsJSonObject(www.text);
 
             Logger.Debug("last_packet_.GetAction() - {0}",last_packet_.GetAction());
-            // The reply is typed by the last sent packet's action, not by its own content. Sending
-            // again before a reply arrives changes which action the reply is read as.
-            HttpPacketBase packet = dispatcher_.CreatePacket(last_packet_.GetAction(), jobj);
+            // The reply is typed by the action of the request it answers, not by its own content.
+            HttpPacketBase packet = dispatcher_.CreatePacket(sent.GetAction(), jobj);
 
             if (packet != null)
             {
@@ -71,7 +70,8 @@ public class HttpSession : Singleton<HttpSession>
         }
 
         last_packet_ = ready_packets_.Dequeue();
-        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);       
+        HttpPacketBase sent = last_packet_;
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), www => HttpCallback(www, sent));       
 
         return true;
     }
@@ -79,7 +79,7 @@ public class HttpSession : Singleton<HttpSession>
     public void Send(HttpPacketBase packet)
     {
         last_packet_ = packet;
-        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(),this.HttpCallback);       
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), www => HttpCallback(www, packet));       
     }
 
     /// <summary>
@@ -87,7 +87,8 @@ public class HttpSession : Singleton<HttpSession>
     /// </summary>
     public void Resend()
     {
-        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), this.HttpCallback);
+        HttpPacketBase sent = last_packet_;
+        HttpLoader.Create(Url() + last_packet_.GetAction() + last_packet_.GetRequire(), www => HttpCallback(www, sent));
     }
 
     /// <summary>

@@ -63,8 +63,11 @@ public class ServerTests
             using IDisposable server = StartServer();
             Assert.False(Singleton<Clock>.Instance.IsTimeSynchronized());
             Play.Click(CloseSignIn);
-            Play.Click(Main + "AnchorTL/btns/BTN-SignGift");
-            Play.Until(() => SingletonWindow<SignGiftWindow>.Instance.IsOpened);
+            // The ranking is tapped before the time reply arrives; each reply is read as its own.
+            GameData.SetDungeonStar(1001001, 1, 1, 1);
+            UICamera.Click(Engine.FindPath(Main + "AnchorTL/btns/BTN-SignGift"));
+            UICamera.Click(Engine.FindPath(Main + "AnchorTL/btns/BTN-Rank"));
+            Play.Until(() => SingletonWindow<SignGiftWindow>.Instance.IsOpened && SingletonWindow<RankWindow>.Instance.IsOpened);
             Assert.True(Singleton<Clock>.Instance.IsTimeSynchronized());
             Assert.InRange(Singleton<Clock>.Instance.seconds, DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 60, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 60);
             Assert.False(Busy);
