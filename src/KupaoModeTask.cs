@@ -162,7 +162,7 @@ public class KupaoModeTask : KupaoModeInfinite
 			// The time scale is reset so the results screen runs at normal speed whatever the run
 			// had set.
 			Time.timeScale = 1.0f;
-			SingletonWindow<LevelResultWindow>.Instance.Open();
+			SingletonWindow<LevelResultWindow>.Instance.OpenOffReward(false);
 		}
 	}
 
@@ -172,7 +172,7 @@ public class KupaoModeTask : KupaoModeInfinite
 
 		KupaoModeInfinite.DisableSceneObjects(true);
 		Time.timeScale = 1.0f;
-		SingletonWindow<LevelResultWindow>.Instance.Open();
+		SingletonWindow<LevelResultWindow>.Instance.OpenOffReward(false);
 	}
 
 	public int GetObjectiveNum(int numStar)

@@ -73,8 +73,8 @@ public class KupaoResultWindow : SingletonWindow<KupaoResultWindow>
     private static bool hasOff = false;
     public void OpenOffReward(bool isOff)
     {
-        // hasOff is static and is never cleared in the code shown. After one lamp round, later
-        // runs skip the lamp panel until something sets it back to false.
+        // hasOff is static: each run's end opens with false, and the lamp reward's close reopens
+        // with true.
         hasOff = isOff;
         Open();
     }

@@ -238,6 +238,23 @@ public class LevelTests
             Assert.InRange(GameData.gold - gold, coins, coins * 2);
             Assert.Equal(diamonds, GameData.diamond);
             Assert.Null(GameData.GetDungeonData(TimedLevel));
+
+            // Again, buying time to win: this run's magic lamp is rewarded too.
+            Play.Click(Result + "AnchorBottom/btn_again");
+            Play.Wait(3);
+            Play.Click(Map + "LevelDetail/Bg/BTN-Play");
+            Play.Click(Box + "btn_cancel");
+            Random.seed = 1;
+            Play.Wait(2);
+            GameData.diamond = 10;
+            RunOutOfTime();
+            Play.Click(Revive + "btn_addtime");
+            for (int i = 0; i < 400 && !Shown(Reward + "BtnOk") && !Shown(Result + "AnchorCenter/Fitst"); i++)
+            {
+                Play.Wait(0.25f);
+            }
+            Assert.True(Mode.isVictory);
+            Assert.True(Shown(Reward + "BtnOk"));
             Play.NoErrors();
         });
     }
