@@ -41,13 +41,13 @@ public sealed class NetQueue<T>
 
     public bool Dequeue(out T item)
     {
-        if (this.size_ == 0)
-        {
-            item = default(T);
-            return false;
-        }
         lock (this.lock_)
         {
+            if (this.size_ == 0)
+            {
+                item = default(T);
+                return false;
+            }
             item = this.items_[this.head_];
             // The slot is cleared so that the queue does not hold on to a dequeued item.
             this.items_[this.head_] = default(T);
