@@ -416,11 +416,13 @@ public class SoundManager : MonoBehaviour
         {
             SoundManager.Instance._audioSource.volume = Mathf.Lerp(1, 0.5f, 0.5f);
             SoundManager.Instance._currMusicLayer.volume = Mathf.Lerp(1, 0.5f, 0.5f);
+            _voiceDucked = true;
         }
-        else
+        else if (_voiceDucked)
         {
-            // Once the voice ends, both are raised back to 1 every frame. Any lower volume set on
-            // these two lasts only until the next Update.
+            // Once the voice ends, both are raised back to 1 once, so a lower volume set while no
+            // voice plays stays.
+            _voiceDucked = false;
             if (_audioSource.volume < 1)
             {
                 _audioSource.volume = 1;
@@ -754,6 +756,7 @@ public class SoundManager : MonoBehaviour
     private MusicLayer _nextMusicLayer;
     private MusicLayer _prevMusicLayer;
     private AudioClip _lastMusicClip;
+    private bool _voiceDucked;
     int[] _soundIndexArray;
 
     AudioSource _audioSource;
