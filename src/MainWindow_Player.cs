@@ -796,15 +796,15 @@ public class MainWindow_Player : DialogBase
     {
         if (show)
         {
-            BtnRight.transform.localPosition = btnRightEndPos;
+            BtnRight.transform.localPosition = btnRightStartPos;
             // Showing moves the button from the off-screen x of 833 to 720 over half a second.
             // Hiding does the reverse.
-            BtnRight.transform.DOLocalMove(btnRightStartPos, 0.5f);
+            BtnRight.transform.DOLocalMove(btnRightEndPos, 0.5f);
         }
         else
         {
-            BtnRight.transform.localPosition = btnRightStartPos;
-            BtnRight.transform.DOLocalMove(btnRightEndPos, 0.5f);
+            BtnRight.transform.localPosition = btnRightEndPos;
+            BtnRight.transform.DOLocalMove(btnRightStartPos, 0.5f);
         }
     }
 
