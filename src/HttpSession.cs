@@ -39,7 +39,7 @@ public class HttpSession : Singleton<HttpSession>
 
             IJSonObject jobj = new JSonReader().ReadAsJSonObject(www.text);
 
-            Logger.Debug("last_packet_.GetAction() - {0}",last_packet_.GetAction());
+            Logger.Debug("sent.GetAction() - {0}", sent.GetAction());
             // The reply is typed by the action of the request it answers, not by its own content.
             HttpPacketBase packet = dispatcher_.CreatePacket(sent.GetAction(), jobj);
 
